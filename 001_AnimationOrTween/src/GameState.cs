@@ -1,0 +1,9 @@
+/// <summary>
+/// Top-level game states.
+/// </summary>
+public enum GameState
+{
+	Login,
+	Main,
+	LocalMap
+}

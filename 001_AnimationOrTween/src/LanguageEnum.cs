@@ -1,0 +1,9 @@
+/// <summary>
+/// Language selection, numbered from 0.
+/// </summary>
+public enum LanguageEnum
+{
+	Chinese,
+	Japan,
+	English
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Display mode for a monster item slot.
+/// </summary>
+public enum MonItemSlotType
+{
+	Normal,
+	Illustrated
+}

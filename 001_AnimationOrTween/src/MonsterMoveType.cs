@@ -1,0 +1,8 @@
+/// <summary>
+/// Monster movement modes.
+/// </summary>
+public enum MonsterMoveType
+{
+	walk,
+	fly
+}

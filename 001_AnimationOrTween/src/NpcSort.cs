@@ -1,0 +1,9 @@
+/// <summary>
+/// Sort keys for NPCs.
+/// </summary>
+public enum NpcSort
+{
+	BySpeed,
+	ByCD,
+	ByHp
+}

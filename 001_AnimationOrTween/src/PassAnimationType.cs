@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of transition animation.
+/// </summary>
+public enum PassAnimationType
+{
+	SmokeIn,
+	SmokeOut
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of talent bonus.
+/// </summary>
+public enum TalentClass
+{
+	MonsterGetRate,
+	AbilityRate,
+	EatExpUp
+}

@@ -1,0 +1,16 @@
+[System.Serializable]
+public partial class Red_destroyThisTimed : UnityEngine.MonoBehaviour
+{
+    public Red_destroyThisTimed()
+    {
+        this.destroyTime = 5;
+    }
+    public virtual void Start()
+    {
+        // On start, destroy the gameobject from the scene after X seconds
+        UnityEngine.Object.Destroy(this.gameObject, this.destroyTime);
+    }
+    public virtual void Update()
+    {
+    }
+}

@@ -53,7 +53,7 @@ public class AttributeTrialSlot : MonoBehaviour
         uint id = 0u;
         byte rewardAmount = 0;
         byte CostType = 0;
-        if (_aData.Attribute == AttributeType.Default)
+        if (_aData.Attribute == AttributeType.None)
         {
             id = 50491u;
         }

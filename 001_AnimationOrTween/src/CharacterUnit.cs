@@ -559,7 +559,7 @@ public class CharacterUnit : MonoBehaviour
     // 是否可以移動到目標位置
     public virtual bool IsCellTraversable(HexCell cell)
     {
-        if (cell.IsVisible == VisibilityType.F)
+        if (cell.IsVisible == HexCell.TileVisibleType.DefaultDisable)
             return false;
         if (cell.IsTaken == true)
             return false;
@@ -599,7 +599,7 @@ public class CharacterUnit : MonoBehaviour
     /// </summary>
     public virtual bool IsCellCannotAtk(HexCell cell)
     {
-        if (cell.IsVisible == VisibilityType.F)
+        if (cell.IsVisible == HexCell.TileVisibleType.DefaultDisable)
             return true;
         if (cell.TData.TileClass == 2)
             return true;
@@ -615,7 +615,7 @@ public class CharacterUnit : MonoBehaviour
     /// </summary>
     public virtual bool IsCellCanGoto(HexCell cell)
     {
-        if (cell.IsVisible == VisibilityType.F)
+        if (cell.IsVisible == HexCell.TileVisibleType.DefaultDisable)
             return false;
         if (cell.TData.TileClass == 2)
             return false;
@@ -659,7 +659,7 @@ public class CharacterUnit : MonoBehaviour
             print("IsCellPut 的 PBData ||MData is null");
             return false;
         }
-        if (cell.IsVisible == VisibilityType.F)
+        if (cell.IsVisible == HexCell.TileVisibleType.DefaultDisable)
             return false;
         if (cell.TData.TileClass == 2)
             return false;
@@ -704,7 +704,7 @@ public class CharacterUnit : MonoBehaviour
             print("IsCellCannotPut 的 PBData ||MData is null");
             return false;
         }
-        if (cell.IsVisible == VisibilityType.F)
+        if (cell.IsVisible == HexCell.TileVisibleType.DefaultDisable)
             return false;
         if (cell.TData.TileClass == 2)
             return true;
@@ -867,7 +867,7 @@ public class CharacterUnit : MonoBehaviour
 
         foreach (HexCell cell in TempFindAll)
         {
-            if (cell.IsVisible == VisibilityType.F)
+            if (cell.IsVisible == HexCell.TileVisibleType.DefaultDisable)
             {
                 continue;
             }

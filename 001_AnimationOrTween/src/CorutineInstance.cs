@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SA.Common.Pattern;
 using System;
 
 public class CorutineInstance : MonoBehaviour

@@ -86,6 +86,77 @@ public class EnumState
         UI3DMissionLogCamera = 0x4,
         UI3DIAPCamera = 0x8,
         UI3DSlimeEatCamera = 0x10,
+        RitchTextCamera = 0x20,
+        UIEffectCamera = 0x40,
+    }
+
+    /// <summary>
+    /// ParticlePool IDs of the click and slime effects (prefabs Particles/P9804 ...).
+    /// </summary>
+    public enum FX2DType : ushort
+    {
+        slimeDrsert = 9804,
+        slimeDefault = 9805,
+        slimeSKY = 9806,
+        slimeIce = 9807,
+        ingameClick = 9812,
+        slimeVulcan = 9824,
+        slimeMuseum = 9825
+    }
+
+    /// <summary>
+    /// UI000_Common.OpenAlphaMask type: GameStart fades the black mask out.
+    /// </summary>
+    public enum MaskPowerLevel
+    {
+        GameStart = 1
+    }
+
+    /// <summary>
+    /// UI000_Common.OpenPanelAlpha type: 0 fades in, 1 fades out.
+    /// </summary>
+    public enum OpenPanelState
+    {
+        Null = 0,
+        Close = 1
+    }
+
+    /// <summary>
+    /// Layers set with NGUITools.SetLayer (see GameMain.CAMERA_LAYER_*).
+    /// </summary>
+    public enum UI_LAYER
+    {
+        UIPivot = GameMain.CAMERA_LAYER_UI1,
+        UI3DPet = GameMain.CAMERA_LAYER_3D3
+    }
+
+    /// <summary>
+    /// CampMapData.TileClass of the camp tiles (numbers as in HexCell.TileClass).
+    /// </summary>
+    public enum enumTileClass : byte
+    {
+        Tall = 1,
+        Water = 3,
+        GeneralLevel = 6,
+        Chance = 7,
+        Dialogue = 8,
+        Store = 9,
+        MapBOSS = 10,
+        ChanceNPC = 13,
+        GlowTile = 14,
+        Teleport = 15,
+        AbilityTeach = 16,
+        TalentTeach = 17,
+        SecretStoreEnter = 18,
+        Teleport2 = 19,
+        EmergencyMission = 20,
+        Boss = 21,
+        Normal24 = 22,
+        Normal26 = 24,
+        Post = 26,
+        Ready = 27,
+        SlimeShelterC1 = 28,
+        TileSlot = 29
     }
 
 }

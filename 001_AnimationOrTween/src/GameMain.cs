@@ -1446,10 +1446,10 @@ public class GameMain : MonoBehaviour
                 UI037_SearchMemberEdit.Inst.Open();
                 break;
             case UIMember.UI038_ItemWishPool:
-                UI038_ItemWishPool.Inst.Open();
+                ItemWishPoolPanel.Inst.Open();
                 break;
             case UIMember.UI039_NSkillWishPool:
-                UI039_NSkillWishPool.Inst.Open();
+                NSkillWishPoolPanel.Inst.Open();
                 break;
             case UIMember.UI040_AttributeTrial:
                 UI040_AttributeTrial.Inst.Open();
@@ -2174,6 +2174,8 @@ public class GameMain : MonoBehaviour
                 Camera3Dcollection[i].gameObject.SetActive(true);
         }
     }
+
+    public void toolToggle3DCamera(EnumState.enumCamera3D ToggleState) { toolToggle3DCamera((int)ToggleState); }
 
     public Camera toolGet3DCamera(EnumState.enumCamera3D targetCamera)
     {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using GameStructXml;
 
 /// <summary>
 /// 管理隊伍顯示的腳本

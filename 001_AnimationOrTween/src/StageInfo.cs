@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using TileClass = HexCell.TileClass;
 
 public class StageInfo : MonoBehaviour
 {
@@ -1796,9 +1797,9 @@ public class StageInfo : MonoBehaviour
                 renderer = model.gameObject;
             }
 
-            // Block tiles use the tall collider mesh and all others use the normal one. Both are
+            // TallGround tiles use the tall collider mesh and all others use the normal one. Both are
             // convex so they can sit on a kinematic rigidbody.
-            if (tileData.TileClass == (int)TileClass.Block)
+            if (tileData.TileClass == (int)TileClass.TallGround)
             {
                 MeshCollider meshCollider = renderer.AddComponent<MeshCollider>();
                 meshCollider.sharedMesh = GameMain.Inst.TileTallMesh;
@@ -1833,15 +1834,15 @@ public class StageInfo : MonoBehaviour
                     // The child is placed at the tile origin, then raised to a world height of
                     // 0.7.
                     tileObstaclesModel.transform.position = new Vector3(tileObstaclesModel.transform.position.x, 0.7f, tileObstaclesModel.transform.position.z);
-                    //TileClass 為 Block
-                    if (tileData.TileClass == (int)TileClass.Block)
+                    //TileClass 為 TallGround
+                    if (tileData.TileClass == (int)TileClass.TallGround)
                     {
                         ObstacleUnit obj = tileObstaclesModel.AddComponent<ObstacleUnit>();
                         obj.Init(cell, tileData);
                         Obstacles.Add(obj);
                     }
-                    //TileClass 為 Pillar
-                    else if (tileData.TileClass == (int)TileClass.Pillar)
+                    //TileClass 為 Obstacle
+                    else if (tileData.TileClass == (int)TileClass.Obstacle)
                     {
                         ObstacleUnit obj = tileObstaclesModel.AddComponent<ObstacleUnit>();
                         obj.Init(cell, tileData);
@@ -1898,7 +1899,7 @@ public class StageInfo : MonoBehaviour
 
         for (int i = 0; i < Tiles.Length; i++)
         {
-            if (Tiles[i].TData.TileClass == (int)TileClass.Pillar && ArcharPlaceTileNumber.Contains((byte)i))
+            if (Tiles[i].TData.TileClass == (int)TileClass.Obstacle && ArcharPlaceTileNumber.Contains((byte)i))
             {
                 num += 1;
             }

@@ -215,7 +215,7 @@ public class UI000_Common : MonoBehaviour
     /// </summary>
     /// <param name="type">0 - 淡入黑畫面ｘ / 1 - 淡出黑畫面</param>
     /// <param name="evn">動畫完成後呼叫的函式</param>
-    public void OpenAlphaMask(int type, EventDelegate.Callback evn = null)
+    public void OpenAlphaMask(int type = 0, EventDelegate.Callback evn = null)
     {
         // The mask is hidden again by CloseAlphaMask when the tween finishes, after a fade to
         // black as well as after a fade out. Any other type only activates the mask.
@@ -250,7 +250,7 @@ public class UI000_Common : MonoBehaviour
         }
     }
 
-    public void OpenAlphaMask(float duration, int type, EventDelegate.Callback evn = null)
+    public void OpenAlphaMask(float duration, int type = 0, EventDelegate.Callback evn = null)
     {
         _AlphaMask.SetActive(true);
         TweenAlpha TA = _AlphaMask.GetComponent<TweenAlpha>();
@@ -547,7 +547,7 @@ public class UI000_Common : MonoBehaviour
     /// 只用來顯示要送出的確定視窗
     /// </summary>
     /// <param name="msg">要送出的訊息</param>
-    public void ShowConfirmDialog(string msg, EventDelegate.Callback yes)
+    public void ShowConfirmDialog(string msg, EventDelegate.Callback yes = null)
     {
         // 點擊按鈕的聲音
         SoundManager.Inst.PlayAudio("Sound/Audio/Click01");
@@ -585,7 +585,7 @@ public class UI000_Common : MonoBehaviour
     /// 只用來顯示要送出的確定視窗
     /// </summary>
     /// <param name="msg">要送出的訊息</param>
-    public void ShowQuesConfirmDialog(string msg, EventDelegate.Callback yes, EventDelegate.Callback no)
+    public void ShowQuesConfirmDialog(string msg, EventDelegate.Callback yes, EventDelegate.Callback no = null)
     {
         // 點擊按鈕的聲音
         SoundManager.Inst.PlayAudio("Sound/Audio/Click01");

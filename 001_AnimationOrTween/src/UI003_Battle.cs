@@ -1167,7 +1167,7 @@ public class UI003_Battle : MonoBehaviour {
 				SpriteValue.spriteName = "attriTrial_"+((byte)GameMain.Inst.AttributeBattleData.Attribute).ToString("00");
 				// Fragment reward by cost type is 3 for free, 6 for energy and coin, and 9 for
 				// energy and gold.
-				if(GameMain.Inst.AttributeBattleData.CostType == AttributeTrialData.AttributeTriaCostType.None){
+				if(GameMain.Inst.AttributeBattleData.CostType == AttributeTrialData.AttributeTriaCostType.Energy){
 					WinContantAttriTrialObj.transform.Find("AmountLabel").GetComponent<UILabel>().text = "x3";
 					BackValue = 3;
 				}else if(GameMain.Inst.AttributeBattleData.CostType == AttributeTrialData.AttributeTriaCostType.EnergyAndCoin){

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using EnumTable = EnumTableStructure;
-using EnumNet   = EnumNetwork;
 
 /// <summary>
 /// Regional map screen; one child of "Stages" per world area, each holding one child per stage,

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SmartLocalization;
 //==================== 類別：運動技能主角選擇(Ability Select Hero) ====================//
 public class UI023_AbilitySelectHero : MonoBehaviour
 {

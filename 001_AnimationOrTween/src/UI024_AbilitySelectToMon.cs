@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SmartLocalization;
 //==================== 類別：天性技能選擇育成對象(Ability Select To Mon) ====================//
 public class UI024_AbilitySelectToMon : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SmartLocalization;
 
 //==================== 類別：開啟廣告影片 (Hotel) ====================//
 public class UI025_Hotel : MonoBehaviour

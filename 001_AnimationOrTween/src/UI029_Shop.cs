@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CalriTro_ClassLibrary;
 
 /// <summary>
 /// Shop screen with IAP offer slots, player stats, live energy display and music/sound toggles.

@@ -213,7 +213,7 @@ public class UI033_WorldBossRanking : MonoBehaviour
         SoundManager.Inst.PlayAudio("Sound/Audio/Click04");
         // Loading and the map switch run in CloseFinish, once the 0.3 s mask has finished, so the
         // screen change stays hidden under it.
-        UI000_Common.Inst.OpenAlphaMask(0.3f, callback: CloseFinish);
+        UI000_Common.Inst.OpenAlphaMask(0.3f, evn: CloseFinish);
     }
 
     private void CloseFinish()

@@ -1,4 +1,3 @@
-using Gamemodels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -447,7 +446,7 @@ public class UI040_AttributeTrial : MonoBehaviour
         GameMain.Inst.BattleCampID = uData._aData.StageID;
 
         // Picks the stage title from the element. Any element not listed leaves the name empty.
-        if (uData._aData.Attribute == AttributeType.Empty)
+        if (uData._aData.Attribute == AttributeType.None)
         {
             battleStageName = DataTableManager.GetTableString(50491);
         }

@@ -1,6 +1,11 @@
 [System.Serializable]
 public partial class Red_UVScroller : UnityEngine.MonoBehaviour
 {
+    public int targetMaterialSlot;
+    public float speedY;
+    public float speedX;
+    private float timeWentX;
+    private float timeWentY;
     public Red_UVScroller()
     {
         this.speedY = 0.5f;

@@ -1,6 +1,8 @@
 [System.Serializable]
 public partial class Red_animSpeedRandomizer : UnityEngine.MonoBehaviour
 {
+    public float minSpeed;
+    public float maxSpeed;
     public Red_animSpeedRandomizer()
     {
         this.minSpeed = 0.7f;

@@ -1,6 +1,7 @@
 [System.Serializable]
 public partial class Red_destroyThisTimed : UnityEngine.MonoBehaviour
 {
+    public float destroyTime;
     public Red_destroyThisTimed()
     {
         this.destroyTime = 5;

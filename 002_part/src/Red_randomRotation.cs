@@ -1,6 +1,9 @@
 [System.Serializable]
 public partial class Red_randomRotation : UnityEngine.MonoBehaviour
 {
+    public float rotationMaxX;
+    public float rotationMaxY;
+    public float rotationMaxZ;
     public Red_randomRotation()
     {
         this.rotationMaxY = 360;

@@ -1,6 +1,11 @@
 [System.Serializable]
 public partial class Red_rotateThis : UnityEngine.MonoBehaviour
 {
+    public float rotationSpeedX;
+    public float rotationSpeedY;
+    public float rotationSpeedZ;
+    public bool local;
+    private UnityEngine.Vector3 rotationVector;
     public Red_rotateThis()
     {
         this.rotationSpeedX = 90;

@@ -1,6 +1,13 @@
 [System.Serializable]
 public partial class Red_trailFade : UnityEngine.MonoBehaviour
 {
+    public UnityEngine.TrailRenderer thisTrail;
+    public float fadeInTime;
+    public float stayTime;
+    public float fadeOutTime;
+    private float timeElapsed;
+    private float timeElapsedLast;
+    private float percent;
     public Red_trailFade()
     {
         this.fadeInTime = 0.1f;

@@ -1,6 +1,11 @@
 [System.Serializable]
 public partial class UVanime_Easy : UnityEngine.MonoBehaviour
 {
+    public UnityEngine.Vector2 singleTexSize;
+    public float scrollSpeed;
+    public float countY;
+    public float offsetX;
+    private float offsetY;
     public UVanime_Easy()
     {
         this.scrollSpeed = 30;

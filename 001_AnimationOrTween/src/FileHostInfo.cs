@@ -1,0 +1,6 @@
+/// <summary>
+/// The host a DownloadInfo request is read from.
+/// </summary>
+public class FileHostInfo
+{
+}

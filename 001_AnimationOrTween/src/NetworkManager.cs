@@ -1,0 +1,6 @@
+/// <summary>
+/// Network manager held by GameMain; the code calls nothing on it.
+/// </summary>
+public class NetworkManager
+{
+}

@@ -1,0 +1,133 @@
+// The start's typed commands: frames, call, tap, screen, quit (one a line).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+    public class Shell
+    {
+        readonly TextWriter output;
+
+        public Shell(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        /// <summary>Runs one command line; false once the player quits.</summary>
+        public bool Run(string line)
+        {
+            List<string> words = Split(line);
+            if (words.Count == 0 || words[0].StartsWith("#")) return true;
+            try
+            {
+                switch (words[0])
+                {
+                    case "frames":
+                        EngineHost.Frames(words.Count > 1 ? int.Parse(words[1]) : 1);
+                        break;
+                    case "call":
+                        if (words.Count < 3) throw new ArgumentException("usage: call PATH METHOD [ARG ...]");
+                        Call(Find(words[1]), words[2], words.Skip(3).ToList());
+                        break;
+                    case "tap":
+                        EngineHost.Tap(Find(words[1]));
+                        break;
+                    case "screen":
+                        output.Write(Screen(words.Count > 1 ? words[1] : null));
+                        break;
+                    case "quit":
+                        return false;
+                    default:
+                        output.WriteLine("unknown command: " + words[0]);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                output.WriteLine("error: " + e.Message);
+            }
+            return true;
+        }
+
+        static GameObject Find(string path)
+        {
+            GameObject go = EngineHost.FindPath(path);
+            if (go == null) throw new ArgumentException("no object at " + path);
+            return go;
+        }
+
+        /// <summary>Calls a public method of a component on the object, as a wired NGUI button does.</summary>
+        public static object Call(GameObject go, string method, List<string> args)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (m.Name != method || ps.Length < args.Count || ps.Skip(args.Count).Any(p => !p.IsOptional)) continue;
+                    object[] values = ps.Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+                    return m.Invoke(c, values);
+                }
+            }
+            throw new ArgumentException("no public method " + method + " with " + args.Count + " arguments on " + go.name);
+        }
+
+        static object Convert(string arg, Type type)
+        {
+            if (type == typeof(string)) return arg;
+            if (type == typeof(GameObject)) return Find(arg);
+            if (typeof(Component).IsAssignableFrom(type)) return Find(arg).GetComponent(type);
+            if (type.IsEnum) return Enum.Parse(type, arg);
+            return System.Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The renderer's stand-in: each active object under path with its label text, sprite or input value.</summary>
+        public static string Screen(string path)
+        {
+            var sb = new StringBuilder();
+            IEnumerable<GameObject> tops = path == null ? EngineHost.Roots : new[] { Find(path) };
+            foreach (GameObject top in tops)
+                Print(top.transform, path == null ? top.name : path, sb);
+            return sb.ToString();
+        }
+
+        static void Print(Transform t, string path, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            UIInput input = t.GetComponent<UIInput>();
+            UILabel label = t.GetComponent<UILabel>();
+            UISprite sprite = t.GetComponent<UISprite>();
+            if (input != null) sb.AppendLine(path + " [input] " + input.value);
+            else if (label != null) sb.AppendLine(path + " \"" + label.text + "\"");
+            if (sprite != null) sb.AppendLine(path + " [sprite] " + sprite.spriteName);
+            for (int i = 0; i < t.childCount; i++)
+                Print(t.GetChild(i), path + "/" + t.GetChild(i).name, sb);
+        }
+
+        /// <summary>Splits a line into words; "double quotes" keep spaces (paths such as "UI Root/...").</summary>
+        static List<string> Split(string line)
+        {
+            var words = new List<string>();
+            var sb = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char ch in line.Trim())
+            {
+                if (ch == '"') { quoted = !quoted; any = true; }
+                else if (char.IsWhiteSpace(ch) && !quoted)
+                {
+                    if (any) words.Add(sb.ToString());
+                    sb.Clear(); any = false;
+                }
+                else { sb.Append(ch); any = true; }
+            }
+            if (any) words.Add(sb.ToString());
+            return words;
+        }
+    }
+}

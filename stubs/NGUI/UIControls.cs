@@ -1,0 +1,214 @@
+// Stand-in for the NGUI UI kit: controls and layout (UICamera, UIButton, UIInput, UISlider, UIGrid, UIScrollView, UIDragScrollView, UIPlayTween). Not NGUI's code.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+    static readonly List<UICamera> mList = new List<UICamera>();
+    static Camera mCurrent;
+    static int mLastClickFrame = -1;
+
+    // What the finger is over: the object the Player's tap names.
+    public static GameObject hoveredObject { get { return EngineHost.TapTarget; } }
+
+    public static Camera currentCamera
+    {
+        get
+        {
+            if (mCurrent != null) return mCurrent;
+            foreach (UICamera c in mList)
+            {
+                Camera cam = c.GetComponent<Camera>();
+                if (cam != null) return cam;
+            }
+            return Camera.main;
+        }
+        set { mCurrent = value; }
+    }
+
+    void OnEnable() { mList.Add(this); }
+    void OnDisable() { mList.Remove(this); }
+
+    // A tap (mouse released over the hovered object) clicks it, once per frame whatever the number of UI cameras.
+    void Update()
+    {
+        if (!Input.GetMouseButtonUp(0) || mLastClickFrame == Time.frameCount) return;
+        mLastClickFrame = Time.frameCount;
+        GameObject go = hoveredObject;
+        if (go != null) Click(go);
+    }
+
+    // Sends OnClick to an active object whose collider (if it has one) is enabled.
+    public static bool Click(GameObject go)
+    {
+        if (go == null || !go.activeInHierarchy) return false;
+        Collider col = go.GetComponent<Collider>();
+        if (col != null && !col.enabled) return false;
+        Camera prev = mCurrent;
+        mCurrent = currentCamera;
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        mCurrent = prev;
+        return true;
+    }
+}
+
+public class UIButton : MonoBehaviour
+{
+    public static UIButton current;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    public bool isEnabled
+    {
+        get
+        {
+            if (!enabled) return false;
+            Collider col = GetComponent<Collider>();
+            return col == null || col.enabled;
+        }
+        set
+        {
+            Collider col = GetComponent<Collider>();
+            if (col != null) col.enabled = value; else enabled = value;
+        }
+    }
+
+    public void OnClick()
+    {
+        if (!isEnabled) return;
+        UIButton prev = current;
+        current = this;
+        try { EventDelegate.Execute(onClick); }
+        finally { current = prev; }
+    }
+}
+
+// Typed text lives in the label on the same object (or the one set), which is what the game reads.
+public class UIInput : MonoBehaviour
+{
+    public static UIInput current;
+    public UILabel label;
+    public string defaultText = "";
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    UILabel Label { get { if (label == null) label = GetComponent<UILabel>(); return label; } }
+
+    public string value
+    {
+        get { return Label != null ? Label.text : ""; }
+        set
+        {
+            if (Label == null || Label.text == value) return;
+            Label.text = value ?? "";
+            UIInput prev = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = prev;
+        }
+    }
+}
+
+public class UISlider : MonoBehaviour
+{
+    public delegate void OnDragFinished();
+
+    public OnDragFinished onDragFinished;
+    float mValue;
+
+    public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+}
+
+public class UIGrid : MonoBehaviour
+{
+    public enum Arrangement { Horizontal, Vertical }
+    public enum Sorting { None, Alphabetic }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public Sorting sorting = Sorting.None;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool hideInactive = true;
+    public bool repositionNow;
+
+    void Start() { Reposition(); }
+
+    void Update()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
+
+    // Puts each (active) child in its cell: rows of maxPerLine going right then down, or columns when Vertical.
+    public void Reposition()
+    {
+        List<Transform> kids = new List<Transform>();
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform t = transform.GetChild(i);
+            if (!hideInactive || t.gameObject.activeSelf) kids.Add(t);
+        }
+        if (sorting == Sorting.Alphabetic) kids.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+        for (int i = 0; i < kids.Count; i++)
+        {
+            int along = maxPerLine > 0 ? i % maxPerLine : i;
+            int across = maxPerLine > 0 ? i / maxPerLine : 0;
+            float x = arrangement == Arrangement.Horizontal ? along * cellWidth : across * cellWidth;
+            float y = arrangement == Arrangement.Horizontal ? -across * cellHeight : -along * cellHeight;
+            kids[i].localPosition = new Vector3(x, y, kids[i].localPosition.z);
+        }
+    }
+}
+
+public class UIScrollView : MonoBehaviour
+{
+    public bool isDragging;
+    Vector3 mStart;
+    bool mHasStart;
+
+    void Awake() { mStart = transform.localPosition; mHasStart = true; }
+
+    // Scrolls back to where the view began.
+    public void ResetPosition()
+    {
+        isDragging = false;
+        if (mHasStart) transform.localPosition = mStart;
+    }
+}
+
+public class UIDragScrollView : MonoBehaviour
+{
+    UIScrollView mView;
+
+    public UIScrollView scrollView
+    {
+        get
+        {
+            if (mView == null) mView = GetComponentInParent<UIScrollView>();
+            if (mView == null && transform.parent != null) mView = transform.parent.GetComponentInChildren<UIScrollView>(true);
+            return mView;
+        }
+        set { mView = value; }
+    }
+}
+
+// Plays the tweens on tweenTarget (this object by default), optionally of one group and with children.
+public class UIPlayTween : MonoBehaviour
+{
+    public GameObject tweenTarget;
+    public int tweenGroup;
+    public bool includeChildren;
+    public bool resetOnPlay;
+
+    public void Play(bool forward)
+    {
+        GameObject go = tweenTarget != null ? tweenTarget : gameObject;
+        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
+        foreach (UITweener tw in tweens)
+        {
+            if (tw.tweenGroup != tweenGroup) continue;
+            if (resetOnPlay) { tw.Play(forward); tw.ResetToBeginning(); }
+            tw.Play(forward);
+        }
+    }
+}

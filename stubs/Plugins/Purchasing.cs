@@ -1,0 +1,203 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a plain local store that lists products and answers unpaid. Not Unity's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing
+{
+    /// <summary>
+    /// The only way a purchase completes: a test's own code sets PayNextPurchase; the next InitiatePurchase
+    /// then goes to ProcessPurchase, and the switch resets. Otherwise every purchase fails as PaymentDeclined.
+    /// </summary>
+    public static class StandInStore
+    {
+        public static bool PayNextPurchase;
+
+        /// <summary>The listed local price: NT$30..NT$300, fixed by the product id.</summary>
+        public static int PriceOf(string productId)
+        {
+            int sum = 0;
+            foreach (char c in productId) sum += c;
+            return 30 * (1 + sum % 10);
+        }
+    }
+
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
+        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreExtension { }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
+    }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
+
+        public static StandardPurchasingModule Instance() { return instance; }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            Products.RemoveAll(p => p.id == id);
+            Products.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+
+        public string id { get; }
+        public string storeSpecificId { get { return id; } }
+        public ProductType type { get; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; internal set; }
+        public decimal localizedPrice { get; internal set; }
+        public string isoCurrencyCode { get; internal set; }
+        public string localizedTitle { get; internal set; }
+        public string localizedDescription { get; internal set; }
+    }
+
+    public class Product
+    {
+        internal Product(ProductDefinition definition, bool available)
+        {
+            this.definition = definition;
+            availableToPurchase = available;
+            int price = StandInStore.PriceOf(definition.id);
+            metadata = new ProductMetadata
+            {
+                localizedPrice = price, localizedPriceString = "NT$" + price, isoCurrencyCode = "TWD",
+                localizedTitle = definition.id, localizedDescription = definition.id
+            };
+        }
+
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
+        public bool availableToPurchase { get; }
+        public string receipt { get; internal set; }
+        public string transactionID { get; internal set; }
+        public bool hasReceipt { get { return receipt != null; } }
+    }
+
+    public class ProductCollection
+    {
+        internal ProductCollection(Product[] all) { this.all = all; }
+
+        public Product[] all { get; }
+
+        public Product WithID(string id) { return Array.Find(all, p => p.definition.id == id); }
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
+
+        public Product purchasedProduct { get; }
+    }
+
+    public static class UnityPurchasing
+    {
+        /// <summary>Answers on the next frame: OnInitialized with every added product, or NoProductsAvailable.</summary>
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            var store = new LocalStore(listener, builder.Products.ConvertAll(d => new Product(d, true)).ToArray());
+            PluginFrames.Next(() =>
+            {
+                if (store.products.all.Length == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                else listener.OnInitialized(store, store);
+            });
+        }
+    }
+
+    internal class LocalStore : IStoreController, IExtensionProvider, IAppleExtensions
+    {
+        readonly IStoreListener listener;
+        int transactions;
+
+        public LocalStore(IStoreListener listener, Product[] products)
+        {
+            this.listener = listener;
+            this.products = new ProductCollection(products);
+        }
+
+        public ProductCollection products { get; }
+
+        public void InitiatePurchase(string productId)
+        {
+            InitiatePurchase(products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
+        }
+
+        /// <summary>Answers on the next frame: unpaid (PaymentDeclined) unless StandInStore.PayNextPurchase was set.</summary>
+        public void InitiatePurchase(Product product)
+        {
+            bool pay = StandInStore.PayNextPurchase;
+            StandInStore.PayNextPurchase = false;
+            PluginFrames.Next(() =>
+            {
+                if (product == null || !product.availableToPurchase) listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+                else if (!pay) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                else
+                {
+                    product.transactionID = "standin-" + (++transactions);
+                    product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\"}";
+                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                }
+            });
+        }
+
+        public void ConfirmPendingPurchase(Product product) { }
+
+        public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
+
+        public void RestoreTransactions(Action<bool> callback) { PluginFrames.Next(() => callback(true)); }
+    }
+}

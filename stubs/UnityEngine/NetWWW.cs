@@ -1,0 +1,149 @@
+// Stand-in for the Unity engine: WWW, WWWForm, Ping over real loopback HTTP/TCP, hosts sent through EngineHost.HostMap. Not Unity's code.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    // One HttpClient for all requests; every address goes through the host map and only loopback is contacted.
+    internal static class NetHttp
+    {
+        public const string NotMapped = "host not mapped";
+        public static readonly HttpClient Client = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
+
+        // host -> mapped host:port (port stays when the value has none); false when not mapped and not loopback.
+        public static bool Map(string host, int port, out string newHost, out int newPort)
+        {
+            newHost = host; newPort = port;
+            string value = null;
+            if (EngineHost.HostMap != null)
+                foreach (var kv in EngineHost.HostMap)
+                    if (string.Equals(kv.Key, host + ":" + port, StringComparison.OrdinalIgnoreCase)) { value = kv.Value; break; }
+                    else if (value == null && string.Equals(kv.Key, host, StringComparison.OrdinalIgnoreCase)) value = kv.Value;
+            if (value != null)
+            {
+                int colon = value.LastIndexOf(':');
+                if (colon > 0 && int.TryParse(value.Substring(colon + 1), out int p)) { newHost = value.Substring(0, colon); newPort = p; }
+                else newHost = value;
+            }
+            return IsLoopback(newHost);
+        }
+
+        static bool IsLoopback(string host) =>
+            string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase) ||
+            (IPAddress.TryParse(host.Trim('[', ']'), out var ip) && IPAddress.IsLoopback(ip));
+
+        public static Uri MapUrl(string url)
+        {
+            var uri = new Uri(url);
+            if (!Map(uri.Host, uri.Port, out string host, out int port)) return null;
+            return new UriBuilder(uri) { Host = host, Port = port }.Uri;
+        }
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly CancellationTokenSource cts = new CancellationTokenSource();
+        volatile bool done;
+        byte[] data;
+        string err;
+
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            Task.Run(() => Run(postData, headers));
+        }
+
+        async Task Run(byte[] postData, Dictionary<string, string> headers)
+        {
+            try
+            {
+                Uri target = NetHttp.MapUrl(url);
+                if (target == null) { err = NetHttp.NotMapped; return; }
+                var req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target);
+                if (postData != null) req.Content = new ByteArrayContent(postData);
+                if (headers != null)
+                    foreach (var h in headers)
+                        if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value)) req.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                using var resp = await NetHttp.Client.SendAsync(req, cts.Token);
+                data = await resp.Content.ReadAsByteArrayAsync(cts.Token);
+                if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+            }
+            catch (Exception e) { err = e is OperationCanceledException ? "aborted" : e.Message; }
+            finally { done = true; }
+        }
+
+        public string url { get; }
+        public bool isDone => done;
+        public float progress => done ? 1f : 0f;
+        public string error => done ? err : null;
+        public byte[] bytes => done && data != null ? data : Array.Empty<byte>();
+        public string text
+        {
+            get
+            {
+                var b = bytes;
+                int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(b, skip, b.Length - skip);
+            }
+        }
+        public override bool keepWaiting => !done;
+        public void Dispose() { if (!done) cts.Cancel(); }
+    }
+
+    public class WWWForm
+    {
+        readonly StringBuilder body = new StringBuilder();
+        public void AddField(string fieldName, string value)
+        {
+            if (body.Length > 0) body.Append('&');
+            body.Append(WebUtility.UrlEncode(fieldName)).Append('=').Append(WebUtility.UrlEncode(value ?? ""));
+        }
+        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
+        public byte[] data => Encoding.UTF8.GetBytes(body.ToString());
+        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
+    }
+
+    // Stands in for an ICMP ping by a TCP connect to the mapped host:port (port 80 when the map gives none).
+    public sealed class Ping
+    {
+        volatile bool done;
+        int ms = -1;
+
+        public Ping(string address)
+        {
+            ip = address;
+            Task.Run(async () =>
+            {
+                try
+                {
+                    if (!Contains(EngineHost.HostMap?.Keys, address) || !NetHttp.Map(address, 80, out string host, out int port)) return;
+                    var sw = System.Diagnostics.Stopwatch.StartNew();
+                    using var client = new TcpClient();
+                    using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    await client.ConnectAsync(host, port, cts.Token);
+                    ms = (int)sw.ElapsedMilliseconds;
+                }
+                catch (Exception) { ms = -1; }
+                finally { done = true; }
+            });
+        }
+
+        static bool Contains(IEnumerable<string> keys, string address)
+        {
+            if (keys != null) foreach (var k in keys) if (string.Equals(k, address, StringComparison.OrdinalIgnoreCase)) return true;
+            return false;
+        }
+
+        public string ip { get; }
+        public bool isDone => done;
+        public int time => done ? ms : -1;
+    }
+}

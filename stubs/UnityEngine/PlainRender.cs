@@ -1,0 +1,82 @@
+// Stand-in for the Unity engine: renderers, materials, textures, meshes, colliders, Rigidbody (they keep values, draw nothing). Not Unity's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Texture : Object { }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        public Material() { }
+        public Material(Material source)
+        {
+            name = source.name;
+            foreach (var kv in source.props) props[kv.Key] = kv.Value;
+        }
+        T Get<T>(string key, T fallback) => props.TryGetValue(key, out var v) && v is T t ? t : fallback;
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => Get<Texture>("_MainTex", null); set => props["_MainTex"] = value; }
+        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
+        public Vector2 mainTextureScale { get => Get("_MainTex_ST", Vector2.one); set => props["_MainTex_ST"] = value; }
+        public void SetColor(string name, Color value) { props[name] = value; }
+        public Color GetColor(string name) => Get(name, Color.white);
+        public void SetTextureOffset(string name, Vector2 value) { props[name + "_Offset"] = value; }
+        public Vector2 GetTextureOffset(string name) => Get(name + "_Offset", Vector2.zero);
+    }
+
+    public class Renderer : Component
+    {
+        Material[] mats = { new Material() };
+        public bool enabled { get; set; } = true;
+        public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
+        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
+        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+        public bool convex;
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool useGravity = true;
+        public bool isKinematic;
+    }
+}

@@ -1,0 +1,85 @@
+// Stand-in for the Unity engine: Screen, QualitySettings, LayerMask, GUI/GUIStyle (immediate GUI draws nothing), EventSystem. Not Unity's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+    }
+
+    public static class QualitySettings
+    {
+        static int level = 5;
+        public static void SetQualityLevel(int index) { level = index; }
+        public static int GetQualityLevel() => level;
+    }
+
+    // Unity's built-in layers plus the project's own layer names the code asks for.
+    public struct LayerMask
+    {
+        static readonly Dictionary<string, int> layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
+            { "tile", 8 }, { "bgstage", 9 }, { "npc", 10 }, { "3DUILayer", 11 },
+        };
+        public int value;
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+        public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
+            return mask;
+        }
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public class GUIStyleState
+    {
+        public Color textColor = Color.black;
+    }
+
+    public class GUIStyle
+    {
+        public TextAnchor alignment;
+        public int fontSize;
+        public GUIStyleState normal = new GUIStyleState();
+    }
+
+    public static class GUI
+    {
+        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static bool Toggle(Rect position, bool value, string text) => value;
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    // The input module's view of the pointer: the Player's taps never land on immediate-mode UI.
+    public class EventSystem : Behaviour
+    {
+        static EventSystem currentSystem;
+        public static EventSystem current
+        {
+            get
+            {
+                if (currentSystem == null) currentSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
+                return currentSystem;
+            }
+            set { currentSystem = value; }
+        }
+        public bool IsPointerOverGameObject() => false;
+    }
+}

@@ -10,7 +10,8 @@ namespace Player
         {
             EngineHost.RegisterScene("FirstSence", FirstSence);
             EngineHost.RegisterScene("Login", Login);
-            EngineHost.RegisterScene("Main", Main);
+            EngineHost.RegisterScene("Main", MainScene);
+            EngineHost.RegisterScene("Battle", Battle);
         }
 
         /// <summary>A root or child object, built inactive; the builder activates the roots at the end, as a scene load wakes its objects.</summary>
@@ -29,6 +30,13 @@ namespace Player
             var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path), parent);
             go.name = go.name.Replace("(Clone)", "");
             return go;
+        }
+
+        /// <summary>A prefab that holds a scene of its own (the intro and the ending): its top objects, which the director finds by name.</summary>
+        static void PrefabScene(string path)
+        {
+            var prefab = (GameObject)Resources.Load(path);
+            foreach (string top in new[] { "Main Camera", "Monsters", "Particles" }) prefab.transform.Find(top);
         }
 
         static void Wake(params GameObject[] roots)
@@ -65,6 +73,7 @@ namespace Player
             GameObject cams = Make("CameraCollection");
             foreach (string cam in new[] { "UI3DCamera", "UI3DLocalMapCamera", "UI3DMissionLogCamera", "UI3DIAPCamera", "UI3DSlimeEatCamera" })
                 Make(cam, cams.transform, typeof(Camera));
+            cams.transform.Find("UI3DLocalMapCamera").gameObject.AddComponent<UnityStandardAssets.Utility.SmoothFollow>();
             GameObject mapOrigin = Make("MapOriginPos", null, typeof(LocalCampStage));
             GameObject movePoints = Make("SlimeMovePoints");
             GameObject startMonPos = Make("GameStartMonPos", null, typeof(TweenPosition));
@@ -80,7 +89,11 @@ namespace Player
             GameObject atlases = Make("AtlasCollection", main.transform);
             foreach (string atlas in new[] { "HeadIcon_Atlas", "AbilitySkill_Atlas", "ItemIcon_Atlas", "UI002_Main_Atlas", "UI000_Common_Atlas" })
                 Make(atlas, atlases.transform, typeof(UIAtlas));
+            SoundManager sound = main.GetComponent<SoundManager>();
+            sound.ASource = main.AddComponent<AudioSource>();
+            sound.MSource = main.AddComponent<AudioSource>();
             main.AddComponent<GameMain>();
+            PrefabScene("OPED/OP");
 
             Wake(uiRoot, alertCam, cams, mapOrigin, movePoints, startMonPos, monPlace);
             Wake(lights);
@@ -88,8 +101,19 @@ namespace Player
         }
 
         /// <summary>The main scene holds nothing the code finds by name: the UI comes along under the kept "UI Root".</summary>
-        static void Main()
+        static void MainScene()
         {
+        }
+
+        /// <summary>The battle scene: its lights, the main camera the board's taps go through, and the AI player.</summary>
+        static void Battle()
+        {
+            GameObject dirLight = Make("Directional light", null, typeof(Light));
+            GameObject spot = Make("Spotlight", null, typeof(Light));
+            GameObject cam = Make("Main Camera", null, typeof(Camera));
+            cam.tag = "MainCamera";
+            GameObject ai = Make("AIPlayer", null, typeof(AIPlayer));
+            Wake(dirLight, spot, cam, ai);
         }
     }
 }

@@ -100,9 +100,9 @@ namespace Player
         static void Print(Transform t, string path, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            UIInput input = t.GetComponent<UIInput>();
-            UILabel label = t.GetComponent<UILabel>();
-            UISprite sprite = t.GetComponent<UISprite>();
+            t.TryGetComponent(out UIInput input);
+            t.TryGetComponent(out UILabel label);
+            t.TryGetComponent(out UISprite sprite);
             if (input != null) sb.AppendLine(path + " [input] " + input.value);
             else if (label != null) sb.AppendLine(path + " \"" + label.text + "\"");
             if (sprite != null) sb.AppendLine(path + " [sprite] " + sprite.spriteName);

@@ -4,32 +4,56 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
+    // A fixed argument: a value, an object, or a field/property of an object read when the call runs.
+    [Serializable]
     public class Parameter
     {
         public object value;
+        public UnityEngine.Object obj;
+        public string field;
+
         public Parameter() { }
-        public Parameter(object value) { this.value = value; }
+        public Parameter(object value) { if (value is UnityEngine.Object o) obj = o; else this.value = value; }
+        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+
+        public object Resolve()
+        {
+            if (obj == null) return value;
+            if (string.IsNullOrEmpty(field)) return obj;
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            FieldInfo f = obj.GetType().GetField(field, any);
+            if (f != null) return f.GetValue(obj);
+            PropertyInfo p = obj.GetType().GetProperty(field, any);
+            return p != null ? p.GetValue(obj) : null;
+        }
     }
 
     public MonoBehaviour target;
     public string methodName;
     public Parameter[] parameters;
     public bool oneShot;
-    Callback mCallback;
+    [NonSerialized] Callback mCallback;
 
     public EventDelegate() { }
-    public EventDelegate(Callback call) { mCallback = call; }
 
-    // Inspector-style wiring: a public method of target by name, with optional fixed arguments.
+    // A callback on a MonoBehaviour also keeps its target and name, so a copied (instantiated) one calls the copy.
+    public EventDelegate(Callback call)
+    {
+        mCallback = call;
+        if (call != null && call.Target is MonoBehaviour mb) { target = mb; methodName = call.Method.Name; }
+    }
+
+    // Inspector-style wiring: a public method of target by name, with fixed arguments (values or Parameters).
     public EventDelegate(MonoBehaviour target, string methodName, params object[] args)
     {
         this.target = target;
         this.methodName = methodName;
-        parameters = Array.ConvertAll(args ?? new object[0], a => new Parameter(a));
+        parameters = Array.ConvertAll(args ?? new object[0], a => a as Parameter ?? new Parameter(a));
     }
 
     public bool isValid
@@ -50,16 +74,16 @@ public class EventDelegate
         if (mCallback != null) { mCallback(); return true; }
         int n = parameters == null ? 0 : parameters.Length;
         MethodInfo method = null;
-        foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+        foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             if (m.Name == methodName && m.GetParameters().Length == n) { method = m; break; }
         if (method == null)
         {
-            Debug.LogError("EventDelegate: no public method " + target.GetType().Name + "." + methodName + " with " + n + " argument(s)");
+            Debug.LogError("EventDelegate: no method " + target.GetType().Name + "." + methodName + " with " + n + " argument(s)");
             return false;
         }
         ParameterInfo[] ps = method.GetParameters();
         object[] args = new object[n];
-        for (int i = 0; i < n; i++) args[i] = Convert(parameters[i].value, ps[i].ParameterType);
+        for (int i = 0; i < n; i++) args[i] = Convert(parameters[i].Resolve(), ps[i].ParameterType);
         method.Invoke(target, args);
         return true;
     }
@@ -90,13 +114,6 @@ public class EventDelegate
     }
 
     public static void Add(List<EventDelegate> list, EventDelegate ev) { if (list != null && ev != null && !list.Contains(ev)) list.Add(ev); }
-
-    public static void Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return;
-        list.Clear();
-        Add(list, callback);
-    }
 
     public static bool Remove(List<EventDelegate> list, Callback callback)
     {

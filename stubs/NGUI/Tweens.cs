@@ -23,8 +23,6 @@ public abstract class UITweener : MonoBehaviour
     bool mStarted;
     float mWait;
 
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
     protected void Update()
     {
         float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;

@@ -65,11 +65,6 @@ public class UIButton : MonoBehaviour
             Collider col = GetComponent<Collider>();
             return col == null || col.enabled;
         }
-        set
-        {
-            Collider col = GetComponent<Collider>();
-            if (col != null) col.enabled = value; else enabled = value;
-        }
     }
 
     public void OnClick()
@@ -85,25 +80,15 @@ public class UIButton : MonoBehaviour
 // Typed text lives in the label on the same object (or the one set), which is what the game reads.
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
     public UILabel label;
     public string defaultText = "";
-    public List<EventDelegate> onChange = new List<EventDelegate>();
 
     UILabel Label { get { if (label == null) label = GetComponent<UILabel>(); return label; } }
 
     public string value
     {
         get { return Label != null ? Label.text : ""; }
-        set
-        {
-            if (Label == null || Label.text == value) return;
-            Label.text = value ?? "";
-            UIInput prev = current;
-            current = this;
-            EventDelegate.Execute(onChange);
-            current = prev;
-        }
+        set { if (Label != null) Label.text = value ?? ""; }
     }
 }
 
@@ -120,10 +105,8 @@ public class UISlider : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
     public enum Arrangement { Horizontal, Vertical }
-    public enum Sorting { None, Alphabetic }
 
     public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -148,7 +131,6 @@ public class UIGrid : MonoBehaviour
             Transform t = transform.GetChild(i);
             if (!hideInactive || t.gameObject.activeSelf) kids.Add(t);
         }
-        if (sorting == Sorting.Alphabetic) kids.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
         for (int i = 0; i < kids.Count; i++)
         {
             int along = maxPerLine > 0 ? i % maxPerLine : i;
@@ -207,8 +189,8 @@ public class UIPlayTween : MonoBehaviour
         foreach (UITweener tw in tweens)
         {
             if (tw.tweenGroup != tweenGroup) continue;
-            if (resetOnPlay) { tw.Play(forward); tw.ResetToBeginning(); }
             tw.Play(forward);
+            if (resetOnPlay) tw.ResetToBeginning();
         }
     }
 }

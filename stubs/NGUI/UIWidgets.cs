@@ -11,22 +11,35 @@ public class UIWidget : UIRect
 {
     public Color color = Color.white;
     public int width = 100;
-    public int height = 100;
-    public int depth;
+    public virtual int height { get; set; } = 100;
 
     public override float alpha
     {
         get { return color.a; }
         set { Color c = color; c.a = Mathf.Clamp01(value); color = c; }
     }
-
-    public virtual void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
 {
+    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+
     public string text = "";
     public int fontSize = 16;
+    public int spacingY;
+    public Overflow overflowMethod = Overflow.ShrinkContent;
+
+    // A ResizeHeight label is as tall as its lines.
+    public override int height
+    {
+        get
+        {
+            if (overflowMethod != Overflow.ResizeHeight) return base.height;
+            int lines = string.IsNullOrEmpty(text) ? 1 : text.Split('\n').Length;
+            return lines * (fontSize + spacingY);
+        }
+        set { base.height = value; }
+    }
 }
 
 public class UISpriteData

@@ -34,7 +34,8 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance ?? typeof(Object);
-            string key = path + "|" + type.FullName;
+            // A prefab loaded as Object or as GameObject is the same asset.
+            string key = path + "|" + (type == typeof(Object) && TextFile(path) == null ? typeof(GameObject) : type).FullName;
             if (cache.TryGetValue(key, out var hit) && hit != null) return hit;
             Object result = Make(path, type);
             if (result != null) cache[key] = result;

@@ -38,7 +38,7 @@ namespace UnityEngine
             return target;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
             if (string.IsNullOrEmpty(json)) return;

@@ -20,12 +20,8 @@ namespace UnityEngine
         public static bool Map(string host, int port, out string newHost, out int newPort)
         {
             newHost = host; newPort = port;
-            string value = null;
-            if (EngineHost.HostMap != null)
-                foreach (var kv in EngineHost.HostMap)
-                    if (string.Equals(kv.Key, host + ":" + port, StringComparison.OrdinalIgnoreCase)) { value = kv.Value; break; }
-                    else if (value == null && string.Equals(kv.Key, host, StringComparison.OrdinalIgnoreCase)) value = kv.Value;
-            if (value != null)
+            var map = EngineHost.HostMap;
+            if (map != null && (map.TryGetValue(host + ":" + port, out string value) || map.TryGetValue(host, out value)))
             {
                 int colon = value.LastIndexOf(':');
                 if (colon > 0 && int.TryParse(value.Substring(colon + 1), out int p)) { newHost = value.Substring(0, colon); newPort = p; }
@@ -37,6 +33,30 @@ namespace UnityEngine
         static bool IsLoopback(string host) =>
             string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase) ||
             (IPAddress.TryParse(host.Trim('[', ']'), out var ip) && IPAddress.IsLoopback(ip));
+
+        public sealed class Reply { public byte[] data; public int code; public string reason, error; }
+
+        // Never throws: a failure before any answer comes back as error (code 0).
+        public static async Task<Reply> Send(string url, HttpMethod method, byte[] body, Dictionary<string, string> headers, CancellationToken ct)
+        {
+            var r = new Reply();
+            try
+            {
+                Uri target = MapUrl(url);
+                if (target == null) { r.error = NotMapped; return r; }
+                using var req = new HttpRequestMessage(method, target);
+                if (body != null) req.Content = new ByteArrayContent(body);
+                if (headers != null)
+                    foreach (var h in headers)
+                        if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value)) req.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                using var resp = await Client.SendAsync(req, ct);
+                r.data = await resp.Content.ReadAsByteArrayAsync(ct);
+                r.code = (int)resp.StatusCode;
+                r.reason = resp.ReasonPhrase;
+            }
+            catch (Exception e) { r.error = ct.IsCancellationRequested ? "aborted" : e.Message; }
+            return r;
+        }
 
         public static Uri MapUrl(string url)
         {
@@ -63,26 +83,14 @@ namespace UnityEngine
 
         async Task Run(byte[] postData, Dictionary<string, string> headers)
         {
-            try
-            {
-                Uri target = NetHttp.MapUrl(url);
-                if (target == null) { err = NetHttp.NotMapped; return; }
-                var req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target);
-                if (postData != null) req.Content = new ByteArrayContent(postData);
-                if (headers != null)
-                    foreach (var h in headers)
-                        if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value)) req.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                using var resp = await NetHttp.Client.SendAsync(req, cts.Token);
-                data = await resp.Content.ReadAsByteArrayAsync(cts.Token);
-                if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
-            }
-            catch (Exception e) { err = e is OperationCanceledException ? "aborted" : e.Message; }
-            finally { done = true; }
+            var r = await NetHttp.Send(url, postData != null ? HttpMethod.Post : HttpMethod.Get, postData, headers, cts.Token);
+            data = r.data;
+            err = r.error ?? (r.code >= 400 ? r.code + " " + r.reason : null);
+            done = true;
         }
 
         public string url { get; }
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
         public string error => done ? err : null;
         public byte[] bytes => done && data != null ? data : Array.Empty<byte>();
         public string text
@@ -124,7 +132,7 @@ namespace UnityEngine
             {
                 try
                 {
-                    if (!Contains(EngineHost.HostMap?.Keys, address) || !NetHttp.Map(address, 80, out string host, out int port)) return;
+                    if (EngineHost.HostMap == null || !EngineHost.HostMap.ContainsKey(address) || !NetHttp.Map(address, 80, out string host, out int port)) return;
                     var sw = System.Diagnostics.Stopwatch.StartNew();
                     using var client = new TcpClient();
                     using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
@@ -134,12 +142,6 @@ namespace UnityEngine
                 catch (Exception) { ms = -1; }
                 finally { done = true; }
             });
-        }
-
-        static bool Contains(IEnumerable<string> keys, string address)
-        {
-            if (keys != null) foreach (var k in keys) if (string.Equals(k, address, StringComparison.OrdinalIgnoreCase)) return true;
-            return false;
         }
 
         public string ip { get; }

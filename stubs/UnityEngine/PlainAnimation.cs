@@ -27,13 +27,12 @@ namespace UnityEngine
         internal string state;
         public bool IsName(string name) => state == name;
         public float speed => 1f;
-        public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
     }
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         string state = "";
         float playTime, startNormalized;
         public float speed = 1f;
@@ -49,15 +48,23 @@ namespace UnityEngine
             if (runtimeAnimatorController != null) runtimeAnimatorController.Add(state);
         }
 
+        // A cross-fade lands in the new state at once.
+        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
+        public void PlayInFixedTime(string stateName) => Play(stateName);
+        public float playbackTime;
+        public bool inPlayback { get; private set; }
+        public void StartPlayback() { inPlayback = true; }
+        public void StopPlayback() { inPlayback = false; }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var clip = runtimeAnimatorController?.clips.Find(c => c.name == state);
             float length = clip != null ? clip.length : 1f;
-            return new AnimatorStateInfo { state = state, length = length, normalizedTime = startNormalized + (Time.time - playTime) * speed / length };
+            return new AnimatorStateInfo { state = state, normalizedTime = startNormalized + (Time.time - playTime) * speed / length };
         }
 
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) => bools.TryGetValue(name, out bool b) && b;
     }
 
     public class AnimationState
@@ -88,6 +95,5 @@ namespace UnityEngine
         public bool mute;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
     }
 }

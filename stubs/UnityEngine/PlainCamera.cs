@@ -9,7 +9,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public int cullingMask = -1;
 
@@ -71,7 +70,5 @@ namespace UnityEngine
         public LightRenderMode renderMode;
         public LightShadows shadows;
         public int cullingMask = -1;
-        public float intensity = 1f;
-        public Color color = Color.white;
     }
 }

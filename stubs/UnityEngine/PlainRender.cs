@@ -17,14 +17,10 @@ namespace UnityEngine
         }
         T Get<T>(string key, T fallback) => props.TryGetValue(key, out var v) && v is T t ? t : fallback;
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => Get<Texture>("_MainTex", null); set => props["_MainTex"] = value; }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-        public Vector2 mainTextureScale { get => Get("_MainTex_ST", Vector2.one); set => props["_MainTex_ST"] = value; }
+        public Color color { get => Get("_Color", Color.white); set => SetColor("_Color", value); }
+        public Vector2 mainTextureScale { get => Get("_MainTex_ST", new Vector2(1, 1)); set => props["_MainTex_ST"] = value; }
         public void SetColor(string name, Color value) { props[name] = value; }
-        public Color GetColor(string name) => Get(name, Color.white);
         public void SetTextureOffset(string name, Vector2 value) { props[name + "_Offset"] = value; }
-        public Vector2 GetTextureOffset(string name) => Get(name + "_Offset", Vector2.zero);
     }
 
     public class Renderer : Component
@@ -44,6 +40,8 @@ namespace UnityEngine
         public Mesh sharedMesh;
     }
 
+    public class TrailRenderer : Renderer { }
+
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
@@ -59,14 +57,9 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger;
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
-    }
+    public class BoxCollider : Collider { }
 
     public class MeshCollider : Collider
     {

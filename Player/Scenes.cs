@@ -39,6 +39,33 @@ namespace Player
             foreach (string top in new[] { "Main Camera", "Monsters", "Particles" }) prefab.transform.Find(top);
         }
 
+        /// <summary>A prefab's numbered children under parent ("0", "1", ...): the rows its panel's Awake counts (world areas, languages, team slots).</summary>
+        static void PrefabChildren(string path, string parent, int count, Type part = null)
+        {
+            var prefab = (GameObject)Resources.Load(path);
+            for (int i = 0; i < count; i++)
+            {
+                Transform row = prefab.transform.Find(parent + "/" + i);
+                if (part != null) row.GetComponent(part);
+            }
+        }
+
+        /// <summary>A prefab's named nodes (the stage nodes of each world area on the local map).</summary>
+        static void PrefabNodes(string path, params string[] nodes)
+        {
+            var prefab = (GameObject)Resources.Load(path);
+            foreach (string node in nodes) prefab.transform.Find(node);
+        }
+
+        /// <summary>A prefab's tween at child, still until its panel plays it, whose end calls the panel's method (the prefab's wiring).</summary>
+        static void PrefabTweenEnd(string path, string child, string method)
+        {
+            var prefab = (GameObject)Resources.Load(path);
+            TweenAlpha tween = prefab.transform.Find(child).GetComponent<TweenAlpha>();
+            tween.enabled = false;
+            tween.onFinished = new System.Collections.Generic.List<EventDelegate> { new EventDelegate(prefab.GetComponent<MonoBehaviour>(), method) };
+        }
+
         static void Wake(params GameObject[] roots)
         {
             foreach (GameObject go in roots) go.SetActive(true);
@@ -63,7 +90,39 @@ namespace Player
         {
             GameObject uiRoot = Make("UI Root", null, typeof(UIRoot));
             uiRoot.GetComponent<UIRoot>().manualHeight = 720;
-            Make("UICam_UI_Dep7", uiRoot.transform, typeof(Camera));
+            Make("UICam_UI_Dep7", uiRoot.transform, typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographic = true;
+            PrefabChildren("UI/UI000_Common", "LanguagePanel/Languages", 3);
+            PrefabChildren("UI/UI002_Main", "MainPanel/Worlds", 9);
+            PrefabChildren("UI/UI005_WorldMap", "Areas", 9);
+            // The team screen's five member spots, apart from each other and from the origin as laid out in the prefab.
+            for (int i = 0; i < 5; i++) ((GameObject)Resources.Load("UI/UI004_BattleTeam")).transform.Find("playerPos/" + i).localPosition = new Vector3(i + 1, 0, 0);
+            PrefabChildren("UI/UI007_TeamEdit", "Team", 5);
+            PrefabChildren("UI/UI013_EatMaterialEdit", "Team", 5);
+            PrefabChildren("UI/UI000_Common", "GetSlimeAtkItem/Items", 8);
+            PrefabChildren("UI/UI017_Talent", "TalentObj", 9);
+            PrefabChildren("UI/UI017_Talent", "TelentSkill", 3);
+            PrefabChildren("UI/UI017_Talent", "SkillInfo/Skills", 5);
+            // The farm's eating effect holds a spot for each of the five fed materials, as in the prefab.
+            Transform eatFx = ((GameObject)Resources.Load("Particles/P9819")).transform;
+            for (int i = 0; i < 5; i++) eatFx.Find("EatItem_" + i);
+            PrefabChildren("UI/UI014_LocalCamp", "RaidsPanel/AreaLists/Areas", 5);
+            PrefabChildren("UI/UI014_LocalCamp", "RaidsPanel/MidBoard/Items", 6);
+            PrefabChildren("UI/UI014_LocalCamp", "RaidsPanel/GameWin/Contant/treasure/frame/obj", 6, typeof(BoxCollider));
+            PrefabChildren("UI/UI003_Battle", "GameWin/Contant/NormalObj/players", 5);
+            PrefabChildren("UI/UI003_Battle", "GameWin/Contant/treasure/frame/obj", 6, typeof(BoxCollider));
+            PrefabTweenEnd("UI/UI003_Battle", "GameStart/Banner", "GameStartFinished");
+            PrefabTweenEnd("UI/UI003_Battle", "MainPanel/Turned/YourTurn", "TurnUIShowEnd");
+            PrefabTweenEnd("UI/UI003_Battle", "MainPanel/Turned/EnemyTurn", "TurnUIShowEnd");
+            PrefabChildren("UI/UI000_Common", "MissionDialog/RewardObjs", 1);
+            PrefabChildren("UI/UI036_Explore", "AreaLists/Areas", 8);
+            PrefabChildren("UI/UI036_Explore", "MidBoard/Items", 4);
+            PrefabChildren("UI/UI036_Explore", "SearchPanel/Members", 5);
+            PrefabChildren("UI/UI037_SearchMemberEdit", "Team", 5);
+            PrefabNodes("UI/UI006_LocalMap", "Stages/0/60001", "Stages/0/60002", "Stages/1/60003", "Stages/1/60004");
+            // The map store's board template carries its StoreSlot, as in the prefab, so each clone wakes with it.
+            ((GameObject)Resources.Load("UI/UI000_Common")).transform.Find("MapStore/StoreBoard").gameObject.AddComponent<StoreSlot>();
+            // The flying reward's plane has the collider the camp's tap ray looks for by name.
+            ((GameObject)Resources.Load("Models/Others/Reward_Cube")).transform.Find("RewardPlane").gameObject.AddComponent<BoxCollider>();
             Prefab("UI/UI000_Common", uiRoot.transform);
             Prefab("UI/UI001_Login", uiRoot.transform);
             Prefab("UI/UI005_WorldMap", uiRoot.transform);
@@ -76,12 +135,15 @@ namespace Player
             cams.transform.Find("UI3DLocalMapCamera").gameObject.AddComponent<UnityStandardAssets.Utility.SmoothFollow>();
             GameObject mapOrigin = Make("MapOriginPos", null, typeof(LocalCampStage));
             GameObject movePoints = Make("SlimeMovePoints");
+            // The farm slime's walk points; the first is its home.
+            for (int i = 0; i < 2; i++)
+                Make("Point" + i, movePoints.transform).transform.position = new Vector3(i * 2, 0, 0);
             GameObject startMonPos = Make("GameStartMonPos", null, typeof(TweenPosition));
             GameObject monPlace = Make("MonPlaceTween", null, typeof(TweenPosition));
             startMonPos.GetComponent<TweenPosition>().enabled = false;
             monPlace.GetComponent<TweenPosition>().enabled = false;
-            GameObject[] lights = new GameObject[3];
-            for (int i = 0; i < 3; i++) lights[i] = Make("llight_" + (i + 1), null, typeof(Light));
+            // The lights GameMain keeps for the graphics setting hang under the kept camera collection.
+            for (int i = 0; i < 3; i++) Make("llight_" + (i + 1), cams.transform, typeof(Light));
 
             GameObject main = Make("GameMain", null, typeof(CorutineInstance), typeof(SoundManager), typeof(ParticlePool),
                 typeof(DBControlManager), typeof(ADManager), typeof(DrameniaDebug), typeof(SolvariaDebug),
@@ -96,7 +158,6 @@ namespace Player
             PrefabScene("OPED/OP");
 
             Wake(uiRoot, alertCam, cams, mapOrigin, movePoints, startMonPos, monPlace);
-            Wake(lights);
             Wake(main);
         }
 
@@ -113,6 +174,8 @@ namespace Player
             GameObject cam = Make("Main Camera", null, typeof(Camera));
             cam.tag = "MainCamera";
             GameObject ai = Make("AIPlayer", null, typeof(AIPlayer));
+            // The board prefab's inspector value: the camera pivot's resting rotation, which board taps require.
+            ((GameObject)Resources.Load("Map/BattleMain")).GetComponent<BattleMain>().MapOrignRotation = Quaternion.identity;
             Wake(dirLight, spot, cam, ai);
         }
     }

@@ -35,7 +35,7 @@ namespace Player
                         Call(Find(words[1]), words[2], words.Skip(3).ToList());
                         break;
                     case "tap":
-                        EngineHost.Tap(Find(words[1]));
+                        EngineHost.Tap(Find(words[1]), UICamera.currentCamera);
                         break;
                     case "screen":
                         output.Write(Screen(words.Count > 1 ? words[1] : null));
@@ -84,7 +84,17 @@ namespace Player
             if (type == typeof(GameObject)) return Find(arg);
             if (typeof(Component).IsAssignableFrom(type)) return Find(arg).GetComponent(type);
             if (type.IsEnum) return Enum.Parse(type, arg);
+            if (type.IsClass) return FieldOf(Find(arg), type);
             return System.Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A data argument: the value of the field of that type on a component of the object (an EventDelegate parameter bound to obj.field).</summary>
+        static object FieldOf(GameObject go, Type type)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+                foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (f.FieldType == type) return f.GetValue(c);
+            throw new ArgumentException("no " + type.Name + " field on " + go.name);
         }
 
         /// <summary>The renderer's stand-in: each active object under path with its label text, sprite or input value.</summary>

@@ -410,7 +410,7 @@ public class UI010_WorldBag : MonoBehaviour {
 				GameMain.saveData.UseAdBuffEndTime = 0;
 				GameMain.saveData.UseItemID = CurrentSelectItemUnit.ID;
 				DateTime DT = DateTime.Now;
-				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamB * 600000000; //600000000 -> 1分鐘.
+				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamB * 600000000L; //600000000 -> 1分鐘.
 				str = DataTableManager.GetTableString(CurrentSelectItemUnit.IData.UseDescript);
 			} else if (CurrentSelectItemUnit.IData.UseClass == 7 ||
 				CurrentSelectItemUnit.IData.UseClass == 8) {
@@ -419,7 +419,7 @@ public class UI010_WorldBag : MonoBehaviour {
 				GameMain.saveData.UseItemID = CurrentSelectItemUnit.ID;
 				DateTime DT = DateTime.Now;
 				// Same as above, but the duration comes from ParamC.
-				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamC * 600000000; //600000000 -> 1分鐘.
+				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamC * 600000000L; //600000000 -> 1分鐘.
 				str = DataTableManager.GetTableString(CurrentSelectItemUnit.IData.UseDescript);
 			} else if (CurrentSelectItemUnit.IData.UseClass == 11) {
 				int rP = 0;

@@ -7,11 +7,11 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    // Seed values for each world boss, chosen to fit the game's tables (monster 10002, map 1 = GetMapID's fallback).
+    // Seed values for each world boss, chosen to fit the game's tables (monster 10002, map 6001).
     public static class Settings
     {
         public const uint BossId = 10002;
-        public const uint BossMap = 1;
+        public const uint BossMap = 6001;
         public const int BossRank = 1;          // grade 1..9 (UI003_Battle: soul stones per kill)
         public const int BossLv = 10;
         public const int BossMaxHp = 100000;

@@ -26,7 +26,8 @@ public class UICamera : MonoBehaviour
         set { mCurrent = value; }
     }
 
-    void OnEnable() { mList.Add(this); }
+    // A new camera starts with no click taken (the frame count restarts when the engine is reset).
+    void OnEnable() { mList.Add(this); mLastClickFrame = -1; }
     void OnDisable() { mList.Remove(this); }
 
     // A tap (mouse released over the hovered object) clicks it, once per frame whatever the number of UI cameras.
@@ -42,8 +43,7 @@ public class UICamera : MonoBehaviour
     public static bool Click(GameObject go)
     {
         if (go == null || !go.activeInHierarchy) return false;
-        Collider col = go.GetComponent<Collider>();
-        if (col != null && !col.enabled) return false;
+        if (go.TryGetComponent(out Collider col) && !col.enabled) return false;
         Camera prev = mCurrent;
         mCurrent = currentCamera;
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -62,8 +62,7 @@ public class UIButton : MonoBehaviour
         get
         {
             if (!enabled) return false;
-            Collider col = GetComponent<Collider>();
-            return col == null || col.enabled;
+            return !gameObject.TryGetComponent(out Collider col) || col.enabled;
         }
     }
 

@@ -24,7 +24,8 @@ public class UILabel : UIWidget
 {
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 
-    public string text = "";
+    string mText = "";
+    public string text { get { return mText; } set { mText = value; } }
     public int fontSize = 16;
     public int spacingY;
     public Overflow overflowMethod = Overflow.ShrinkContent;

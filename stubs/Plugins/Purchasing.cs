@@ -42,21 +42,9 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
-    public interface IStoreExtension { }
-
-    public interface IAppleExtensions : IStoreExtension
-    {
-        void RestoreTransactions(Action<bool> callback);
-    }
-
-    public interface IExtensionProvider
-    {
-        T GetExtension<T>() where T : IStoreExtension;
-    }
+    public interface IExtensionProvider { }
 
     public interface IPurchasingModule { }
 
@@ -89,21 +77,14 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; }
-        public string storeSpecificId { get { return id; } }
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get; internal set; }
-        public decimal localizedPrice { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
     }
 
     public class Product
@@ -112,19 +93,13 @@ namespace UnityEngine.Purchasing
         {
             this.definition = definition;
             availableToPurchase = available;
-            int price = StandInStore.PriceOf(definition.id);
-            metadata = new ProductMetadata
-            {
-                localizedPrice = price, localizedPriceString = "NT$" + price, isoCurrencyCode = "TWD",
-                localizedTitle = definition.id, localizedDescription = definition.id
-            };
+            metadata = new ProductMetadata { localizedPriceString = "NT$" + StandInStore.PriceOf(definition.id) };
         }
 
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase { get; }
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
         public bool hasReceipt { get { return receipt != null; } }
     }
 
@@ -158,7 +133,7 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    internal class LocalStore : IStoreController, IExtensionProvider, IAppleExtensions
+    internal class LocalStore : IStoreController, IExtensionProvider
     {
         readonly IStoreListener listener;
         int transactions;
@@ -171,11 +146,6 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; }
 
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
-        }
-
         /// <summary>Answers on the next frame: unpaid (PaymentDeclined) unless StandInStore.PayNextPurchase was set.</summary>
         public void InitiatePurchase(Product product)
         {
@@ -187,17 +157,10 @@ namespace UnityEngine.Purchasing
                 else if (!pay) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 else
                 {
-                    product.transactionID = "standin-" + (++transactions);
-                    product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\"}";
+                    product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"standin-" + (++transactions) + "\"}";
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }
             });
         }
-
-        public void ConfirmPendingPurchase(Product product) { }
-
-        public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
-
-        public void RestoreTransactions(Action<bool> callback) { PluginFrames.Next(() => callback(true)); }
     }
 }

@@ -12,6 +12,8 @@ namespace UnityEngine
         internal bool isAsset, keepOnLoad;
         // Blank stand-in for missing art: Find makes missing children, GetComponent<T>() adds a T.
         internal bool IsPlaceholder;
+        // A 3D model (Resources "Models/..."): art only, so GetComponent<T>() adds no game script to it (the game adds its own).
+        internal bool IsModel;
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -80,7 +82,7 @@ namespace UnityEngine
         Component FindOrAdd(Type type)
         {
             Component c = FindComponent(type);
-            if (c == null && IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+            if (c == null && IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !(IsModel && type.Assembly != typeof(GameObject).Assembly)) c = AddComponent(type);
             return c;
         }
 

@@ -45,7 +45,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
         {
             var g = new GameObject(src.name);
-            g.tag = src.tag; g.layer = src.layer; g.IsPlaceholder = src.IsPlaceholder;
+            g.tag = src.tag; g.layer = src.layer; g.IsPlaceholder = src.IsPlaceholder; g.IsModel = src.IsModel;
             g.SetActiveRaw(src.activeSelf);
             map[src] = g;
             Transform st = src.transform, t = g.transform;

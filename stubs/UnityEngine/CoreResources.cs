@@ -49,7 +49,7 @@ namespace UnityEngine
                 return new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
             if (type == typeof(TextAsset)) return null;
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            if (type == typeof(Object) || type == typeof(GameObject)) return Placeholder(name);
+            if (type == typeof(Object) || type == typeof(GameObject)) return Placeholder(name, path.StartsWith("Models/"));
             if (typeof(Component).IsAssignableFrom(type)) return Placeholder(name).GetComponent(type);
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             var o = (Object)Activator.CreateInstance(type, true);
@@ -58,9 +58,9 @@ namespace UnityEngine
         }
 
         // A prefab asset: not in the scene (no life cycle, not found), carries the game's MonoBehaviour named like it.
-        internal static GameObject Placeholder(string name)
+        internal static GameObject Placeholder(string name, bool model = false)
         {
-            var g = new GameObject(name) { IsPlaceholder = true, isAsset = true };
+            var g = new GameObject(name) { IsPlaceholder = true, isAsset = true, IsModel = model };
             Type t = BehaviourType(name);
             if (t != null) g.AddComponent(t);
             return g;

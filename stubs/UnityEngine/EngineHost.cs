@@ -44,8 +44,10 @@ namespace UnityEngine
         public static void Frame() { Engine.Frame(); }
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
-        public static void Tap(GameObject go)
+        // The finger stays where it tapped: seen through eye (the UI camera), that is Input.mousePosition.
+        public static void Tap(GameObject go, Camera eye = null)
         {
+            if (eye != null) Input.mouse = eye.WorldToScreenPoint(go.transform.position);
             GameObject before = TapTarget;
             TapTarget = go;
             Input.held[0] = Input.down[0] = Input.up[0] = true;

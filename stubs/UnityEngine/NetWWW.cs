@@ -58,6 +58,9 @@ namespace UnityEngine
             return r;
         }
 
+        // A frame is 1/60 s of game time: a request still running when the game looks at it gets up to one frame of real time.
+        public static void WaitFrame(Task task) { if (!task.IsCompleted) task.Wait(TimeSpan.FromSeconds(1 / 60.0)); }
+
         public static Uri MapUrl(string url)
         {
             var uri = new Uri(url);
@@ -72,13 +75,14 @@ namespace UnityEngine
         volatile bool done;
         byte[] data;
         string err;
+        readonly Task running;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            Task.Run(() => Run(postData, headers));
+            running = Task.Run(() => Run(postData, headers));
         }
 
         async Task Run(byte[] postData, Dictionary<string, string> headers)
@@ -90,7 +94,7 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone => done;
+        public bool isDone { get { NetHttp.WaitFrame(running); return done; } }
         public string error => done ? err : null;
         public byte[] bytes => done && data != null ? data : Array.Empty<byte>();
         public string text
@@ -102,7 +106,7 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(b, skip, b.Length - skip);
             }
         }
-        public override bool keepWaiting => !done;
+        public override bool keepWaiting => !isDone;
         public void Dispose() { if (!done) cts.Cancel(); }
     }
 
@@ -124,11 +128,12 @@ namespace UnityEngine
     {
         volatile bool done;
         int ms = -1;
+        readonly Task running;
 
         public Ping(string address)
         {
             ip = address;
-            Task.Run(async () =>
+            running = Task.Run(async () =>
             {
                 try
                 {
@@ -145,7 +150,7 @@ namespace UnityEngine
         }
 
         public string ip { get; }
-        public bool isDone => done;
+        public bool isDone { get { NetHttp.WaitFrame(running); return done; } }
         public int time => done ? ms : -1;
     }
 }

@@ -1,0 +1,231 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs D1 (enter or switch a stage, Black Sea) and E1-E4 (walk the camp map, treasure, NPC mission, mission reward).</summary>
+    public class CampTests
+    {
+        const string Yes2 = "call \"UI Root/UI000_Common/MissionDialog/TwoCheck/Yes\" OnClick";
+        const string No2 = "call \"UI Root/UI000_Common/MissionDialog/TwoCheck/No\" OnClick";
+        const string Yes1 = "call \"UI Root/UI000_Common/MissionDialog/OneCheck/Yes\" OnClick";
+        const string Board = "\"UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)\"";
+        const string Set = " \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"";
+
+        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
+        static bool Active(string path) { GameObject go = Play.Find(path); return go != null && go.activeInHierarchy; }
+        static bool Lit(int tile) { return Active("MapOriginPos/" + tile + "/MoveHexMask(Clone)"); }
+        static string SlimeTile() { return LocalCampStage.Inst.SlimeUint.Cell.name; }
+
+        /// <summary>A new profile in its first camp (stage 60001, the slime on tile 922), the welcome lesson closed.</summary>
+        static void FirstCamp()
+        {
+            Play.Start("Login");
+            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200",
+                "call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
+        }
+
+        /// <summary>A profile past the first tutorial battle (setup changes its save), continued: login lands in the hub.</summary>
+        static void ToHub(Action<PlayerSaveData> setup = null)
+        {
+            Play.Start("Login");
+            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            GameMain.saveData.NewTeachIsOvered_1 = true;
+            setup?.Invoke(GameMain.saveData);
+            GameMain.Inst.Save();
+            Play.Start(keepData: true);
+            Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+        }
+
+        [Fact]
+        public void SwitchingStageOnTheMapAsksThenOpensTheOtherCamp()
+        {
+            ToHub(s => s.NewestStageID = 60002);
+            Play.Type("call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/0\"" + Set, "frames 30");
+            Assert.Equal("Whisper Woods", Label("UI Root/UI006_LocalMap/Stages/0/60002/NameLabel"));
+            Assert.True(Active("UI Root/UI006_LocalMap/Stages/0/60001/ClearIcon"));
+
+            // Another stage than the current one asks first; No keeps the map.
+            Play.Type("call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/0/60002\"", "frames 2");
+            Assert.Equal("Leave Sprout Meadow and travel to Whisper Woods?", Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
+            Play.Type("call \"UI Root/UI000_Common/QuesConfirmDialog/No\" OnClick", "frames 30");
+            Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
+            Assert.True(Active("UI Root/UI006_LocalMap"));
+
+            Play.Type("call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/0/60002\"",
+                "call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick", "frames 90");
+            Assert.Equal(60002, (int)GameMain.saveData.CurrentStageID);
+            Assert.Equal("Whisper Woods", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.False(Active("UI Root/UI006_LocalMap"));
+            Assert.False(Active("UI Root/UI000_Common/Loading"));
+            Assert.Equal("2022", SlimeTile());
+            Assert.NotNull(Play.Find("MapOriginPos/2013/monster_100(Clone)"));
+        }
+
+        [Fact]
+        public void BlackSeaOpensStraightFromTheHubAndRefillsItsChestsEachDay()
+        {
+            ToHub(s => s.NewestStageID = s.CompleteNewestStageID = DataTableManager.GetLastStage().ID);
+            string area8 = "call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/8\"" + Set;
+            Play.Type(area8, "call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick", "frames 90");
+            Assert.Equal(60051, (int)GameMain.saveData.CurrentStageID);
+            Assert.Equal("Black Sea", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            // The Black Sea does not count as stage progress.
+            Assert.Equal(DataTableManager.GetLastStage().ID, GameMain.saveData.NewestStageID);
+
+            int gold = GameMain.saveData.Gold;
+            Play.Type("tap MapOriginPos/1120", "frames 120", "call \"UI Root/UI000_Common\" CloseGetPanel", "frames 10");
+            Assert.Equal(gold + 3, GameMain.saveData.Gold);
+
+            // The same day the chest stays taken; on a new day it is back and the slime starts over.
+            Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 30", area8, "frames 90");
+            Assert.Equal("1120", SlimeTile());
+            Assert.Null(Play.Find("MapOriginPos/1120/Treasure(Clone)"));
+            GameMain.saveData.BlackSeaDayTicks = DateTime.Now.AddDays(-1).Ticks;
+            Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 30", area8, "frames 90");
+            Assert.DoesNotContain(1120u, GameMain.saveData.TreasureTakeRecord);
+            Assert.Equal("1121", SlimeTile());
+            Assert.True(Active("MapOriginPos/1120/Treasure(Clone)"));
+        }
+
+        [Fact]
+        public void TappingALitTileWalksTheSlimeAndWaterCostsAHeart()
+        {
+            FirstCamp();
+            Assert.Equal("922", SlimeTile());
+            Assert.True(new[] { 912, 913, 921, 923, 931 }.All(Lit));
+            Assert.False(Lit(911) || Lit(924));
+
+            // A tile that is not lit is not a move.
+            Play.Type("tap MapOriginPos/924", "frames 60");
+            Assert.Equal("922", SlimeTile());
+
+            Play.Type("tap MapOriginPos/921", "frames 60");
+            Assert.Equal("921", SlimeTile());
+            Assert.Equal(921u, GameMain.saveData.LocalCampTileID);
+            Assert.Equal(Play.Find("MapOriginPos/921").transform.position.x, LocalCampStage.Inst.SlimeUint.transform.position.x, 3);
+            Assert.True(new[] { 911, 912, 920, 922 }.All(Lit));
+            Assert.False(Lit(913) || Lit(923));
+            Assert.Equal(10, GameMain.saveData.Hp);
+
+            Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "tap MapOriginPos/912", "frames 2", No2, "frames 10",
+                "tap MapOriginPos/922", "frames 60", "call \"UI Root/UI030_NewLession\" EndLessionClick", "tap MapOriginPos/913", "frames 60");
+            Assert.Equal("913", SlimeTile());
+            Assert.Equal(9, GameMain.saveData.Hp);
+            Assert.Equal("9", Label("UI Root/UI014_LocalCamp/UpPanel/HeartLabel"));
+        }
+
+        [Fact]
+        public void OpeningATreasureGrantsItsRewardOnce()
+        {
+            FirstCamp();
+            Play.Type("tap MapOriginPos/923", "frames 120");
+            Assert.Equal(5500, GameMain.saveData.Coin);
+            Assert.Equal("500", Label("UI Root/UI000_Common/GetPanel/CoinGet/Num"));
+            Assert.Equal("icon_coin", Play.Find("UI Root/UI000_Common/GetPanel/CoinGet/Icon").GetComponent<UISprite>().spriteName);
+            Assert.False(Active("MapOriginPos/923/Treasure(Clone)"));
+            Assert.Contains(923u, GameMain.saveData.TreasureTakeRecord);
+
+            Play.Type("call \"UI Root/UI000_Common\" CloseGetPanel", "frames 10", "tap MapOriginPos/922", "frames 60",
+                "call \"UI Root/UI030_NewLession\" EndLessionClick", "tap MapOriginPos/923", "frames 120");
+            Assert.Equal("923", SlimeTile());
+            Assert.Equal(5500, GameMain.saveData.Coin);
+            Assert.False(Active("UI Root/UI000_Common/GetPanel"));
+        }
+
+        [Fact]
+        public void AcceptingAnNpcMissionListsItInTheMissionBoard()
+        {
+            FirstCamp();
+            Play.Type("tap MapOriginPos/912", "frames 2");
+            Assert.Equal("Fish Trouble", Label("UI Root/UI000_Common/MissionDialog/TitleLabel"));
+            Assert.Equal("A Fin Fish keeps splashing my field. Can you stop it?", Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
+            Play.Type("call \"UI Root/UI000_Common\" DialogueClick", "call \"UI Root/UI000_Common\" OpenMissionTargetTip");
+            Assert.Equal("Leave it to us!", Label("UI Root/UI000_Common/MissionDialog/DialogueRight/Content"));
+            Assert.Equal("icon_10042", Play.Find("UI Root/UI000_Common/MissionDialog/MonsterTargetTip/Pic").GetComponent<UISprite>().spriteName);
+
+            Play.Type(Yes2, "frames 10");
+            Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionActionRecord);
+            Assert.Equal(new ushort[] { 0 }, GameMain.saveData.MissionCourseRecord);
+            Assert.False(Active("MapOriginPos/912/monster_046(Clone)"));
+            Assert.Equal("922", SlimeTile());
+
+            Play.Type("call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2");
+            Assert.Equal("Fish Trouble", Label("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/MissionTitleLabel"));
+            Assert.Equal("Fin Fish : 0 / 1", Label("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/MissionTargetLabel"));
+            Assert.False(Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/Confirm"));
+            Assert.False(Active("UI Root/UI014_LocalCamp/MissionCompIcon"));
+        }
+
+        [Fact]
+        public void ClaimingAFinishedMissionPaysItAndLevelsUp()
+        {
+            FirstCamp();
+            Play.Type("tap MapOriginPos/931", "frames 2", Yes2, "frames 10");
+            Assert.True(Active("UI Root/UI014_LocalCamp/MissionCompIcon"));
+
+            Play.Type("call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2", "call \"UI Root/UI015_MissionList\" MissionClick " + Board, "frames 2");
+            Assert.Equal("Welcome to Sprout Meadow, little slime! Will you hear me out?", Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
+            Play.Type(Yes1, "frames 10", "call \"UI Root/UI015_MissionList\" MissionConfirmClick " + Board, "frames 2");
+            Assert.Equal("Good to meet you. Take this for the road.", Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
+            Assert.Equal("Complete", Label("UI Root/UI000_Common/MissionDialog/OneCheck/Yes/Label"));
+
+            Play.Type(Yes1, "frames 10");
+            Assert.Equal(5300, GameMain.saveData.Coin);
+            Assert.Equal(33, GameMain.saveData.Gold);
+            Assert.Equal(2, GameMain.saveData.Level);
+            Assert.Equal(46, GameMain.Inst.ItemPack.Count);
+            Assert.Empty(GameMain.saveData.MissionActionRecord);
+            Assert.Equal(new ushort[] { 2 }, GameMain.saveData.MissionCompleteRecord);
+            Assert.Equal("+ 300", Label("UI Root/UI015_MissionList/CoinPlusLabel"));
+            Assert.Equal("+ 60", Label("UI Root/UI015_MissionList/ExpPlusLabel"));
+            Assert.True(Active("UI Root/UI028_LevelUpPanel"));
+            Assert.Null(Play.Find("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
+        }
+
+        [Fact]
+        public void FullItemPackStopsWalkingAndMissionClaims()
+        {
+            FirstCamp();
+            while (!GameMain.Inst.CheckItemPackFull()) ItemManager.Inst.AddItem(ItemManager.Inst.CreateItem(50012));
+            int items = GameMain.Inst.ItemPack.Count;
+
+            Play.Type("tap MapOriginPos/921", "frames 60");
+            Assert.Equal("Your bag is full. Sell or use some items first.", Label("UI Root/UI000_Common/ConfirmDialog/Text"));
+            Assert.Equal("922", SlimeTile());
+
+            // Talking needs no room, but the reward waits until there is room.
+            Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10", "tap MapOriginPos/931", "frames 2", Yes2, "frames 10",
+                "call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2", "call \"UI Root/UI015_MissionList\" MissionConfirmClick " + Board, Yes1, "frames 10");
+            Assert.Equal(new ushort[] { 2 }, GameMain.saveData.MissionActionRecord);
+            Assert.Equal(5000, GameMain.saveData.Coin);
+            Assert.Equal(items, GameMain.Inst.ItemPack.Count);
+            Assert.True(Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
+        }
+
+        [Fact]
+        public void ScratchH9()
+        {
+            var sb = new System.Text.StringBuilder();
+            try
+            {
+                ToHub(s => { s.NewestStageID = 60003; s.CurrentStageID = 60003; });
+                sb.Append(Play.Type("call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/1\"" + Set, "frames 30",
+                    "call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/1/60003\"", "frames 90",
+                    "tap MapOriginPos/3013", "frames 10", "call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 300",
+                    "call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600",
+                    "call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200"));
+                sb.AppendLine("complete=" + GameMain.saveData.CompleteNewestStageID + " camp=" + Active("UI Root/UI014_LocalCamp") + " slime=" + SlimeTile() + " tp=" + Active("MapOriginPos/3004/Teleport(Clone)") + " lit=" + Lit(3004));
+                sb.Append(Play.Type("screen \"UI Root/UI030_NewLession\"", "call \"UI Root/UI030_NewLession\" EndLessionClick", "call \"UI Root/UI014_LocalCamp\" RaidBack", "frames 5"));
+                sb.AppendLine("ui030=" + Active("UI Root/UI030_NewLession") + " md=" + Active("UI Root/UI000_Common/MissionDialog") + " get=" + Active("UI Root/UI000_Common/GetPanel") + " conf=" + Active("UI Root/UI000_Common/ConfirmDialog") + " load=" + Active("UI Root/UI000_Common/ServerLoading") + " raids=" + Active("UI Root/UI014_LocalCamp/RaidsPanel") + " act=" + LocalCampStage.Inst.SlimeAction + " lit3012=" + Lit(3012)+ " b=" + (UI003_Battle.Inst != null && UI003_Battle.Inst.gameObject.activeSelf));
+                sb.Append(Play.Type("tap MapOriginPos/3012", "frames 60", "tap MapOriginPos/3004", "frames 30", "screen \"UI Root/UI006_LocalMap\"", "frames 200"));
+                sb.AppendLine("cur=" + GameMain.saveData.CurrentStageID + " newest=" + GameMain.saveData.NewestStageID + " camp=" + Active("UI Root/UI014_LocalCamp") + " title=" + Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+                foreach (var r in UnityEngine.EngineHost.Roots) sb.Append(r.name + (r.activeSelf ? "" : "(off)") + " ");
+            }
+            catch (Exception e) { sb.AppendLine(e.ToString()); }
+            System.IO.File.WriteAllText("/tmp/h9-out.txt", sb.ToString());
+        }
+    }
+}

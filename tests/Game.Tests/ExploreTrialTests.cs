@@ -1,0 +1,181 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs N1-N2 (explore: dispatch, collect, speed up, unlock a slot) and O1 (attribute trial).</summary>
+    public class ExploreTrialTests
+    {
+        const string Explore = "\"UI Root/UI036_Explore\"";
+        const string Edit = "\"UI Root/UI037_SearchMemberEdit\"";
+        const string Yes = "tap \"UI Root/UI000_Common/QuesConfirmDialog/Yes\"";
+
+        /// <summary>A new profile past the first tutorial (setup changes its save), continued: login lands in the hub.</summary>
+        static void ToHub(Action<PlayerSaveData> setup = null)
+        {
+            Play.Start("Login");
+            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            GameMain.saveData.NewTeachIsOvered_1 = true;
+            GameMain.Inst.Save();
+            setup?.Invoke(GameMain.saveData);
+            SaveLoadData.SaveData(GameMain.saveData);
+            Play.Start(keepData: true);
+            Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+        }
+
+        /// <summary>The starting team keeps 10002 and 10003; 10005 and 10004 are free to explore.</summary>
+        static void FreeTwo(PlayerSaveData s)
+        {
+            s.Partys[2] = 0;
+            s.Partys[3] = 0;
+        }
+
+        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
+        static string Sprite(string path) { return Play.Find(path).GetComponent<UISprite>().spriteName; }
+        static bool Active(string path) { return Play.Find(path).activeInHierarchy; }
+        static string Dialog() { return Label("UI Root/UI000_Common/ConfirmDialog/Text"); }
+        static SearchingData Area(int i) { return GameMain.saveData.SearchAreaData[i]; }
+
+        /// <summary>Taps a monster's slot in the common monster list, then the list's click, as its drag area does.</summary>
+        static void Pick(uint id)
+        {
+            Play.Type("tap \"UI Root/UI000_Common/MonsPanel/Item/Scroll View/Grid/" + id + "\"", "call \"UI Root/UI000_Common/MonsPanel\" ItemClick");
+        }
+
+        /// <summary>Hub → explore → area → team edit → picks → start → confirm.</summary>
+        static void Dispatch(int area, params uint[] ids)
+        {
+            Play.Type("call \"UI Root/UI002_Main\" OpenExplore", "frames 60", "call " + Explore + " SelectArea " + area,
+                "call " + Explore + " ToSelectMonSearching", "frames 30");
+            foreach (uint id in ids) Pick(id);
+            Play.Type("call " + Edit + " ToSearchClick", Yes, "frames 60");
+        }
+
+        [Fact]
+        public void DispatchShowsCountdownAndTheTeam()
+        {
+            ToHub(FreeTwo);
+            Play.Type("call \"UI Root/UI002_Main\" OpenExplore", "frames 60", "call " + Explore + " SelectArea 0");
+            Assert.Equal("00:10:00", Label("UI Root/UI036_Explore/AreaLists/ExploreTimeLabel"));
+            Assert.Equal("150", Label("UI Root/UI036_Explore/AreaLists/ExpLabel"));
+            Assert.True(Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/SelectMonOpenObj"));
+            Play.Type("call " + Explore + " ToSelectMonSearching", "frames 30");
+
+            // Harmless mistake: start with no monster picked.
+            Play.Type("call " + Edit + " ToSearchClick");
+            Assert.Equal("Choose monsters to send.", Dialog());
+            Assert.Equal(0, Area(0).SearchAreaEndTime);
+
+            // A monster of a battle team is refused.
+            Pick(10002);
+            Assert.Equal("This monster is in a team.", Dialog());
+            Pick(10005);
+            Assert.Equal("icon_10005", Sprite("UI Root/UI037_SearchMemberEdit/Team/0/Pic"));
+            Assert.Equal("", Sprite("UI Root/UI037_SearchMemberEdit/Team/1/Pic"));
+
+            long before = DateTime.Now.Ticks;
+            Play.Type("call " + Edit + " ToSearchClick", Yes, "frames 90");
+            Assert.InRange(Area(0).SearchAreaEndTime - before, TimeSpan.FromMinutes(10).Ticks - TimeSpan.TicksPerSecond, TimeSpan.FromMinutes(10).Ticks + TimeSpan.TicksPerSecond * 5);
+            Assert.Equal(10005u, Area(0).SearchAreaMonsterID[0]);
+            Assert.True(Active("UI Root/UI036_Explore"));
+            Assert.Equal("Exploring", Label("UI Root/UI036_Explore/AreaLists/Areas/0/ExploreLabel"));
+            Assert.Matches("^00:09:[45][0-9]$", Label("UI Root/UI036_Explore/AreaLists/ExploreTimeLabel"));
+            Assert.Equal("icon_10005", Sprite("UI Root/UI036_Explore/SearchPanel/Members/0/HeadIcon"));
+            Assert.True(Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/AddSpeedObj"));
+        }
+
+        [Fact]
+        public void CollectGivesTheFoundItemsAndTheExpAndResetsTheArea()
+        {
+            ToHub(s => { FreeTwo(s); s.NewestStageID = 60003; });
+            Dispatch(1, 10005, 10004);
+            // The hour is over: the save's end stamp lies in the past.
+            Area(1).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.TicksPerMinute;
+            Play.Type("call " + Explore + " SelectArea 1");
+            Assert.Equal(6, Area(1).EventList.Count);
+            Assert.True(Active("UI Root/UI036_Explore/AreaLists/Areas/1/DownIcon"));
+            Assert.True(Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/GetRewardObj"));
+            string[] log = Label("UI Root/UI036_Explore/AreaLists/ContectObj/LogPanel/LogLabel").Split('\n');
+            Assert.Equal(6, log.Length);
+            Assert.StartsWith("[FFE092FF]00:10:00[-] ", log[0]);
+            Assert.StartsWith("[FFE092FF]01:00:00[-] ", log[5]);
+            int fights = Area(1).EventList.Count(e => e == 2);
+            int exp = 780 + 15 * fights;
+            Assert.Equal("Total EXP: [FFE092FF]" + exp + "[-]", Label("UI Root/UI036_Explore/UnderPanel/UnderObj/DesLabel"));
+
+            var found = Area(1).EventList.Select((e, i) => (e, id: Area(1).EventContent[i])).Where(x => x.e == 1).Select(x => x.id).ToList();
+            int items = GameMain.Inst.ItemPack.Values.Count(i => found.Contains(i.IData.ID));
+            PlayerBaseUnit mon = GameMain.Inst.PlayerPack[10005];
+            ushort lv = mon.Ability.Lv;
+            uint expected = mon.Tool_AddExpToCurrentExp((uint)exp);
+            ushort up = (ushort)mon.Tool_InsertExpToUpLevel((uint)exp);
+            Play.Type("call " + Explore + " GetReward", "frames 2");
+            Assert.Equal("Rewards received!", Dialog());
+            Assert.Equal(items + found.Count, GameMain.Inst.ItemPack.Values.Count(i => found.Contains(i.IData.ID)));
+            Assert.Equal(lv + up, mon.Ability.Lv);
+            Assert.True(mon.Ability.Lv > lv);
+            Assert.Equal(expected, mon.Ability.currentExp);
+            Assert.Equal(0, Area(1).SearchAreaEndTime);
+            Assert.Empty(Area(1).EventList);
+            Assert.True(Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/SelectMonOpenObj"));
+            Assert.Empty(SaveLoadData.LoadData().SearchAreaData[1].EventList);
+        }
+
+        [Fact]
+        public void EventsComeEveryTenMinutesAndEachAdSkipsTen()
+        {
+            ToHub(s => { FreeTwo(s); s.NewestStageID = 60003; });
+            Dispatch(1, 10005);
+            // 25 of the 60 minutes have passed: two events.
+            Area(1).SearchAreaEndTime = DateTime.Now.Ticks + TimeSpan.FromMinutes(35).Ticks;
+            Play.Type("call " + Explore + " SelectArea 1");
+            Assert.Equal(2, Area(1).EventList.Count);
+            Assert.Matches("^00:3[45]:[0-9][0-9]$", Label("UI Root/UI036_Explore/AreaLists/ExploreTimeLabel"));
+            Assert.Equal("Your team is exploring.", Label("UI Root/UI036_Explore/UnderPanel/UnderObj/DesLabel"));
+
+            // An ad takes ten minutes off: a third event, and the countdown drops.
+            Play.Type("call " + Explore + " ViewAd", "frames 5");
+            Assert.Equal(1, Area(1).ViewADCounter);
+            Assert.Equal(3, Area(1).EventList.Count);
+            Assert.Matches("^00:2[45]:[0-9][0-9]$", Label("UI Root/UI036_Explore/AreaLists/ExploreTimeLabel"));
+
+            // Long past the end, no more events than the area's hour holds.
+            Area(1).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.FromDays(1).Ticks;
+            Play.Type("call " + Explore + " SelectArea 1");
+            Assert.Equal(6, Area(1).EventList.Count);
+            Assert.Equal("00:00:00", Label("UI Root/UI036_Explore/AreaLists/ExploreTimeLabel"));
+        }
+
+        [Fact]
+        public void AFourthMemberNeedsTheSlotUnlockedFor300Gold()
+        {
+            // No battle team: all four monsters are free.
+            ToHub(s => s.Partys = new uint[s.Partys.Length]);
+            Play.Type("call \"UI Root/UI002_Main\" OpenExplore", "frames 60", "call " + Explore + " SelectArea 0", "call " + Explore + " ToSelectMonSearching", "frames 30");
+            Pick(10002); Pick(10003); Pick(10005); Pick(10004);
+            Assert.Equal("icon_10005", Sprite("UI Root/UI037_SearchMemberEdit/Team/2/Pic"));
+            Assert.False(Active("UI Root/UI037_SearchMemberEdit/Team/3"));
+            Play.Type("call " + Edit + " Back", "frames 30");
+            Assert.True(Active("UI Root/UI036_Explore/SearchPanel/TeamLockIcon"));
+
+            // 30 gold is not enough.
+            Play.Type("call " + Explore + " UnLockTeamMemner");
+            Assert.Equal("Not enough gold.", Dialog());
+            Assert.False(Area(0).IsTeamUnlock);
+
+            GameMain.saveData.Gold = 500;
+            Play.Type("call " + Explore + " UnLockTeamMemner", Yes, "frames 2");
+            Assert.Equal(200, GameMain.saveData.Gold);
+            Assert.False(Active("UI Root/UI036_Explore/SearchPanel/TeamLockIcon"));
+            Assert.True(SaveLoadData.LoadData().SearchAreaData[0].IsTeamUnlock);
+
+            Play.Type("call " + Explore + " ToSelectMonSearching", "frames 30");
+            Pick(10002); Pick(10003); Pick(10005); Pick(10004);
+            Play.Type("call " + Edit + " ToSearchClick", Yes, "frames 60");
+            Assert.Equal(new uint[] { 10002, 10003, 10005, 10004, 0 }, Area(0).SearchAreaMonsterID);
+            Assert.Equal("icon_10004", Sprite("UI Root/UI036_Explore/SearchPanel/Members/3/HeadIcon"));
+        }
+    }
+}

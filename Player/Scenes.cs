@@ -12,6 +12,10 @@ namespace Player
             EngineHost.RegisterScene("Login", Login);
             EngineHost.RegisterScene("Main", MainScene);
             EngineHost.RegisterScene("Battle", Battle);
+            EngineHost.RegisterScene("TestMain", TestMainScene);
+            EngineHost.RegisterScene("ParticleViewr", ParticleViewrScene);
+            EngineHost.RegisterScene("MapEditor", MapEditorScene);
+            EngineHost.RegisterScene("HexMapEditor", HexMapEditorScene);
         }
 
         /// <summary>A root or child object, built inactive; the builder activates the roots at the end, as a scene load wakes its objects.</summary>
@@ -118,6 +122,12 @@ namespace Player
             PrefabChildren("UI/UI036_Explore", "MidBoard/Items", 4);
             PrefabChildren("UI/UI036_Explore", "SearchPanel/Members", 5);
             PrefabChildren("UI/UI037_SearchMemberEdit", "Team", 5);
+            PrefabChildren("UI/UI032_WorldBossMainPage", "QuesPanel/Labels", 4);
+            PrefabNodes("UI/UI034_WorldBossBonusList", "BoardList/Board0", "BoardList/Board1", "BoardList/Board2", "BoardList/Board3", "BoardList/Board4",
+                "BoardList/Board5", "BoardList/Board6", "BoardList/Board7", "BoardList/Board8", "BoardList/Board9");
+            PrefabChildren("UI/UI035_WorldBossExchange", "UpBoard/ExchangeItems", 3);
+            PrefabChildren("UI/UI035_WorldBossExchange", "BoardLists", 10);
+            PrefabChildren("UI/UI042_MailList", "MailContentObj/RewardObjs", 5);
             PrefabNodes("UI/UI006_LocalMap", "Stages/0/60001", "Stages/0/60002", "Stages/1/60003", "Stages/1/60004");
             // The map store's board template carries its StoreSlot, as in the prefab, so each clone wakes with it.
             ((GameObject)Resources.Load("UI/UI000_Common")).transform.Find("MapStore/StoreBoard").gameObject.AddComponent<StoreSlot>();
@@ -156,6 +166,7 @@ namespace Player
             sound.MSource = main.AddComponent<AudioSource>();
             main.AddComponent<GameMain>();
             PrefabScene("OPED/OP");
+            PrefabScene("OPED/ED");
 
             Wake(uiRoot, alertCam, cams, mapOrigin, movePoints, startMonPos, monPlace);
             Wake(main);
@@ -177,6 +188,98 @@ namespace Player
             // The board prefab's inspector value: the camera pivot's resting rotation, which board taps require.
             ((GameObject)Resources.Load("Map/BattleMain")).GetComponent<BattleMain>().MapOrignRotation = Quaternion.identity;
             Wake(dirLight, spot, cam, ai);
+        }
+
+        /// <summary>The tool scenes' camera that Camera.main finds (the ray of a tap starts there).</summary>
+        static GameObject MainCamera()
+        {
+            GameObject cam = Make("Main Camera", null, typeof(Camera));
+            cam.tag = "MainCamera";
+            return cam;
+        }
+
+        /// <summary>The particle previews' UI: the effect list (its first row the template the code clones) and the name label.</summary>
+        static GameObject EffectListUI()
+        {
+            GameObject uiRoot = Make("UI Root");
+            GameObject popup = Make("PopupList", uiRoot.transform, typeof(UIButton));
+            Make("Label", popup.transform, typeof(UILabel));
+            GameObject view = Make("Scroll View", popup.transform, typeof(UIScrollView));
+            view.SetActive(false);
+            GameObject grid = Make("Grid", view.transform, typeof(UIGrid));
+            Make("Label", Make("Item", grid.transform).transform, typeof(UILabel));
+            Make("name", uiRoot.transform, typeof(UILabel));
+            return uiRoot;
+        }
+
+        /// <summary>The particle preview with categories: the lists, the ground plane a tap spawns on, the camera and the fps overlay.</summary>
+        static void TestMainScene()
+        {
+            GameObject uiRoot = EffectListUI();
+            GameObject classes = Make("ClassList", uiRoot.transform);
+            Make("Label", classes.transform, typeof(UILabel));
+            GameObject view = Make("Scroll View", classes.transform);
+            view.SetActive(false);
+            // The category rows, named by page index as ClassListItemClick reads them.
+            for (int i = 0; i < 3; i++) Make(i.ToString(), view.transform);
+            GameObject cam = MainCamera();
+            GameObject plane = Make("Plane", null, typeof(BoxCollider));
+            GameObject main = Make("TestMain", null, typeof(TestMain));
+            main.GetComponent<TestMain>().Cam = cam;
+            GameObject fps = Make("FPSDisplay", null, typeof(FPSDisplay));
+            Wake(uiRoot, cam, plane, main, fps);
+        }
+
+        /// <summary>The particle viewer: the effect list, the ground plane a tap spawns on and the camera.</summary>
+        static void ParticleViewrScene()
+        {
+            GameObject uiRoot = EffectListUI();
+            GameObject cam = MainCamera();
+            GameObject plane = Make("Plane", null, typeof(BoxCollider));
+            GameObject viewer = Make("ParticleViewr", null, typeof(ParticleViewr));
+            viewer.GetComponent<ParticleViewr>().Cam = cam;
+            Wake(uiRoot, cam, plane, viewer);
+        }
+
+        /// <summary>The map editor on the 5x5 battle board: the tile parents named by index, laid out as StageInfo lays the board,
+        /// with the tile and decoration models set on each (map 6001's ground; a rock on the middle tile).</summary>
+        static void MapEditorScene()
+        {
+            GameObject board = Make("Map");
+            var parents = new GameObject[25];
+            var tiles = new GameObject[25];
+            var decorations = new GameObject[25];
+            for (int i = 0; i < 25; i++)
+            {
+                int x = i % 5, z = i / 5;
+                parents[i] = Make(i.ToString(), board.transform);
+                parents[i].transform.localPosition = new Vector3((x + z * 0.5f - z / 2) * Mathf.Sqrt(3), 0f, z * 1.5f);
+                tiles[i] = (GameObject)Resources.Load("Tile/ground_012");
+            }
+            decorations[12] = (GameObject)Resources.Load("Tile/rock_01");
+            GameObject editor = Make("MapEditor", null, typeof(MapEditor));
+            MapEditor map = editor.GetComponent<MapEditor>();
+            map.tilesParents = parents;
+            map.tiles = tiles;
+            map.decoraters = decorations;
+            Wake(board, editor);
+        }
+
+        /// <summary>The hex map editor: the camera, the grid with its cell prefab (a camp tile with a collider and its editor
+        /// content) and the editor with its colour palette.</summary>
+        static void HexMapEditorScene()
+        {
+            GameObject cam = MainCamera();
+            HexCellLocal cell = Resources.Load<HexCellLocal>("HexCellLocal");
+            cell.GetComponent<MeshCollider>();
+            cell.GetComponent<HexCellEditorContent>();
+            GameObject grid = Make("HexGrid", null, typeof(HexGrid));
+            grid.GetComponent<HexGrid>().cellPrefab = cell;
+            GameObject editor = Make("HexMapEditor", null, typeof(HexMapEditor));
+            HexMapEditor paint = editor.GetComponent<HexMapEditor>();
+            paint.colors = new[] { new Color(1f, 1f, 0f), new Color(0f, 1f, 0f), new Color(0f, 0f, 1f), Color.white };
+            paint.hexGrid = grid.GetComponent<HexGrid>();
+            Wake(cam, grid, editor);
         }
     }
 }

@@ -97,7 +97,7 @@ namespace Player
             throw new ArgumentException("no " + type.Name + " field on " + go.name);
         }
 
-        /// <summary>The renderer's stand-in: each active object under path with its label text, sprite or input value.</summary>
+        /// <summary>The renderer's stand-in: each active object under path with its label text, sprite, input value or immediate-GUI labels.</summary>
         public static string Screen(string path)
         {
             var sb = new StringBuilder();
@@ -116,6 +116,7 @@ namespace Player
             if (input != null) sb.AppendLine(path + " [input] " + input.value);
             else if (label != null) sb.AppendLine(path + " \"" + label.text + "\"");
             if (sprite != null) sb.AppendLine(path + " [sprite] " + sprite.spriteName);
+            foreach (string text in EngineHost.GuiLabels(t.gameObject)) sb.AppendLine(path + " [gui] " + text);
             for (int i = 0; i < t.childCount; i++)
                 Print(t.GetChild(i), path + "/" + t.GetChild(i).name, sb);
         }

@@ -231,6 +231,19 @@ namespace UnityEngine
                 }
             }
         }
+        // OnGUI once a frame after LateUpdate (Unity's repaint), each label drawn kept with the object that drew it.
+        static void GuiPass()
+        {
+            GUI.drawn.Clear();
+            foreach (var b in behaviours.ToArray())
+            {
+                if (!b.started || b.destroyed || !b.enabled || !b.go.activeInHierarchy) continue;
+                var m = Method(b.GetType(), "OnGUI", false);
+                if (m == null) continue;
+                GUI.drawing = b.go;
+                try { Call(b, m, null); } finally { GUI.drawing = null; }
+            }
+        }
         internal static void Frame()
         {
             inFrame = true;
@@ -248,6 +261,7 @@ namespace UnityEngine
                 RunInvokes();
                 RunCoroutines(false);
                 Pass("LateUpdate");
+                GuiPass();
                 RunCoroutines(true);
                 var due = destroys.FindAll(d => d.Value <= Time.timeD + Eps);
                 destroys.RemoveAll(d => d.Value <= Time.timeD + Eps);
@@ -267,7 +281,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); GUI.drawn.Clear();
             methods.Clear();
             building = inFrame = false;
         }

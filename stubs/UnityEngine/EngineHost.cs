@@ -77,6 +77,12 @@ namespace UnityEngine
             return null;
         }
 
+        // The labels the object's OnGUI drew in the last frame.
+        public static IEnumerable<string> GuiLabels(GameObject go)
+        {
+            return GUI.drawn.Where(d => d.Key == go).Select(d => d.Value).ToList();
+        }
+
         public static IEnumerable<GameObject> Roots
         {
             get { return Engine.objects.Where(g => !g.destroyed && !g.isAsset && g.transform.parent == null).ToList(); }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Screen, QualitySettings, LayerMask, GUI/GUIStyle (immediate GUI draws nothing), EventSystem. Not Unity's code.
+// Stand-in for the Unity engine: Screen, QualitySettings, LayerMask, GUI/GUIStyle (immediate GUI draws nothing; keeps the last frame's labels), EventSystem. Not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -58,9 +58,13 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
+    // Immediate GUI: draws nothing, but keeps the labels each object's OnGUI drew in the last frame (what `screen` prints).
     public static class GUI
     {
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        internal static readonly List<KeyValuePair<GameObject, string>> drawn = new List<KeyValuePair<GameObject, string>>();
+        internal static GameObject drawing;
+
+        public static void Label(Rect position, string text, GUIStyle style) { if (drawing != null) drawn.Add(new KeyValuePair<GameObject, string>(drawing, text)); }
         public static bool Toggle(Rect position, bool value, string text) => value;
     }
 }

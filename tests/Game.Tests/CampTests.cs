@@ -205,27 +205,84 @@ namespace Game.Tests
             Assert.True(Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
         }
 
-        [Fact]
-        public void ScratchH9()
+        /// <summary>A profile at stage (past the first tutorial): from the hub's map into its camp, the boss next to the
+        /// start beaten (the battle's own force-win button), back in the camp, then onto the teleport tile.</summary>
+        static void BeatBossAndTakeTeleport(int stage, int world)
         {
-            var sb = new System.Text.StringBuilder();
-            try
-            {
-                ToHub(s => { s.NewestStageID = 60003; s.CurrentStageID = 60003; });
-                sb.Append(Play.Type("call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/1\"" + Set, "frames 30",
-                    "call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/1/60003\"", "frames 90",
-                    "tap MapOriginPos/3013", "frames 10", "call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 300",
-                    "call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600",
-                    "call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200"));
-                sb.AppendLine("complete=" + GameMain.saveData.CompleteNewestStageID + " camp=" + Active("UI Root/UI014_LocalCamp") + " slime=" + SlimeTile() + " tp=" + Active("MapOriginPos/3004/Teleport(Clone)") + " lit=" + Lit(3004));
-                sb.Append(Play.Type("screen \"UI Root/UI030_NewLession\"", "call \"UI Root/UI030_NewLession\" EndLessionClick", "call \"UI Root/UI014_LocalCamp\" RaidBack", "frames 5"));
-                sb.AppendLine("ui030=" + Active("UI Root/UI030_NewLession") + " md=" + Active("UI Root/UI000_Common/MissionDialog") + " get=" + Active("UI Root/UI000_Common/GetPanel") + " conf=" + Active("UI Root/UI000_Common/ConfirmDialog") + " load=" + Active("UI Root/UI000_Common/ServerLoading") + " raids=" + Active("UI Root/UI014_LocalCamp/RaidsPanel") + " act=" + LocalCampStage.Inst.SlimeAction + " lit3012=" + Lit(3012)+ " b=" + (UI003_Battle.Inst != null && UI003_Battle.Inst.gameObject.activeSelf));
-                sb.Append(Play.Type("tap MapOriginPos/3012", "frames 60", "tap MapOriginPos/3004", "frames 30", "screen \"UI Root/UI006_LocalMap\"", "frames 200"));
-                sb.AppendLine("cur=" + GameMain.saveData.CurrentStageID + " newest=" + GameMain.saveData.NewestStageID + " camp=" + Active("UI Root/UI014_LocalCamp") + " title=" + Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
-                foreach (var r in UnityEngine.EngineHost.Roots) sb.Append(r.name + (r.activeSelf ? "" : "(off)") + " ");
+            ToHub(s => s.NewestStageID = s.CurrentStageID = (ushort)stage);
+            int t = (stage - 60000) * 1000;
+            Play.Type("call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/" + world + "\"" + Set, "frames 30",
+                "call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/" + world + "/" + stage + "\"", "frames 90",
+                "tap MapOriginPos/" + (t + 13), "frames 10", "call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 300",
+                "call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600",
+                "call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200",
+                "call \"UI Root/UI030_NewLession\" EndLessionClick", "call \"UI Root/UI014_LocalCamp\" RaidBack");
+            Assert.Equal(stage, GameMain.saveData.CompleteNewestStageID);
+            Assert.True(Active("MapOriginPos/" + (t + 4) + "/Teleport(Clone)"));
+            Play.Type("tap MapOriginPos/" + (t + 12), "frames 60", "tap MapOriginPos/" + (t + 4), "frames 60");
+        }
+
+        [Fact]
+        public void TeleportAfterTheBossOpensTheNextStage()
+        {
+            BeatBossAndTakeTeleport(60003, 1);
+            Assert.Equal(60004, (int)GameMain.saveData.NewestStageID);
+            Assert.Equal(60004, (int)GameMain.saveData.CurrentStageID);
+            Assert.True(Play.Find("UI Root/UI006_LocalMap/Stages/1/60004/NewIcon").activeSelf);
+            Assert.Equal("Foggy Cape", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.Equal("4022", SlimeTile());
+        }
+
+        [Fact]
+        public void TeleportOnAWorldsLastStageShowsTheWorldClearBoard()
+        {
+            BeatBossAndTakeTeleport(60002, 0);
+            Assert.Equal(60003, (int)GameMain.saveData.NewestStageID);
+            Assert.Equal(0, (int)GameMain.saveData.CurrentStageID);
+            Assert.Equal("You cleared this world! A new world awaits: Saltwind Shore", Label("UI Root/UI006_LocalMap/ClearVew/front/Board/ContentLabel"));
+            Assert.False(Active("UI Root/UI014_LocalCamp"));
+
+            Play.Type("call \"UI Root/UI006_LocalMap\" ClearAnimation", "frames 60");
+            Assert.False(Active("UI Root/UI006_LocalMap/ClearVew"));
+            Assert.True(Active("UI Root/UI002_Main/MainPanel/Worlds/1"));
+        }
+
+        [Fact]
+        public void FinalStageTeleportPlaysTheEndingThenTheCreditsThenTheHub()
+        {
+            var cap0 = new System.IO.StringWriter(); var old0 = Console.Out; Console.SetOut(cap0);
+            BeatBossAndTakeTeleport(60004, 1);
+            Console.SetOut(old0);
+            foreach (var r in UnityEngine.EngineHost.Roots) foreach (var tr in r.GetComponentsInChildren<Transform>(true)) if (tr.name == "Main Camera") { var pth = tr.name; for (var q = tr.parent; q != null; q = q.parent) pth = q.name + "/" + pth; cap0.WriteLine("CAM " + pth + " active=" + tr.gameObject.activeInHierarchy); }
+            System.IO.File.WriteAllText("/tmp/h9-out0.txt", cap0.ToString());
+            Assert.NotNull(Play.Find("ED(Clone)"));
+            Assert.False(Active("UI Root/UI014_LocalCamp") || Active("UI Root/UI006_LocalMap"));
+            Assert.Equal(10, GameMain.saveData.PeckLimitUpCount_Energy);
+            Assert.Equal(70, GameMain.Inst.PLAYER_MONSTER_LEVEL_LIMIT);
+
+            var sbx = new System.Text.StringBuilder();
+            foreach (var r in UnityEngine.EngineHost.Roots) sbx.Append(r.name + (r.activeSelf ? "" : "(off)") + "; ");
+            var dir = Play.Find("ED(Clone)").GetComponent<Director_ED>();
+            sbx.AppendLine(" act1=" + dir.Act01 + " ts=" + Time.timeScale);
+            foreach (var fn in new[] { "Camera", "Monsters", "Particles", "monster_157", "P9500" }) {
+                var cam = (GameObject)typeof(Director_ED).GetField(fn, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dir);
+                sbx.AppendLine(fn + " null=" + (cam == null) + " refnull=" + ReferenceEquals(cam, null) + (ReferenceEquals(cam, null) ? "" : " name=" + cam.name + " parent=" + (cam.transform.parent == null ? "-" : cam.transform.parent.name)));
             }
-            catch (Exception e) { sb.AppendLine(e.ToString()); }
-            System.IO.File.WriteAllText("/tmp/h9-out.txt", sb.ToString());
+            var cap = new System.IO.StringWriter(); var old = Console.Out; Console.SetOut(cap);
+            Play.Type("frames 4000");
+            Console.SetOut(old); sbx.AppendLine(cap.ToString().Substring(0, Math.Min(3000, cap.ToString().Length)));
+            sbx.AppendLine(" act1=" + dir.Act01 + " ok1=" + dir.Act01_OK + " act2=" + dir.Act02 + " t=" + dir.TimeCount + " ts=" + Time.timeScale);
+            System.IO.File.WriteAllText("/tmp/h9-out.txt", sbx.ToString());
+            Assert.Null(Play.Find("ED(Clone)"));
+            Assert.Equal("Thank You for Playing", Label("UI Root/UI031_GameEndPage/ClearVew/front/Board/TitleLabel"));
+            // The credits must have scrolled to their end before a tap leaves.
+            Play.Type("call \"UI Root/UI031_GameEndPage\" EndClick", "frames 200");
+            Assert.True(Active("UI Root/UI031_GameEndPage"));
+
+            Play.Type("call \"UI Root/UI031_GameEndPage\" AddSpeedPress", "call \"UI Root/UI031_GameEndPage\" AddSpeedPress", "frames 300",
+                "call \"UI Root/UI031_GameEndPage\" AddSpeedRelease", "call \"UI Root/UI031_GameEndPage\" EndClick", "frames 200");
+            Assert.False(Active("UI Root/UI031_GameEndPage"));
+            Assert.True(Enumerable.Range(0, 9).All(i => Active("UI Root/UI002_Main/MainPanel/Worlds/" + i)));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -176,6 +177,107 @@ namespace Game.Tests
             Play.Type("call " + Edit + " ToSearchClick", Yes, "frames 60");
             Assert.Equal(new uint[] { 10002, 10003, 10005, 10004, 0 }, Area(0).SearchAreaMonsterID);
             Assert.Equal("icon_10004", Sprite("UI Root/UI036_Explore/SearchPanel/Members/3/HeadIcon"));
+        }
+
+        // The trial's day plan (Sunday first): the attribute each day's stages admit, and a monster of it.
+        static readonly byte[] DayAttribute = { 2, 3, 4, 5, 6, 7, 0 };
+        static readonly uint[] MonsterOf = { 10001, 0, 10005, 10042, 10002, 10004, 10046, 10003 };
+        static int Today { get { return (int)DateTime.Now.DayOfWeek; } }
+        const string Trial = "\"UI Root/UI040_AttributeTrial\"";
+        const string Grid = "UI Root/UI040_AttributeTrial/Missions/Scroll View/Grid";
+
+        /// <summary>The hub with a one-monster team of today's attribute (setup changes the save further), then the trial opened.</summary>
+        static void ToTrial(Action<PlayerSaveData> setup = null)
+        {
+            uint mon = MonsterOf[DayAttribute[Today]];
+            ToHub(s =>
+            {
+                if (!s.PlayerAB.Any(a => a.ID == mon)) s.PlayerAB = s.PlayerAB.Append(new PlayerAbility { UID = 99, ID = mon }).ToArray();
+                s.Partys = new uint[s.Partys.Length];
+                s.Partys[0] = mon;
+                setup?.Invoke(s);
+            });
+            Play.Type("call \"UI Root/UI002_Main\" OpenAttributeTrial", "frames 60");
+        }
+
+        static AttributeTrialSlot Slot(int tier) { return Play.Find(Grid).transform.GetChild(tier).GetComponent<AttributeTrialSlot>(); }
+
+        [Fact]
+        public void TrialFightsTodaysStageForOneEnergyAndPaysShards()
+        {
+            ToTrial();
+            uint first = (uint)(89261 + 30 * Today);
+            Assert.Equal("attri_0" + DayAttribute[Today], Sprite("UI Root/UI040_AttributeTrial/UpPanel/AttriLimitIcon"));
+            Assert.Equal(3, Play.Find(Grid).transform.childCount);
+            Assert.Equal(new uint[] { first, first + 10, first + 20 }, Enumerable.Range(0, 3).Select(t => Slot(t)._aData.StageID));
+            Assert.EndsWith("Trial  Lv.1", Label(Grid + "/Board(Clone)/TitleLabel"));
+            Assert.Equal("Stage01", Label(Grid + "/Board(Clone)/StageLabel"));
+            Assert.Equal("3", Label(Grid + "/Board(Clone)/RewardAmountLabel"));
+
+            Play.Type("call " + Trial + " BattleClick \"" + Grid + "/Board(Clone)\"", "frames 2");
+            Assert.Equal(19, GameMain.saveData.Energy);
+            Assert.Equal(EnumState.enumBattleType.AttributeTrial, GameMain.Inst.BattleType);
+            Assert.Equal(first, GameMain.Inst.BattleCampID);
+            Assert.Equal(0, Play.Find(Grid).transform.childCount);
+            Play.Type("frames 400");
+            Assert.Equal("icon_10042", Sprite("UI Root/UI003_Battle/MainPanel/Enemys/0/icon"));
+
+            // Won (the battle screen's force-win button, then the turn ends): 3 shards of today's attribute.
+            Play.Type("call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600");
+            Assert.Equal("x3", Label("UI Root/UI003_Battle/GameWin/Contant/AttriTrialObj/AmountLabel"));
+            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 300");
+            Assert.True(Active("UI Root/UI040_AttributeTrial"));
+            Assert.Equal("3", Label("UI Root/UI040_AttributeTrial/DownPanel/Labels/" + DayAttribute[Today]));
+            Assert.Equal("Stage02", Label(Grid + "/Board(Clone)/StageLabel"));
+            Assert.Equal(new byte[] { 1, 0, 0 }, GameMain.saveData.AttributeTrialStageStartNumber);
+
+            // Shards stop at 999.
+            GameMain.saveData.AttributeTrialDebris[DayAttribute[Today]] = 995;
+            UI040_AttributeTrial.Inst.BattleClick(Slot(2));
+            Play.Type("frames 400", "call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600");
+            Assert.Equal("x9", Label("UI Root/UI003_Battle/GameWin/Contant/AttriTrialObj/AmountLabel"));
+            Assert.Equal(999, GameMain.saveData.AttributeTrialDebris[DayAttribute[Today]]);
+            Assert.Equal(new byte[] { 1, 0, 1 }, GameMain.saveData.AttributeTrialStageStartNumber);
+        }
+
+        [Theory]
+        [InlineData(1, 30000, 0)]
+        [InlineData(2, 0, 20)]
+        public void PaidTiersChargeEnergyAndTheirPrice(int tier, int coin, int gold)
+        {
+            ToTrial(s => { s.Coin = 40000; s.Gold = 100; });
+            UI040_AttributeTrial.Inst.BattleClick(Slot(tier));
+            Assert.Equal(19, GameMain.saveData.Energy);
+            Assert.Equal(40000 - coin, GameMain.saveData.Coin);
+            Assert.Equal(100 - gold, GameMain.saveData.Gold);
+            Assert.Equal((uint)(89261 + 30 * Today + 10 * tier), GameMain.Inst.BattleCampID);
+        }
+
+        [Fact]
+        public void TrialRefusesShortPricesClearedTiersAndOtherAttributesAndResetsNextDay()
+        {
+            ToTrial(s => { s.Coin = 29999; s.Gold = 19; s.AttributeTrialStageStartNumber = new List<byte> { 10, 0, 0 }; });
+            Assert.Equal("icon_trailgreen", Sprite(Grid + "/Board(Clone)/StageIcons/9"));
+            string[] said = Enumerable.Range(0, 3).Select(t => { UI040_AttributeTrial.Inst.BattleClick(Slot(t)); return Dialog(); }).ToArray();
+            Assert.Equal(new[] { "This trial is cleared for today.", "Not enough coins.", "Not enough gold." }, said);
+            GameMain.saveData.Coin = 30000;
+            GameMain.saveData.Energy = 0;
+            UI040_AttributeTrial.Inst.BattleClick(Slot(1));
+            Assert.Equal("Not enough energy.", Dialog());
+            GameMain.saveData.Energy = 20;
+            // A starting monster of another attribute in the team.
+            GameMain.Inst.Partys[0][0] = DayAttribute[Today] == 7 ? 10002u : 10003u;
+            UI040_AttributeTrial.Inst.BattleClick(Slot(1));
+            Assert.Equal("Your team does not fit the attribute rule.", Dialog());
+            Assert.Equal((20, 30000, 19), (GameMain.saveData.Energy, GameMain.saveData.Coin, GameMain.saveData.Gold));
+            Assert.Equal(EnumState.enumBattleType.Normal, GameMain.Inst.BattleType);
+
+            // A new day: every tier starts again from its first stage.
+            GameMain.saveData.AttributeTrialDayTicks = DateTime.Now.Date.AddDays(-1).Ticks;
+            Play.Type("frames 2");
+            Assert.Equal(new byte[] { 0, 0, 0 }, GameMain.saveData.AttributeTrialStageStartNumber);
+            Assert.Equal(DateTime.Now.Date.Ticks, GameMain.saveData.AttributeTrialDayTicks);
+            Assert.Equal("icon_trailred", Sprite(Grid + "/Board(Clone)/StageIcons/0"));
         }
     }
 }

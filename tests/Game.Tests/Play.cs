@@ -29,6 +29,7 @@ namespace Game.Tests
                 GameServer.ServerHost.ResetState();
             }
             EngineHost.Reset();
+            UnityEngine.Purchasing.StandInStore.PayNextPurchase = false;
             output = new StringWriter();
             shell = new Shell(output);
             SceneManager.LoadScene(scene);

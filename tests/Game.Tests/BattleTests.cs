@@ -9,9 +9,9 @@ namespace Game.Tests
     /// Jobs K1-K3: fight a stage from the camp raid panel, win and collect, lose or forfeit.
     ///
     /// A won battle by typed commands: on a fresh data folder (`dotnet run --project Player`, or Play.Start() in a
-    /// test) type ToFirstBattle, then WinFirstBattle (one command a line). The first camp's mission 1 is taken,
-    /// the slime walks to tile 921 and opens the raid panel of fight tile 911 (camp 88001), and the fight is
-    /// played through the tutorial to a win in round 6 (BattleTests.WinTheFirstBattle() types both).
+    /// test) type ToFirstBattle, then WinFirstBattle, one command a line ("" below is one " when typed). The first
+    /// camp's mission 1 is taken, the slime walks to tile 921 and opens the raid panel of fight tile 911 (camp 88001),
+    /// and the fight is played through the tutorial to a win in round 6 (BattleTests.WinTheFirstBattle() types both).
     /// The battle seeds its draw (enemies, AI, damage rolls) from game time at its start (StageData.GetMapID),
     /// so the script is exact to the frame: its "frames 28" picks the line-up 10042 + 10046 + 10046.
     /// After the win: `call "UI Root/UI003_Battle" LeaveToLocal`, `frames 200`,
@@ -172,6 +172,7 @@ frames 300";
             Play.Type("call " + UI + " DropItemPress \"UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017\"");
             Assert.Equal("Energy Jelly", Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/Tip/text"));
             Assert.Equal(5140, GameMain.saveData.Coin);
+            Assert.Equal(46, GameMain.Inst.ItemPack.Count);
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionCourseRecord);
             Assert.Contains(88001u, GameMain.saveData.RaidsRecordStage);
             Assert.True(GameMain.saveData.LevelPercent > 0);

@@ -5,7 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs D1 (enter or switch a stage, Black Sea) and E1-E4 (walk the camp map, treasure, NPC mission, mission reward).</summary>
+    /// <summary>Jobs D1-D3 (enter or switch a stage incl. the Black Sea, clear a stage or a world, the ending) and E1-E4 (walk the
+    /// camp map, treasure, NPC mission, mission reward).</summary>
     public class CampTests
     {
         const string Yes2 = "call \"UI Root/UI000_Common/MissionDialog/TwoCheck/Yes\" OnClick";
@@ -115,6 +116,13 @@ namespace Game.Tests
             Assert.Equal("913", SlimeTile());
             Assert.Equal(9, GameMain.saveData.Hp);
             Assert.Equal("9", Label("UI Root/UI014_LocalCamp/UpPanel/HeartLabel"));
+
+            // Before the stage's boss is beaten the teleport tile is plain ground.
+            Assert.Null(Play.Find("MapOriginPos/904/Teleport(Clone)"));
+            Play.Type("tap MapOriginPos/904", "frames 60");
+            Assert.Equal("904", SlimeTile());
+            Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
+            Assert.True(Active("UI Root/UI014_LocalCamp"));
         }
 
         [Fact]
@@ -250,29 +258,13 @@ namespace Game.Tests
         [Fact]
         public void FinalStageTeleportPlaysTheEndingThenTheCreditsThenTheHub()
         {
-            var cap0 = new System.IO.StringWriter(); var old0 = Console.Out; Console.SetOut(cap0);
             BeatBossAndTakeTeleport(60004, 1);
-            Console.SetOut(old0);
-            foreach (var r in UnityEngine.EngineHost.Roots) foreach (var tr in r.GetComponentsInChildren<Transform>(true)) if (tr.name == "Main Camera") { var pth = tr.name; for (var q = tr.parent; q != null; q = q.parent) pth = q.name + "/" + pth; cap0.WriteLine("CAM " + pth + " active=" + tr.gameObject.activeInHierarchy); }
-            System.IO.File.WriteAllText("/tmp/h9-out0.txt", cap0.ToString());
             Assert.NotNull(Play.Find("ED(Clone)"));
             Assert.False(Active("UI Root/UI014_LocalCamp") || Active("UI Root/UI006_LocalMap"));
             Assert.Equal(10, GameMain.saveData.PeckLimitUpCount_Energy);
             Assert.Equal(70, GameMain.Inst.PLAYER_MONSTER_LEVEL_LIMIT);
 
-            var sbx = new System.Text.StringBuilder();
-            foreach (var r in UnityEngine.EngineHost.Roots) sbx.Append(r.name + (r.activeSelf ? "" : "(off)") + "; ");
-            var dir = Play.Find("ED(Clone)").GetComponent<Director_ED>();
-            sbx.AppendLine(" act1=" + dir.Act01 + " ts=" + Time.timeScale);
-            foreach (var fn in new[] { "Camera", "Monsters", "Particles", "monster_157", "P9500" }) {
-                var cam = (GameObject)typeof(Director_ED).GetField(fn, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dir);
-                sbx.AppendLine(fn + " null=" + (cam == null) + " refnull=" + ReferenceEquals(cam, null) + (ReferenceEquals(cam, null) ? "" : " name=" + cam.name + " parent=" + (cam.transform.parent == null ? "-" : cam.transform.parent.name)));
-            }
-            var cap = new System.IO.StringWriter(); var old = Console.Out; Console.SetOut(cap);
             Play.Type("frames 4000");
-            Console.SetOut(old); sbx.AppendLine(cap.ToString().Substring(0, Math.Min(3000, cap.ToString().Length)));
-            sbx.AppendLine(" act1=" + dir.Act01 + " ok1=" + dir.Act01_OK + " act2=" + dir.Act02 + " t=" + dir.TimeCount + " ts=" + Time.timeScale);
-            System.IO.File.WriteAllText("/tmp/h9-out.txt", sbx.ToString());
             Assert.Null(Play.Find("ED(Clone)"));
             Assert.Equal("Thank You for Playing", Label("UI Root/UI031_GameEndPage/ClearVew/front/Board/TitleLabel"));
             // The credits must have scrolled to their end before a tap leaves.

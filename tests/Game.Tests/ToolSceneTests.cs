@@ -115,7 +115,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HexMapEditorLaysOutCellsAndPaintsTheTappedOne()
+        public void HexMapEditorLaysOutCellsAndFindsTheTappedOne()
         {
             Play.Start("HexMapEditor");
             Play.Type("frames 1");
@@ -129,7 +129,7 @@ namespace Game.Tests
             Assert.Equal(HexMetrics.innerRadius, cells[5].transform.localPosition.x, 4);
             Assert.Equal(1.5f, cells[5].transform.localPosition.z, 4);
 
-            // A tap on each cell finds it in the grid; the palette has four colours.
+            // A tap on each cell finds it in the grid (the code keeps no colour on it); the palette has four colours.
             Assert.Equal("", Play.Type("call HexMapEditor SelectColor 3"));
             EngineHost.Tap(cells[23].gameObject);
             EngineHost.Tap(cells[5].gameObject);

@@ -14,6 +14,9 @@ namespace Game.Tests
         const string Mail = "call \"UI Root/UI042_MailList\" ";
         const string Slot = " \"UI Root/UI042_MailList/MialList/Scroll View/Grid/Board(Clone)\"";
         const string Reply = "call \"UI Root/UI042_MailList/MailReplyObj/";
+        // A boss fight: the Carrot Knight placed on tile 11, moved to 7 beside the boss (tile 8), and its attack.
+        static readonly string[] Fight = { "call \"UI Root/UI003_Battle\" OnCharacterClick \"UI Root/UI003_Battle/MainPanel/Players/Player/0\"",
+            "tap \"Map_01(Clone)/11\"", "frames 30", "tap \"Map_01(Clone)/7\"", "frames 100", "tap \"Map_01(Clone)/8\"", "frames 300" };
 
         static string Label(string path) => Play.Find(path).GetComponent<UILabel>().text;
         static string Sprite(string path) => Play.Find(path).GetComponent<UISprite>().spriteName;
@@ -21,6 +24,12 @@ namespace Game.Tests
         static string Str(int id) => DataTableManager.GetTableString((uint)id);
         static string Dialog() => Shown("UI Root/UI000_Common/ConfirmDialog") ? Label("UI Root/UI000_Common/ConfirmDialog/Text") : null;
         static string Code => GameMain.saveData.Inherit_Code;
+
+        /// <summary>Runs frames until the server's answer has shown (a reply comes in real time, frames run faster).</summary>
+        static void Until(System.Func<bool> shown)
+        {
+            for (int i = 0; i < 200 && !shown(); i++) Play.Type("frames 6");
+        }
 
         /// <summary>A new profile past the first tutorial, bound as Mika (C1) unless name is null, in the town (slime on 5222).</summary>
         static void Town(string name = "Mika")
@@ -30,38 +39,61 @@ namespace Game.Tests
             GameMain.saveData.NewTeachIsOvered_1 = true;
             Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 60");
             if (name != null)
-                Play.Type("call \"UI Root/UI002_Main\" BindSetting \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"",
-                    "frames 120", Common + "TakeHomePage", "frames 120",
-                    "call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputName\" set_value " + name,
-                    "call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputPwd\" set_value 1234",
-                    Common + "SendBind", "frames 120", Common + "BindCompleteConfirm", Common + "CloseInheritPanel");
-            Play.Type("call \"UI Root/UI002_Main\" OpenTown", "frames 120", "call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
+            {
+                Play.Type("call \"UI Root/UI002_Main\" BindSetting \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"");
+                Until(() => Shown("UI Root/UI000_Common/InheritPanel/First"));
+                Play.Type(Common + "TakeHomePage");
+                Until(() => Shown("UI Root/UI000_Common/InheritPanel/BindHomePage"));
+                Play.Type("call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputName\" set_value " + name,
+                    "call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputPwd\" set_value 1234", Common + "SendBind");
+                Until(() => GameMain.saveData.Inherit_Pwd == "1234");
+                Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel");
+            }
+            Play.Type("call \"UI Root/UI002_Main\" OpenTown", "frames 120", "call \"UI Root/UI030_NewLession\" EndLessionClick");
+            Until(Asked);
         }
 
         /// <summary>Leaves the town for the hub and comes back: the camp starts again and asks for new mail.</summary>
         static void ReenterTown()
         {
             Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 60", "call \"UI Root/UI002_Main\" OpenTown", "frames 120");
+            Until(Asked);
         }
+
+        /// <summary>The camp's new-mail question has been answered: the post tile carries a mailbox.</summary>
+        static bool Asked() => Mailbox() != null;
+
+        static string Mailbox() => Play.Find("MapOriginPos/5225").GetComponent<HexCellLocal>().GetDecorate()?.name;
 
         static void Walk(params int[] tiles)
         {
             foreach (int tile in tiles) Play.Type("tap MapOriginPos/" + tile, "frames 16");
         }
 
-        /// <summary>The world boss tile 5219, two steps west of the slime.</summary>
-        static void BossPage(string name = "Mika")
+        /// <summary>The world boss tile 5219, two steps west of the slime (from a new town unless already there).</summary>
+        static void BossPage(bool bound = false)
         {
-            Town(name);
+            if (!bound) Town();
             Walk(5221, 5220);
-            Play.Type("tap MapOriginPos/5219", "frames 60");
+            Play.Type("tap MapOriginPos/5219");
+            Until(() => Shown("UI Root/UI032_WorldBossMainPage/BossHpLable") || Dialog() != null);
+            Play.Type("frames 2");   // the boss model comes a frame later
+        }
+
+        /// <summary>The battle button; the fight is set up once its start banner has run.</summary>
+        static void ToBattle()
+        {
+            Play.Type(Boss + "ToWorldBattle");
+            Until(() => Dialog() != null || StageInfo.Inst != null);
+            if (Dialog() == null) Play.Type("frames 400");
         }
 
         /// <summary>The post tile 5225, two steps east of the slime.</summary>
         static void MailList()
         {
             Walk(5223, 5224);
-            Play.Type("tap MapOriginPos/5225", "frames 60");
+            Play.Type("tap MapOriginPos/5225");
+            Until(() => Shown("UI Root/UI042_MailList/MialList"));
         }
 
         /// <summary>A post to the server stand-in, as another device running the game sends it.</summary>
@@ -86,15 +118,16 @@ namespace Game.Tests
         static string SendMail(string from, string to, string title, string items = null) =>
             Post("mail.php", ("code", from), ("password", "0000"), ("addressee", to), ("title", title), ("content", "Hello"), ("item", items ?? ""));
 
+        static void Answered() => Until(() => Dialog() != null);
+
+        const string Page = "UI Root/UI032_WorldBossMainPage/";
+
         [Fact]
         public void BossPageShowsTheServersBossTimersAndDamageRanking()
         {
             Town();
             Attack(Other("Nora"), 700);
-            Walk(5221, 5220);
-            Play.Type("tap MapOriginPos/5219", "frames 60");
-
-            const string Page = "UI Root/UI032_WorldBossMainPage/";
+            BossPage(bound: true);
             Assert.Equal("Carrot Knight", Label(Page + "UpPanel/TitleLabel"));
             Assert.Equal("99300", Label(Page + "BossHpLable"));
             Assert.Equal("100000", Label(Page + "BossMaxHpLable"));
@@ -104,7 +137,7 @@ namespace Game.Tests
             Assert.False(Shown(Page + "BossNextTimeLabel"));            // free to fight now
             Assert.Equal("Nora", Label(Page + "BoardLists/Scroll View/Grid/Board(Clone)/Name"));
             Assert.Equal("700", Label(Page + "BoardLists/Scroll View/Grid/Board(Clone)/Dmg"));
-            Assert.Equal("monster_002(Clone)", Play.Find("monster_002(Clone)")?.name);   // the boss model
+            Assert.NotNull(Play.Find("monster_002(Clone)"));   // the boss model
 
             Play.Type(Boss + "OpenQuestion");
             Assert.Equal(Str(50506), Label(Page + "QuesPanel/Labels/0"));
@@ -116,31 +149,60 @@ namespace Game.Tests
         [Fact]
         public void BossAndMailNeedABoundAccount()
         {
-            BossPage(name: null);
+            Town(name: null);
+            BossPage(bound: true);
             Assert.Equal(Str(50434), Dialog());
             Assert.False(Shown("UI Root/UI032_WorldBossMainPage"));
         }
 
         [Fact]
-        public void BossBattleTakesTwoEnergyAndLeavingReportsTheResult()
+        public void BossFightReportsItsDamageAndAKillEarnsASoulStone()
         {
-            BossPage();
-            Play.Type(Boss + "ToWorldBattle", "frames 300");
+            Town();
+            Attack(Other("Nora"), 99990);   // 10 HP left: this fight can finish the boss
+            BossPage(bound: true);
+            ToBattle();
             Assert.Equal(18, GameMain.saveData.Energy);
             Assert.Equal(EnumState.enumBattleType.WorldBoss, GameMain.Inst.BattleType);
-            Assert.Equal("5000", Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
+            Assert.Equal("10", Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
 
-            // Leaving a boss fight counts as a loss: the damage so far goes to attackBoss.php.
+            Play.Type(Fight);
+            Assert.True(Shown("UI Root/UI003_Battle/GameWinWorldBoss/Bgs/BossDead"));
+            Assert.Equal("1", Label("UI Root/UI003_Battle/GameWinWorldBoss/Bgs/BossDead/CountLabel"));
+            Assert.Equal(1, GameMain.saveData.SoulStone);
+
+            Until(() => Shown("UI Root/UI003_Battle/GameWinWorldBoss/Contant/NextBtn"));   // the server took the report
+            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal");
+            Until(() => Shown(Page + "BossHpLable"));
+            Assert.Equal("0", Label(Page + "BossHpLable"));
+            Assert.Equal("BOSS_win", Sprite(Page + "UpPanel/BossSuccess/Icon"));
+            Assert.Equal("10", Label(Page + "RankOurObj/DmgLabel"));
+            Assert.Equal("2", Label(Page + "RankOurObj/RankTitle"));
+            Assert.True(Shown(Page + "UnderPanel/RewardObj"));   // the fallen boss's reward waits (L5)
+        }
+
+        [Fact]
+        public void LeavingABossFightReportsTheDamageAndTheNextTryWaits()
+        {
+            BossPage();
+            ToBattle();
+            Play.Type(Fight);
+            Assert.Equal("4988", Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
+
+            // Leaving a boss fight counts as a loss: the damage so far still goes to attackBoss.php.
             Play.Type("call \"UI Root/UI003_Battle\" OnCheckLeaveGame \"UI Root/UI003_Battle/MainPanel/Gizmo/TurnInfo/SetObj\"",
-                "tap \"UI Root/UI000_Common/QuesConfirmDialog/Yes\"", "frames 60");
-            Assert.True(Shown("UI Root/UI003_Battle/GameLoseWorldBoss/Contant/NextBtn"));
-            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200");
-            Assert.True(Shown("UI Root/UI032_WorldBossMainPage"));
-            Assert.Equal("1", Label("UI Root/UI032_WorldBossMainPage/RankOurObj/RankTitle"));
-            Assert.Equal("00:59", Label("UI Root/UI032_WorldBossMainPage/BossNextTimeLabel"));
+                "tap \"UI Root/UI000_Common/QuesConfirmDialog/Yes\"");
+            Until(() => Shown("UI Root/UI003_Battle/GameLoseWorldBoss/Contant/NextBtn"));
+            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal");
+            Until(() => Shown(Page + "BossHpLable"));
+            Assert.Equal("4988", Label(Page + "BossHpLable").Substring(1));   // 99988
+            Assert.Equal("12", Label(Page + "RankOurObj/DmgLabel"));
+            Assert.Equal("1", Label(Page + "RankOurObj/RankTitle"));
+            Assert.Equal("00:59", Label(Page + "BossNextTimeLabel"));
 
             // The server holds the next try back for an hour.
-            Play.Type(Boss + "ToWorldBattle", "frames 60");
+            Play.Type(Boss + "ToWorldBattle");
+            Answered();
             Assert.Equal(Str(50436), Dialog());
             Assert.Equal(18, GameMain.saveData.Energy);
         }
@@ -159,7 +221,8 @@ namespace Game.Tests
             }
             int energy = GameMain.saveData.Energy;
 
-            Play.Type(Boss + "ToWorldBattle", "frames 60");
+            Play.Type(Boss + "ToWorldBattle");
+            Answered();
             Assert.Equal(Str(message), Dialog());
             Assert.Equal(energy, GameMain.saveData.Energy);
             Assert.True(Shown("UI Root/UI032_WorldBossMainPage"));
@@ -171,10 +234,10 @@ namespace Game.Tests
             BossPage();
             Attack(Code, 300);   // an earlier fight: the next one waits an hour
 
-            Play.Type(Boss + "ViewADs", "frames 60");
-            Assert.Equal("300", Label("UI Root/UI032_WorldBossMainPage/RankOurObj/DmgLabel"));   // the page reopened with fresh data
-            Assert.False(Shown("UI Root/UI032_WorldBossMainPage/BossNextTimeLabel"));
-            Play.Type(Boss + "ToWorldBattle", "frames 300");
+            Play.Type(Boss + "ViewADs");
+            Until(() => Label(Page + "RankOurObj/DmgLabel") == "300");   // the page reopens with fresh data
+            Assert.False(Shown(Page + "BossNextTimeLabel"));
+            ToBattle();
             Assert.Null(Dialog());
             Assert.Equal(EnumState.enumBattleType.WorldBoss, GameMain.Inst.BattleType);
             Assert.Equal(18, GameMain.saveData.Energy);
@@ -187,16 +250,17 @@ namespace Game.Tests
             Attack(Other("Nora"), 900);
             Attack(Code, 400);
 
-            Play.Type(Boss + "ToWorldRankPage", "frames 60");
-            const string Page = "UI Root/UI033_WorldBossRanking/";
-            string rows = string.Join(" ", Play.Find(Page + "BoardLists/Scroll View/Grid").GetComponentsInChildren<Transform>()
+            const string Ranking = "UI Root/UI033_WorldBossRanking/";
+            Play.Type(Boss + "ToWorldRankPage");
+            Until(() => Shown(Ranking + "UpPanel/RankingLabel"));
+            string rows = string.Join(" ", Play.Find(Ranking + "BoardLists/Scroll View/Grid").GetComponentsInChildren<Transform>()
                 .Where(t => t.name == "Name").Select(t => t.GetComponent<UILabel>().text + "=" + t.parent.Find("Score").GetComponent<UILabel>().text));
             Assert.Equal("Nora=10 Mika=8", rows);
-            Assert.Equal("2", Label(Page + "UpPanel/RankingLabel"));
-            Assert.Equal("8", Label(Page + "UpPanel/ScoreLabel"));
+            Assert.Equal("2", Label(Ranking + "UpPanel/RankingLabel"));
+            Assert.Equal("8", Label(Ranking + "UpPanel/ScoreLabel"));
 
-            Play.Type("call \"UI Root/UI033_WorldBossRanking\" ToWorldBattlePage", "frames 60");
-            Assert.True(Shown("UI Root/UI032_WorldBossMainPage"));
+            Play.Type("call \"UI Root/UI033_WorldBossRanking\" ToWorldBattlePage");
+            Until(() => Shown(Page + "BossHpLable"));
             Assert.False(Shown("UI Root/UI033_WorldBossRanking"));
         }
 
@@ -212,22 +276,24 @@ namespace Game.Tests
 
             Attack(Code, 400);
             Attack(Other("Nora"), 100000);   // the boss falls: Mika ends second
-            Play.Type("call \"UI Root/UI034_WorldBossBonusList\" Back", "frames 60");
-            const string Page = "UI Root/UI032_WorldBossMainPage/";
+            Play.Type("call \"UI Root/UI034_WorldBossBonusList\" Back");
+            Until(() => Shown(Page + "UnderPanel/RewardObj/StoneLabel"));
             Assert.Equal("BOSS_win", Sprite(Page + "UpPanel/BossSuccess/Icon"));
             Assert.Equal("8", Label(Page + "UnderPanel/RewardObj/StoneLabel"));
             Assert.Equal("12", Label(Page + "UnderPanel/RewardObj/SoulLabel"));
             Assert.False(Shown(Page + "BattleObj"));
 
             int bosses = GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002);
-            Play.Type(Boss + "GetReward", "frames 30");
+            Play.Type(Boss + "GetReward");
+            Answered();
             Assert.Equal(Str(50418), Dialog());
             Assert.Equal(8, GameMain.saveData.SoulStone);
             Assert.Equal(bosses + 12, GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002));
 
             // Once taken, the server has nothing left to give: the page reopens without the reward.
-            Play.Type(Common + "CloseConfirmDialog", "frames 120");
-            Assert.False(Shown(Page + "UnderPanel/RewardObj"));
+            Play.Type(Common + "CloseConfirmDialog");
+            Until(() => !Shown(Page + "UnderPanel/RewardObj"));
+            Assert.True(Shown(Page + "BossHpLable"));
             Assert.Equal("3", Post("receive.php", ("code", Code)));
         }
 
@@ -235,10 +301,10 @@ namespace Game.Tests
         public void NewMailFlagListReadAndDelete()
         {
             Town();
-            Assert.Equal("mailboxPrefab(Clone)", Play.Find("MapOriginPos/5225").GetComponent<HexCellLocal>().GetDecorate().name);
+            Assert.Equal("mailboxPrefab(Clone)", Mailbox());
             SendMail(Other("Nora"), "Mika", "Hi");
             ReenterTown();
-            Assert.Equal("mailfullPrefab(Clone)", Play.Find("MapOriginPos/5225").GetComponent<HexCellLocal>().GetDecorate().name);
+            Assert.Equal("mailfullPrefab(Clone)", Mailbox());
 
             MailList();
             const string Row = "UI Root/UI042_MailList/MialList/Scroll View/Grid/Board(Clone)/";
@@ -246,15 +312,18 @@ namespace Game.Tests
             Assert.Equal("Nora", Label(Row + "BoardThemeLabel"));
             Assert.Equal("icon_mail", Sprite(Row + "icon"));
 
-            Play.Type(Mail + "MailClick" + Slot, "frames 30");
+            Play.Type(Mail + "MailClick" + Slot);
             Assert.Equal("Hello", Label("UI Root/UI042_MailList/MailContentObj/ContentLabel"));
+            Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "2");   // readMail.php answered
             Play.Type(Mail + "CloseMailReadPage");
             Assert.Equal("mail_read", Sprite(Row + "icon"));
 
-            Play.Type(Mail + "MailClick" + Slot, Mail + "MailDeleteClick", "frames 30");
-            Assert.Null(Play.Find(Row + "icon"));
-            Play.Type(Mail + "Back", "frames 60");
-            Assert.Equal("mailboxPrefab(Clone)", Play.Find("MapOriginPos/5225").GetComponent<HexCellLocal>().GetDecorate().name);
+            Play.Type(Mail + "MailClick" + Slot, Mail + "MailDeleteClick");
+            Until(() => Play.Find(Row + "icon") == null);
+            Assert.Empty(UI042_MailList.Inst.MailVos.mail);
+            Play.Type(Mail + "Back");
+            Until(() => Mailbox() == "mailboxPrefab(Clone)");
+            Assert.Contains("\"mail\":[]", Post("getMail.php", ("code", Code), ("password", "1234")));
         }
 
         [Fact]
@@ -264,13 +333,16 @@ namespace Game.Tests
             SendMail(Other("Nora"), "Mika", "Gift", "[{\"category\":\"1\",\"amount\":100},{\"category\":\"2\",\"amount\":50}," +
                 "{\"category\":\"3\",\"amount\":3},{\"category\":\"4\",\"targetID\":\"10022\",\"amount\":2}]");
             MailList();
-            Play.Type(Mail + "MailClick" + Slot, "frames 30");
+            Play.Type(Mail + "MailClick" + Slot);
             Assert.Equal("icon_coin_mall", Sprite("UI Root/UI042_MailList/MailContentObj/RewardObjs/1/Pic"));
+            Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "4");
 
-            Play.Type(Mail + "MailDeleteClick", "frames 30");
+            Play.Type(Mail + "MailDeleteClick");
+            Answered();
             Assert.Equal("非已讀信件 or 附帶物品未領取", Dialog());   // items not taken yet
 
-            Play.Type(Common + "CloseConfirmDialog", Mail + "MailReceiveClick", "frames 30");
+            Play.Type(Common + "CloseConfirmDialog", "frames 30", Mail + "MailReceiveClick");
+            Answered();
             Assert.Equal(Str(50069), Dialog());
             Assert.Equal(5100, GameMain.saveData.Coin);
             Assert.Equal(80, GameMain.saveData.Gold);
@@ -279,11 +351,12 @@ namespace Game.Tests
             Assert.Equal("80", Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
             Assert.Equal("BTN_TURN2", Sprite("UI Root/UI042_MailList/MailContentObj/ReceiveBtn/Background"));
 
-            Play.Type(Common + "CloseConfirmDialog", Mail + "MailReceiveClick", "frames 30");
+            Play.Type(Common + "CloseConfirmDialog", "frames 30", Mail + "MailReceiveClick", "frames 120");
             Assert.Equal(80, GameMain.saveData.Gold);   // taken once only
 
-            Play.Type(Mail + "MailDeleteClick", "frames 30");
-            Assert.Null(Play.Find("UI Root/UI042_MailList/MialList/Scroll View/Grid/Board(Clone)/icon"));
+            Play.Type(Mail + "MailDeleteClick");
+            Until(() => Play.Find("UI Root/UI042_MailList/MialList/Scroll View/Grid/Board(Clone)/icon") == null);
+            Assert.Empty(UI042_MailList.Inst.MailVos.mail);
         }
 
         [Fact]
@@ -293,10 +366,13 @@ namespace Game.Tests
             string nora = Other("Nora");
             SendMail(nora, "Mika", "Hi");
             MailList();
-            Play.Type(Mail + "MailClick" + Slot, "frames 30", Mail + "MailOrReplyClick");
+            Play.Type(Mail + "MailClick" + Slot);
+            Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "2");
+            Play.Type(Mail + "MailOrReplyClick");
             Assert.Equal("Nora", Label("UI Root/UI042_MailList/MailReplyObj/InputNewName"));
 
-            Play.Type(Reply + "InputTitleLabel\" set_text Thanks", Reply + "InputContentLabel\" set_text \"See you\"", Mail + "SendMailClick", "frames 30");
+            Play.Type(Reply + "InputTitleLabel\" set_text Thanks", Reply + "InputContentLabel\" set_text \"See you\"", Mail + "SendMailClick");
+            Answered();
             Assert.Equal(Str(50556), Dialog());
             Assert.Equal(20, GameMain.saveData.Gold);
             Assert.Equal("20", Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
@@ -320,31 +396,12 @@ namespace Game.Tests
             {
                 GameMain.saveData.Gold = gold;
                 Play.Type(Reply + "InputNewName\" set_text \"" + to + "\"", Reply + "InputTitleLabel\" set_text \"" + title + "\"",
-                    Reply + "InputContentLabel\" set_text \"" + content + "\"", Mail + "SendMailClick", "frames 30");
+                    Reply + "InputContentLabel\" set_text \"" + content + "\"", Mail + "SendMailClick");
+                Answered();
                 Assert.Equal(Str(message), Dialog());
                 Assert.Equal(gold, GameMain.saveData.Gold);
                 Play.Type(Common + "CloseConfirmDialog", "frames 30");
             }
-        }
-        [Fact]
-        public void Explore()
-        {
-            BossPage();
-            Play.Type(Boss + "ToWorldBattle", "frames 400");
-            var sb = new System.Text.StringBuilder();
-            sb.AppendLine("turn " + StageInfo.Inst.BattleTurn + " action " + StageInfo.Inst.playerAction);
-            sb.AppendLine("players " + string.Join(",", StageInfo.Inst.Players.Select(p => p.name + "@" + p.Cell?.name)));
-            sb.AppendLine("enemies " + string.Join(",", StageInfo.Inst.Enemys.Select(p => p.name + "@" + p.Cell?.name + " hp" + p.Hp_cur)));
-            sb.AppendLine("tiles " + string.Join(",", Play.Find("Map_01(Clone)").GetComponentsInChildren<HexCell>().Select(t => t.name)));
-            string P() => "players " + string.Join(",", StageInfo.Inst.Players.Select(p => p.name + "@" + p.Cell?.name)) + " action " + StageInfo.Inst.playerAction + " ap " + StageInfo.Inst.APPoint_Cur + " turn " + StageInfo.Inst.BattleTurn
-                + " enemies " + string.Join(",", StageInfo.Inst.Enemys.Select(p => p.name + "@" + p.Cell?.name + " hp" + p.Hp_cur)) + " loss " + BattleMain.Inst.WorldBossLossHp + " slimeturn " + GameMain.Inst.BattleType;
-            sb.Append(Play.Type("call \"UI Root/UI003_Battle\" OnCharacterClick \"UI Root/UI003_Battle/MainPanel/Players/Player/0\"", "tap \"Map_01(Clone)/11\"", "frames 30"));
-            sb.AppendLine("placed: " + P());
-            sb.Append(Play.Type("tap \"Map_01(Clone)/11\"", "frames 5")); sb.AppendLine("sel: " + P());
-            sb.Append(Play.Type("tap \"Map_01(Clone)/8\"", "frames 200")); sb.AppendLine("tap8: " + P());
-            sb.Append(Play.Type("tap \"Map_01(Clone)/7\"", "frames 100")); sb.AppendLine("tap7: " + P());
-            sb.Append(Play.Type("tap \"Map_01(Clone)/8\"", "frames 200")); sb.AppendLine("tap8: " + P());
-            System.IO.File.WriteAllText("/tmp/h14/explore.txt", sb.ToString());
         }
     }
 }

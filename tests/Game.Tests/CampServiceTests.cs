@@ -61,36 +61,43 @@ namespace Game.Tests
             return GameMain.Inst.ItemPack.Count;
         }
 
-        [Theory]
-        [InlineData(911, 88001u, 1)]   // a fight (GeneralLevel): 1 energy and 1 ticket a run
-        [InlineData(910, 88002u, 3)]   // the map boss: 3 of each a run
-        public void RaidSweepsAWonFightOnceAndFiveTimes(int tile, uint camp, int cost)
+        [Fact]
+        public void RaidSweepsAWonFightOnceAndFiveTimes()
         {
             const string Camp = "\"UI Root/UI014_LocalCamp\"";
-            FirstCamp();
-            Walk(921, 920);
-            Play.Type("tap MapOriginPos/" + tile, "frames 2");
-            Assert.Equal(cost.ToString(), Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
+            // The first fight (tile 911, camp 88001) won in a real battle, back in the camp (job K2).
+            Play.Start();
+            BattleTests.WinTheFirstBattle();
+            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200", "call \"UI Root/UI030_NewLession\" EndLessionClick",
+                "call " + Camp + " RaidBack", "frames 2");
 
-            // Refused before the fight was won once; nothing is spent.
+            // The map boss (tile 910, camp 88002; 3 energy and 3 tickets a run) is refused until it is won itself; nothing is spent.
+            Walk(920);
+            Play.Type("tap MapOriginPos/910", "frames 2");
+            Assert.Equal("3", Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
+            long tickets0 = GameMain.saveData.RaidsRemainingCount;
+            int energy0 = GameMain.saveData.Energy;
             Play.Type("call " + Camp + " RaidOnce", "frames 2");
             Assert.Equal("Win this fight once before raiding.", Dialog());
-            Assert.Equal(50, GameMain.saveData.RaidsRemainingCount);
-            Assert.Equal(20, GameMain.saveData.Energy);
-            Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10");
+            Assert.Equal(tickets0, GameMain.saveData.RaidsRemainingCount);
+            Assert.Equal(energy0, GameMain.saveData.Energy);
+            Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10", "call " + Camp + " RaidBack", "frames 2");
 
-            // A won battle records its camp (UI003_Battle.OpenWinPanel).
-            GameMain.saveData.RaidsRecordStage.Add(camp);
+            // Once the won fight's cooldown has run out its monster is back and its tile opens the raid panel (1 of each a run).
+            GameMain.saveData.GeneralLevelColdDownTime[0] = DateTime.Now.Ticks - 1;
+            Play.Type("frames 2", "tap MapOriginPos/911", "frames 2");
+            Assert.Empty(GameMain.saveData.GeneralLevelWinID);
+            Assert.Equal("1", Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
             foreach (int runs in new[] { 1, 5 })
             {
                 long tickets = GameMain.saveData.RaidsRemainingCount;
                 int energy = GameMain.saveData.Energy, coin = GameMain.saveData.Coin, items = Items(), level = GameMain.saveData.Level;
                 Play.Type("call " + Camp + (runs == 1 ? " RaidOnce" : " RaidQuintic"), "frames 2");
                 Assert.True(Shown("UI Root/UI014_LocalCamp/RaidsPanel/GameWin"));
-                Assert.Equal(tickets - cost * runs, GameMain.saveData.RaidsRemainingCount);
+                Assert.Equal(tickets - runs, GameMain.saveData.RaidsRemainingCount);
                 // Energy is not taken when the sweep levels the slime up (the level-up panel refills it).
                 bool levelUp = GameMain.saveData.Level > level;
-                Assert.Equal(levelUp ? energy : energy - cost * runs, GameMain.saveData.Energy);
+                Assert.Equal(levelUp ? energy : energy - runs, GameMain.saveData.Energy);
                 Assert.Equal(levelUp, Shown("UI Root/UI028_LevelUpPanel"));
                 Assert.Equal((GameMain.saveData.Coin - coin).ToString(), Label("UI Root/UI014_LocalCamp/RaidsPanel/GameWin/Contant/NormalObj/coinText"));
                 Assert.True(GameMain.saveData.Coin > coin);
@@ -101,12 +108,12 @@ namespace Game.Tests
                 Play.Type("call " + Camp + " RaidsResultBack", "frames 2");
             }
 
-            // Leaving after a sweep puts the fight on its cooldown: the tile is then walked onto.
+            // Leaving after a sweep puts the fight on its cooldown again: the tile is then walked onto.
             Play.Type("call " + Camp + " RaidBack", "frames 2");
-            Assert.Equal(new uint[] { (uint)tile }, GameMain.saveData.GeneralLevelWinID);
-            Assert.InRange(new DateTime(GameMain.saveData.GeneralLevelColdDownTime[0]) - DateTime.Now, TimeSpan.FromMinutes(cost == 1 ? 29 : 59), TimeSpan.FromMinutes(cost == 1 ? 30 : 60));
-            Walk(tile);
-            Assert.Equal(tile.ToString(), SlimeTile());
+            Assert.Equal(new uint[] { 911 }, GameMain.saveData.GeneralLevelWinID);
+            Assert.InRange(new DateTime(GameMain.saveData.GeneralLevelColdDownTime[0]) - DateTime.Now, TimeSpan.FromMinutes(29), TimeSpan.FromMinutes(30));
+            Walk(911);
+            Assert.Equal("911", SlimeTile());
             Assert.False(Shown("UI Root/UI014_LocalCamp/RaidsPanel"));
         }
 

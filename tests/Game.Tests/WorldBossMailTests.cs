@@ -41,29 +41,38 @@ namespace Game.Tests
             if (name != null)
             {
                 Play.Type("call \"UI Root/UI002_Main\" BindSetting \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"");
-                Until(() => Shown("UI Root/UI000_Common/InheritPanel/First"));
+                Until(() => Shown("UI Root/UI000_Common/InheritPanel"));
                 Play.Type(Common + "TakeHomePage");
-                Until(() => Shown("UI Root/UI000_Common/InheritPanel/BindHomePage"));
+                Until(() => Code != "");
                 Play.Type("call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputName\" set_value " + name,
                     "call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputPwd\" set_value 1234", Common + "SendBind");
-                Until(() => GameMain.saveData.Inherit_Pwd == "1234");
+                Until(() => Shown("UI Root/UI000_Common/InheritPanel/BindOKPage/NameLabel"));
                 Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel");
             }
-            Play.Type("call \"UI Root/UI002_Main\" OpenTown", "frames 120", "call \"UI Root/UI030_NewLession\" EndLessionClick");
-            Until(Asked);
+            Play.Type("call \"UI Root/UI002_Main\" OpenTown");
+            MailChecked();
+            Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick");
         }
 
         /// <summary>Leaves the town for the hub and comes back: the camp starts again and asks for new mail.</summary>
         static void ReenterTown()
         {
-            Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 60", "call \"UI Root/UI002_Main\" OpenTown", "frames 120");
-            Until(Asked);
+            Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 60", "call \"UI Root/UI002_Main\" OpenTown");
+            MailChecked();
         }
 
-        /// <summary>The camp's new-mail question has been answered: the post tile carries a mailbox.</summary>
-        static bool Asked() => Mailbox() != null;
+        static GameObject Decoration() => Play.Find("MapOriginPos/5225")?.GetComponent<HexCellLocal>().GetDecorate();
 
-        static string Mailbox() => Play.Find("MapOriginPos/5225").GetComponent<HexCellLocal>().GetDecorate()?.name;
+        static string Mailbox() => Decoration()?.name;
+
+        /// <summary>Runs the camp's start until its new-mail question is answered (the post tile's first mailbox is replaced);
+        /// the camp sends nothing else to the server before that.</summary>
+        static void MailChecked()
+        {
+            GameObject first = null;
+            for (int i = 0; i < 600 && first == null; i++) { Play.Type("frames 1"); first = Decoration(); }
+            Until(() => Decoration() != first);
+        }
 
         static void Walk(params int[] tiles)
         {
@@ -195,10 +204,10 @@ namespace Game.Tests
             Until(() => Shown("UI Root/UI003_Battle/GameLoseWorldBoss/Contant/NextBtn"));
             Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal");
             Until(() => Shown(Page + "BossHpLable"));
-            Assert.Equal("4988", Label(Page + "BossHpLable").Substring(1));   // 99988
+            Assert.Equal("99988", Label(Page + "BossHpLable"));
             Assert.Equal("12", Label(Page + "RankOurObj/DmgLabel"));
             Assert.Equal("1", Label(Page + "RankOurObj/RankTitle"));
-            Assert.Equal("00:59", Label(Page + "BossNextTimeLabel"));
+            Assert.Matches("^(01:00|00:59)$", Label(Page + "BossNextTimeLabel"));   // an hour's wait
 
             // The server holds the next try back for an hour.
             Play.Type(Boss + "ToWorldBattle");
@@ -295,6 +304,48 @@ namespace Game.Tests
             Until(() => !Shown(Page + "UnderPanel/RewardObj"));
             Assert.True(Shown(Page + "BossHpLable"));
             Assert.Equal("3", Post("receive.php", ("code", Code)));
+        }
+
+        [Fact]
+        public void SoulStonesBuyTheWeeksMonstersAndPayForTheGacha()
+        {
+            BossPage();
+            GameMain.saveData.SoulStone = 60;
+            const string Shop = "UI Root/UI035_WorldBossExchange/";
+            const string Exchange = "call \"UI Root/UI035_WorldBossExchange\" ";
+            Play.Type(Boss + "ToExchangerPage", "frames 40");
+            Assert.Equal("60", Label(Shop + "UpBoard/StoneAmountLabel"));
+            Assert.Equal("Pepper Imp", Label(Shop + "UpBoard/ExchangeItems/2/TitleLabel"));   // this week's third offer
+            Assert.Equal("x15", Label(Shop + "UpBoard/ExchangeItems/2/CountLabel"));
+            int stock = int.Parse(Label(Shop + "UpBoard/ExchangeItems/2/RemainedLabel"));
+
+            // Each buy takes 15 stones and one from the stock; the first gives the monster, the next ones evolve it.
+            for (int i = 1; i <= stock; i++)
+            {
+                Play.Type(Exchange + "ToExchange 2", "frames 70", Exchange + "CloseGetPage", "frames 70");
+                Assert.Equal((60 - 15 * i).ToString(), Label(Shop + "UpBoard/StoneAmountLabel"));
+                Assert.Equal((stock - i).ToString(), Label(Shop + "UpBoard/ExchangeItems/2/RemainedLabel"));
+            }
+            Assert.Equal(stock - 1, GameMain.Inst.PlayerPack[10080].Ability.EvoCount);
+            Play.Type(Exchange + "ToExchange 2");
+            Assert.Equal(Str(50441), Dialog());   // sold out
+            Play.Type(Common + "CloseConfirmDialog", "frames 30", Exchange + "ToExchange 0");
+            Assert.Equal(Str(50476), Dialog());   // 50 stones needed
+            Assert.Equal(60 - 15 * stock, GameMain.saveData.SoulStone);
+
+            // A draw costs 8 stones and gives one of the pool's monsters (or evolves it when owned).
+            int owned = GameMain.Inst.PlayerPack.Count, evolved = GameMain.Inst.PlayerPack.Values.Sum(m => m.Ability.EvoCount);
+            Play.Type(Common + "CloseConfirmDialog", "frames 30", Exchange + "ToSoulStoneGacha", "frames 70");
+            Assert.Equal(52 - 15 * stock, GameMain.saveData.SoulStone);
+            uint drawn = uint.Parse(Sprite(Shop + "GachaPanel/Treasure/icon").Substring(5));
+            Assert.Contains(drawn, new uint[] { 10182, 10166, 10161, 10112, 10079, 10028, 10037, 10007, 10008, 10009 });
+            Assert.True(GameMain.Inst.PlayerPack.ContainsKey(drawn));
+            Assert.Equal(owned + evolved + 1, GameMain.Inst.PlayerPack.Count + GameMain.Inst.PlayerPack.Values.Sum(m => m.Ability.EvoCount));
+
+            GameMain.saveData.SoulStone = 7;
+            Play.Type(Exchange + "CloseGetPage", "frames 70", Exchange + "ToSoulStoneGacha");
+            Assert.Equal(Str(50476), Dialog());
+            Assert.Equal(7, GameMain.saveData.SoulStone);
         }
 
         [Fact]

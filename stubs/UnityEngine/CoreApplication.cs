@@ -7,14 +7,13 @@ namespace UnityEngine
 {
     public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, Unknown }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { BelowNormal = 1, High = 4 }
 
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         internal static LogCallback logCallback;
 
-        public static bool isPlaying { get { return true; } }
         public static string persistentDataPath { get { return EngineHost.DataPath; } }
         public static string dataPath { get { return Path.GetDirectoryName(EngineHost.ResourcesRoot.TrimEnd('/', '\\')); } }
         public static string version { get { return EngineHost.Version; } }

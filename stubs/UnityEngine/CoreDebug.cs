@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -15,15 +15,8 @@ namespace UnityEngine
             if (cb != null) cb(text, Environment.StackTrace, type);
         }
         public static void Log(object message) { Write(LogType.Log, "", message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, "Exception: ", exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 }

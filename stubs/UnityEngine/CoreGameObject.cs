@@ -48,7 +48,6 @@ namespace UnityEngine
             if (was != now) { if (now) Engine.Activate(this); else Engine.Deactivate(this); }
         }
         internal void SetActiveRaw(bool value) { active = value; }
-        public bool CompareTag(string t) { return tag == t; }
 
         internal void Attach(Component c)
         {
@@ -66,7 +65,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && FindComponent(req) == null && !req.IsAbstract) AddComponent(req);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
@@ -103,7 +102,6 @@ namespace UnityEngine
             if (c == null && IsPlaceholder) c = FindOrAdd(typeof(T));
             return (T)(object)c;
         }
-        public Component GetComponentInChildren(Type type) { return FindInChildren(type, false) ?? (IsPlaceholder ? FindOrAdd(type) : null); }
         Component FindInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return null;
@@ -133,8 +131,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -142,16 +138,6 @@ namespace UnityEngine
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) got |= Engine.Send(mb, methodName, value, true);
             if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            var l = new List<MonoBehaviour>();
-            Collect(l, false);
-            bool got = false;
-            foreach (var mb in l) if (!mb.destroyed) got |= Engine.Send(mb, methodName, value, true);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         // "name" finds any active object of that name; "a/b/c" walks down from an active object named "a" ("/a/b": a root).

@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot)
         {
             if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -31,11 +31,7 @@ namespace UnityEngine
             foreach (var kv in map)
                 if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, sc.GetType(), map, 0);
             Transform st = srcGo.transform, rt = root.transform;
-            if (parent != null)
-            {
-                if (worldStays && pos == null) { rt.SetParentRaw(parent); rt.position = st.position; rt.rotation = st.rotation; }
-                else rt.SetParentRaw(parent);
-            }
+            if (parent != null) rt.SetParentRaw(parent);
             else if (st.parent != null) { rt.localPosition = st.position; rt.localRotation = st.rotation; rt.localScale = st.lossyScale; }
             if (pos != null) { rt.position = pos.Value; rt.rotation = rot.Value; }
             if (root.activeInHierarchy) Engine.Activate(root);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop (life cycle messages, frame phases, coroutines, Invoke, destroys). Not Unity's code.
+// Stand-in for the Unity engine: the player loop (life cycle messages, frame phases, coroutines, destroys). Not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,14 +11,10 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Pending> invokes = new List<Pending>();
         static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
-        internal static bool inFrame;
         // While a scene builder runs, Awake/OnEnable wait until the whole scene exists (then AwakeScene), as in Unity.
         internal static bool building;
         const double Eps = 1e-5;
-
-        internal class Pending { public MonoBehaviour owner; public string method; public double due; public float rate; public int frame; }
 
         // ---- messages by method name (any visibility, most derived first)
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
@@ -136,7 +132,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (!owner.go.activeInHierarchy)
@@ -144,7 +140,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine, method = method };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -195,18 +191,6 @@ namespace UnityEngine
                 if (Ready(c, endOfFrame)) Step(c);
             }
         }
-        static void RunInvokes()
-        {
-            foreach (var p in invokes.ToArray())
-            {
-                if (!invokes.Contains(p)) continue;
-                if (p.owner.destroyed) { invokes.Remove(p); continue; }
-                if (Time.frameCount <= p.frame || Time.timeD < p.due - Eps) continue;
-                if (p.rate > 0f) { p.due += p.rate; p.frame = Time.frameCount; }
-                else invokes.Remove(p);
-                Invoke(p.owner, p.method, null, false);
-            }
-        }
 
         // ---- one frame
         static void Pass(string message)
@@ -227,7 +211,7 @@ namespace UnityEngine
                 {
                     if (b.started || !b.awoken || b.destroyed || !b.enabled || !b.go.activeInHierarchy) continue;
                     b.started = any = true;
-                    if (Invoke(b, "Start", null, false) is IEnumerator r) StartCoroutine(b, r, null);
+                    if (Invoke(b, "Start", null, false) is IEnumerator r) StartCoroutine(b, r);
                 }
             }
         }
@@ -246,7 +230,6 @@ namespace UnityEngine
         }
         internal static void Frame()
         {
-            inFrame = true;
             try
             {
                 Time.Advance();
@@ -258,7 +241,6 @@ namespace UnityEngine
                     try { Pass("FixedUpdate"); } finally { Time.inFixed = false; }
                 }
                 Pass("Update");
-                RunInvokes();
                 RunCoroutines(false);
                 Pass("LateUpdate");
                 GuiPass();
@@ -274,16 +256,15 @@ namespace UnityEngine
             finally
             {
                 Input.EndFrame();
-                inFrame = false;
             }
         }
 
         internal static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); GUI.drawn.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); GUI.drawn.Clear();
             methods.Clear();
-            building = inFrame = false;
+            building = false;
         }
     }
 }

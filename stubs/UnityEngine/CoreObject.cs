@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public int GetInstanceID() { return instanceId; }
         internal void NewId() { instanceId = ++nextId; }
         public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return instanceId; }
@@ -38,15 +37,9 @@ namespace UnityEngine
             if (!IsNull(g)) g.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, true, position, rotation); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
+        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
+        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, null, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, position, rotation); }
     }
 }

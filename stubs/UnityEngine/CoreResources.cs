@@ -93,7 +93,6 @@ namespace UnityEngine
         }
 
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var list = new List<Object>();
@@ -114,7 +113,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
         public static void UnloadAsset(Object assetToUnload) { }
 
         internal static void Reset() { cache.Clear(); }

@@ -4,36 +4,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool IsValid() { return name != null; }
-    }
-
     public static class SceneManager
     {
-        internal static readonly List<string> order = new List<string>();
         internal static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
-        static Scene active = new Scene { name = null, buildIndex = -1 };
-
-        public static Scene GetActiveScene() { return active; }
+        static readonly List<(string name, AsyncOperation op)> pending = new List<(string, AsyncOperation)>();
 
         // Applied at the end of the frame (the next frame's, when called between frames), as Unity does.
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
-            if (Known(sceneName)) pending.Add((sceneName, mode, null));
+            if (Known(sceneName)) pending.Add((sceneName, null));
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             if (!Known(sceneName)) return null;
             var op = new AsyncOperation();
-            pending.Add((sceneName, mode, op));
+            pending.Add((sceneName, op));
             return op;
         }
         static bool Known(string sceneName)
@@ -47,21 +32,17 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var p in pending.ToArray())
             {
-                if (p.op != null && !p.op.allowSceneActivation) { p.op.progress = 0.9f; continue; }
+                if (p.op != null && !p.op.allowSceneActivation) continue;
                 pending.Remove(p);
-                Load(p.name, p.mode);
-                if (p.op != null) { p.op.progress = 1f; p.op.isDone = true; }
+                Load(p.name);
+                if (p.op != null) p.op.isDone = true;
             }
         }
 
-        static void Load(string name, LoadSceneMode mode)
+        static void Load(string name)
         {
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (var g in Engine.objects.ToArray())
-                    if (!g.destroyed && !g.isAsset && !g.keepOnLoad && g.transform.parent == null) Engine.DestroyNow(g);
-                active = new Scene { name = name, buildIndex = order.IndexOf(name) };
-            }
+            foreach (var g in Engine.objects.ToArray())
+                if (!g.destroyed && !g.isAsset && !g.keepOnLoad && g.transform.parent == null) Engine.DestroyNow(g);
             Engine.building = true;
             try { builders[name](); }
             catch (Exception e) { Debug.LogException(e); }
@@ -69,11 +50,7 @@ namespace UnityEngine.SceneManagement
             Engine.AwakeScene();
         }
 
-        internal static void Register(string name, Action build)
-        {
-            if (!builders.ContainsKey(name)) order.Add(name);
-            builders[name] = build;
-        }
-        internal static void Reset() { pending.Clear(); active = new Scene { name = null, buildIndex = -1 }; }
+        internal static void Register(string name, Action build) { builders[name] = build; }
+        internal static void Reset() { pending.Clear(); }
     }
 }

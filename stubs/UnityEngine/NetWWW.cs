@@ -132,7 +132,6 @@ namespace UnityEngine
 
         public Ping(string address)
         {
-            ip = address;
             running = Task.Run(async () =>
             {
                 try
@@ -149,7 +148,6 @@ namespace UnityEngine
             });
         }
 
-        public string ip { get; }
         public bool isDone { get { NetHttp.WaitFrame(running); return done; } }
         public int time => done ? ms : -1;
     }

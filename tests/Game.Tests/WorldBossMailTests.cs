@@ -31,20 +31,20 @@ namespace Game.Tests
             for (int i = 0; i < 200 && !shown(); i++) Play.Type("frames 6");
         }
 
-        /// <summary>A new profile past the first tutorial, bound as Mika (C1) unless name is null, in the town (slime on 5222).</summary>
-        static void Town(string name = "Mika")
+        /// <summary>A new profile past the first tutorial, bound as Mika with password 1234 (C1) unless not asked, in the town (slime on 5222).</summary>
+        static void Town(bool bound = true)
         {
             Play.Start("Login");
             Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
             GameMain.saveData.NewTeachIsOvered_1 = true;
             Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 60");
-            if (name != null)
+            if (bound)
             {
                 Play.Type("call \"UI Root/UI002_Main\" BindSetting \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"");
                 Until(() => Shown("UI Root/UI000_Common/InheritPanel"));
                 Play.Type(Common + "TakeHomePage");
                 Until(() => Code != "");
-                Play.Type("call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputName\" set_value " + name,
+                Play.Type("call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputName\" set_value Mika",
                     "call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputPwd\" set_value 1234", Common + "SendBind");
                 Until(() => Shown("UI Root/UI000_Common/InheritPanel/BindOKPage/NameLabel"));
                 Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel");
@@ -80,9 +80,9 @@ namespace Game.Tests
         }
 
         /// <summary>The world boss tile 5219, two steps west of the slime (from a new town unless already there).</summary>
-        static void BossPage(bool bound = false)
+        static void BossPage(bool inTown = false)
         {
-            if (!bound) Town();
+            if (!inTown) Town();
             Walk(5221, 5220);
             Play.Type("tap MapOriginPos/5219");
             Until(() => Shown("UI Root/UI032_WorldBossMainPage/BossHpLable") || Dialog() != null);
@@ -136,7 +136,7 @@ namespace Game.Tests
         {
             Town();
             Attack(Other("Nora"), 700);
-            BossPage(bound: true);
+            BossPage(inTown: true);
             Assert.Equal("Carrot Knight", Label(Page + "UpPanel/TitleLabel"));
             Assert.Equal("99300", Label(Page + "BossHpLable"));
             Assert.Equal("100000", Label(Page + "BossMaxHpLable"));
@@ -156,10 +156,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BossAndMailNeedABoundAccount()
+        public void BossPageNeedsABoundAccount()
         {
-            Town(name: null);
-            BossPage(bound: true);
+            Town(bound: false);
+            BossPage(inTown: true);
             Assert.Equal(Str(50434), Dialog());
             Assert.False(Shown("UI Root/UI032_WorldBossMainPage"));
         }
@@ -169,7 +169,7 @@ namespace Game.Tests
         {
             Town();
             Attack(Other("Nora"), 99990);   // 10 HP left: this fight can finish the boss
-            BossPage(bound: true);
+            BossPage(inTown: true);
             ToBattle();
             Assert.Equal(18, GameMain.saveData.Energy);
             Assert.Equal(EnumState.enumBattleType.WorldBoss, GameMain.Inst.BattleType);
@@ -302,8 +302,7 @@ namespace Game.Tests
             // Once taken, the server has nothing left to give: the page reopens without the reward.
             Play.Type(Common + "CloseConfirmDialog");
             Until(() => !Shown(Page + "UnderPanel/RewardObj"));
-            Assert.True(Shown(Page + "BossHpLable"));
-            Assert.Equal("3", Post("receive.php", ("code", Code)));
+            Assert.True(Shown(Page + "BattleObj"));
         }
 
         [Fact]

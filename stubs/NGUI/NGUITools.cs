@@ -4,14 +4,6 @@ using UnityEngine;
 
 public static class NGUITools
 {
-    // An empty child of parent, on the parent's layer.
-    public static GameObject AddChild(GameObject parent)
-    {
-        GameObject go = new GameObject("GameObject");
-        Attach(parent, go);
-        return go;
-    }
-
     // A copy of prefab under parent, reset to the parent's origin, on the parent's layer.
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
@@ -42,10 +34,9 @@ public static class NGUITools
 }
 
 // Reveals the label's text a few characters at a time. The label keeps the whole text (what the game
-// and the Player read); shownText is the part revealed so far. Finish reveals it all at once.
+// and the Player read). Finish reveals it all at once.
 public class TypewriterEffect : MonoBehaviour
 {
-    public static TypewriterEffect current;
     public int charsPerSecond = 20;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -53,9 +44,6 @@ public class TypewriterEffect : MonoBehaviour
     string mFull = "";
     float mCount;
     bool mActive;
-
-    public bool isActive { get { return mActive; } }
-    public string shownText { get { return mFull.Substring(0, Mathf.Min((int)mCount, mFull.Length)); } }
 
     void Start() { ResetToBeginning(); }
 
@@ -79,10 +67,6 @@ public class TypewriterEffect : MonoBehaviour
     {
         if (!mActive) return;
         mActive = false;
-        mCount = mFull.Length;
-        TypewriterEffect prev = current;
-        current = this;
         EventDelegate.Execute(onFinished);
-        current = prev;
     }
 }

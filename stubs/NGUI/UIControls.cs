@@ -23,7 +23,6 @@ public class UICamera : MonoBehaviour
             }
             return Camera.main;
         }
-        set { mCurrent = value; }
     }
 
     // A new camera starts with no click taken (the frame count restarts when the engine is reset).
@@ -54,7 +53,6 @@ public class UICamera : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-    public static UIButton current;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     public bool isEnabled
@@ -69,10 +67,7 @@ public class UIButton : MonoBehaviour
     public void OnClick()
     {
         if (!isEnabled) return;
-        UIButton prev = current;
-        current = this;
-        try { EventDelegate.Execute(onClick); }
-        finally { current = prev; }
+        EventDelegate.Execute(onClick);
     }
 }
 
@@ -103,13 +98,9 @@ public class UISlider : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    public bool hideInactive = true;
     public bool repositionNow;
 
     void Start() { Reposition(); }
@@ -121,21 +112,21 @@ public class UIGrid : MonoBehaviour
         Reposition();
     }
 
-    // Puts each (active) child in its cell: rows of maxPerLine going right then down, or columns when Vertical.
+    // Puts each active child in its cell: rows of maxPerLine going right then down.
     public void Reposition()
     {
         List<Transform> kids = new List<Transform>();
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) kids.Add(t);
+            if (t.gameObject.activeSelf) kids.Add(t);
         }
         for (int i = 0; i < kids.Count; i++)
         {
             int along = maxPerLine > 0 ? i % maxPerLine : i;
             int across = maxPerLine > 0 ? i / maxPerLine : 0;
-            float x = arrangement == Arrangement.Horizontal ? along * cellWidth : across * cellWidth;
-            float y = arrangement == Arrangement.Horizontal ? -across * cellHeight : -along * cellHeight;
+            float x = along * cellWidth;
+            float y = -across * cellHeight;
             kids[i].localPosition = new Vector3(x, y, kids[i].localPosition.z);
         }
     }
@@ -169,27 +160,14 @@ public class UIDragScrollView : MonoBehaviour
             if (mView == null && transform.parent != null) mView = transform.parent.GetComponentInChildren<UIScrollView>(true);
             return mView;
         }
-        set { mView = value; }
     }
 }
 
-// Plays the tweens on tweenTarget (this object by default), optionally of one group and with children.
+// Plays the tweens on this object.
 public class UIPlayTween : MonoBehaviour
 {
-    public GameObject tweenTarget;
-    public int tweenGroup;
-    public bool includeChildren;
-    public bool resetOnPlay;
-
     public void Play(bool forward)
     {
-        GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
-        foreach (UITweener tw in tweens)
-        {
-            if (tw.tweenGroup != tweenGroup) continue;
-            tw.Play(forward);
-            if (resetOnPlay) tw.ResetToBeginning();
-        }
+        foreach (UITweener tw in GetComponents<UITweener>()) tw.Play(forward);
     }
 }

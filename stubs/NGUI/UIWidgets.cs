@@ -1,5 +1,4 @@
 // Stand-in for the NGUI UI kit: widgets and panels (UIRect, UIWidget, UILabel, UISprite, UITexture, UIAtlas, UIPanel, UIRoot). Not NGUI's code.
-using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -11,7 +10,7 @@ public class UIWidget : UIRect
 {
     public Color color = Color.white;
     public int width = 100;
-    public virtual int height { get; set; } = 100;
+    public int height { get; set; } = 100;
 
     public override float alpha
     {
@@ -22,40 +21,11 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-
     string mText = "";
     public string text { get { return mText; } set { mText = value; } }
-    public int fontSize = 16;
-    public int spacingY;
-    public Overflow overflowMethod = Overflow.ShrinkContent;
-
-    // A ResizeHeight label is as tall as its lines.
-    public override int height
-    {
-        get
-        {
-            if (overflowMethod != Overflow.ResizeHeight) return base.height;
-            int lines = string.IsNullOrEmpty(text) ? 1 : text.Split('\n').Length;
-            return lines * (fontSize + spacingY);
-        }
-        set { base.height = value; }
-    }
 }
 
-public class UISpriteData
-{
-    public string name;
-    public int width;
-    public int height;
-}
-
-public class UIAtlas : MonoBehaviour
-{
-    public List<UISpriteData> spriteList = new List<UISpriteData>();
-
-    public UISpriteData GetSprite(string name) { return spriteList.Find(s => s.name == name); }
-}
+public class UIAtlas : MonoBehaviour { }
 
 public class UISprite : UIWidget
 {
@@ -65,14 +35,8 @@ public class UISprite : UIWidget
 
     public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp01(value); } }
 
-    // Takes the sprite's own size from the atlas, when the atlas knows it.
-    public void MakePixelPerfect()
-    {
-        UISpriteData d = atlas != null ? atlas.GetSprite(spriteName) : null;
-        if (d == null) return;
-        width = d.width;
-        height = d.height;
-    }
+    // The sprite's own size is in the atlas art, which is missing: the size stays.
+    public void MakePixelPerfect() { }
 }
 
 public class UITexture : UIWidget

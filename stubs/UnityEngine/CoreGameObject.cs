@@ -131,13 +131,10 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
-            bool got = false;
             foreach (var c in components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed) got |= Engine.Send(mb, methodName, value, true);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                if (c is MonoBehaviour mb && !mb.destroyed) Engine.Invoke(mb, methodName, null, true);
         }
 
         // "name" finds any active object of that name; "a/b/c" walks down from an active object named "a" ("/a/b": a root).
@@ -159,5 +156,5 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { DontRequireReceiver }
 }

@@ -7,8 +7,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 deltaPosition { get; }
+        public TouchPhase phase { get; }
     }
 
     public static class Input
@@ -36,8 +36,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     // What is under the finger is EngineHost.TapTarget, when it is active, has an enabled Collider and its layer is in the mask.
@@ -56,7 +54,7 @@ namespace UnityEngine
             var col = go.FindComponent(typeof(Collider)) as Collider;
             if (col == null || !col.enabled) return false;
             Vector3 p = go.transform.position;
-            hitInfo = new RaycastHit { collider = col, point = p, normal = -ray.direction, distance = Vector3.Distance(ray.origin, p) };
+            hitInfo = new RaycastHit { collider = col, point = p };
             return true;
         }
     }

@@ -44,15 +44,9 @@ namespace UnityEngine
             var m = Method(b.GetType(), name, withArg);
             return m == null ? null : Call(b, m, arg);
         }
-        internal static bool Send(MonoBehaviour b, string name, object arg, bool withArg)
-        {
-            var m = Method(b.GetType(), name, withArg);
-            if (m != null) Call(b, m, arg);
-            return m != null;
-        }
         internal static void SendToAll(string name, object arg, bool withArg)
         {
-            foreach (var b in behaviours.ToArray()) if (!b.destroyed && b.awoken) Send(b, name, arg, withArg);
+            foreach (var b in behaviours.ToArray()) if (!b.destroyed && b.awoken) Invoke(b, name, arg, withArg);
         }
 
         // ---- life cycle

@@ -92,8 +92,7 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        public static Object[] LoadAll(string path)
         {
             var list = new List<Object>();
             string dir = Path.Combine(EngineHost.ResourcesRoot ?? "", path);
@@ -104,11 +103,8 @@ namespace UnityEngine
                 string rel = Path.GetRelativePath(EngineHost.ResourcesRoot, f).Replace('\\', '/');
                 rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
                 bool text = TextExtensions.Contains(Path.GetExtension(f).ToLowerInvariant());
-                Type t = systemTypeInstance;
-                if (t == typeof(Object) && !text) t = typeof(GameObject);
-                if (t == typeof(TextAsset) && !text) continue;
-                Object o = Load(rel, t);
-                if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
+                Object o = Load(rel, text ? typeof(Object) : typeof(GameObject));
+                if (o != null) list.Add(o);
             }
             return list.ToArray();
         }

@@ -16,12 +16,11 @@ namespace UnityEngine
         const int MaxDepth = 10;
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             using var ms = new MemoryStream();
-            using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+            using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 WriteObject(w, obj, 0);
             return System.Text.Encoding.UTF8.GetString(ms.ToArray());
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator, Animation, AudioSource and their assets (they record what is played, nothing moves or sounds). Not Unity's code.
+// Stand-in for the Unity engine: Animator, Animation, AudioSource and their assets (a played state joins its controller's clips; nothing moves or sounds). Not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -24,17 +24,11 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string state;
-        public bool IsName(string name) => state == name;
         public float speed => 1f;
-        public float normalizedTime { get; internal set; }
     }
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        string state = "";
-        float playTime, startNormalized;
         public float speed = 1f;
         public RuntimeAnimatorController runtimeAnimatorController = new RuntimeAnimatorController();
 
@@ -42,34 +36,23 @@ namespace UnityEngine
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            state = stateName ?? "";
-            playTime = Time.time;
-            startNormalized = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
-            if (runtimeAnimatorController != null) runtimeAnimatorController.Add(state);
+            if (runtimeAnimatorController != null) runtimeAnimatorController.Add(stateName ?? "");
         }
 
         // A cross-fade lands in the new state at once.
         public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
         public void PlayInFixedTime(string stateName) => Play(stateName);
         public float playbackTime;
-        public bool inPlayback { get; private set; }
-        public void StartPlayback() { inPlayback = true; }
-        public void StopPlayback() { inPlayback = false; }
+        public void StartPlayback() { }
+        public void StopPlayback() { }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            var clip = runtimeAnimatorController?.clips.Find(c => c.name == state);
-            float length = clip != null ? clip.length : 1f;
-            return new AnimatorStateInfo { state = state, normalizedTime = startNormalized + (Time.time - playTime) * speed / length };
-        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool b) && b;
+        public void SetBool(string name, bool value) { }
     }
 
     public class AnimationState
     {
-        public string name;
         public float speed = 1f;
     }
 
@@ -81,7 +64,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState { name = name };
+                if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState();
                 return s;
             }
         }
@@ -93,7 +76,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float depth;
-        public int cullingMask = -1;
 
         // The first enabled camera, on an active object, tagged "MainCamera".
         public static Camera main
@@ -60,9 +58,9 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
-    public enum LightRenderMode { Auto, ForcePixel, ForceVertex }
+    public enum LightType { Directional, Point }
+    public enum LightShadows { None, Soft }
+    public enum LightRenderMode { ForceVertex }
 
     public class Light : Behaviour
     {

@@ -9,12 +9,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public Material() { }
-        public Material(Material source)
-        {
-            name = source.name;
-            foreach (var kv in source.props) props[kv.Key] = kv.Value;
-        }
         T Get<T>(string key, T fallback) => props.TryGetValue(key, out var v) && v is T t ? t : fallback;
 
         public Color color { get => Get("_Color", Color.white); set => SetColor("_Color", value); }
@@ -26,19 +20,15 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] mats = { new Material() };
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material material => sharedMaterial;
         public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class TrailRenderer : Renderer { }
 

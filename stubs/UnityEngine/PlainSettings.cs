@@ -4,12 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { LandscapeLeft, AutoRotation }
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
@@ -32,9 +32,6 @@ namespace UnityEngine
             { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
             { "tile", 8 }, { "bgstage", 9 }, { "npc", 10 }, { "3DUILayer", 11 },
         };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
         public static int GetMask(params string[] layerNames)
         {
@@ -44,7 +41,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState
     {
@@ -82,7 +79,6 @@ namespace UnityEngine.EventSystems
                 if (currentSystem == null) currentSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return currentSystem;
             }
-            set { currentSystem = value; }
         }
         public bool IsPointerOverGameObject() => false;
     }

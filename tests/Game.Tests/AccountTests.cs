@@ -11,9 +11,6 @@ namespace Game.Tests
         const string Panel = "UI Root/UI000_Common/InheritPanel/";
         const string Settings = "call \"UI Root/UI002_Main\" BindSetting \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"";
 
-        static string Label(string path) => Play.Find(path).GetComponent<UILabel>().text;
-        static string Str(int id) => DataTableManager.GetTableString((uint)id);
-        static string Dialog => Label("UI Root/UI000_Common/ConfirmDialog/Text");
 
         /// <summary>Another device: an empty data folder, the same server; its login screen.</summary>
         static void NewDevice()
@@ -46,7 +43,7 @@ namespace Game.Tests
                 $"call \"{Panel}BindHomePage/InputName\" set_value {name}",
                 $"call \"{Panel}BindHomePage/InputPwd\" set_value {pwd}",
                 Common + "SendBind", "frames 120");
-            return Label(Panel + "BindOKPage/CodeLabel");
+            return Play.Label(Panel + "BindOKPage/CodeLabel");
         }
 
         static void Restore(string page, string code, string pwd)
@@ -62,17 +59,17 @@ namespace Game.Tests
         {
             Hub();
             Play.Type(Settings, "frames 120");
-            Assert.Equal("", Label(Panel + "First/CodeShow"));
+            Assert.Equal("", Play.Label(Panel + "First/CodeShow"));
 
             string code = Bind("Mika");
             Assert.Matches("^[A-Z0-9]{6}$", code);
-            Assert.Equal("Mika", Label(Panel + "BindOKPage/NameLabel"));
+            Assert.Equal("Mika", Play.Label(Panel + "BindOKPage/NameLabel"));
             Assert.Equal(code, GameMain.saveData.Inherit_Code);
             Assert.Equal("1234", GameMain.saveData.Inherit_Pwd);
 
             Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel", Settings, "frames 120");
-            Assert.Equal("Mika", Label("UI Root/UI002_Main/UpPanel/TitleLabel"));
-            Assert.Equal(code, Label(Panel + "First/CodeShow"));
+            Assert.Equal("Mika", Play.Label("UI Root/UI002_Main/UpPanel/TitleLabel"));
+            Assert.Equal(code, Play.Label(Panel + "First/CodeShow"));
         }
 
         [Fact]
@@ -87,13 +84,13 @@ namespace Game.Tests
             Assert.True(Play.Find(Panel + "UploadHomePage").activeInHierarchy);
 
             Play.Type(Common + "SendUpload", "frames 120");
-            Assert.Equal(Str(50342) + ":" + code, Label(Panel + "UploadCompletePage/UploadAlertLabel1"));
+            Assert.Equal(Play.Text(50342) + ":" + code, Play.Label(Panel + "UploadCompletePage/UploadAlertLabel1"));
             Assert.True(GameMain.saveData.Inherit_Time > boundAt);
 
             // What the server now holds: the restore page previews it.
             Play.Type(Common + "UploadCompleteConfrim", Common + "OpenInheritHomePage");
             Restore("game", code, "1234");
-            Assert.Equal("777", Label(Panel + "InheritConformPage/InheritContectLabel4"));
+            Assert.Equal("777", Play.Label(Panel + "InheritConformPage/InheritContectLabel4"));
         }
 
         [Fact]
@@ -106,12 +103,12 @@ namespace Game.Tests
             Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel", Settings, "frames 120",
                 Common + "OpenInheritHomePage");
             Restore("game", code, "1234");
-            Assert.Equal("4321", Label(Panel + "InheritConformPage/InheritContectLabel4"));
+            Assert.Equal("4321", Play.Label(Panel + "InheritConformPage/InheritContectLabel4"));
 
             Play.Type(Common + "InheritSaveAndResetGame", "frames 60");
-            Assert.Equal("Ver 1.0.0", Label("UI Root/UI001_Login/Version"));
+            Assert.Equal("Ver 1.0.0", Play.Label("UI Root/UI001_Login/Version"));
             Play.Type("call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-            Assert.Equal("4321", Label("UI Root/UI002_Main/UpPanel/CoinLabel"));
+            Assert.Equal("4321", Play.Label("UI Root/UI002_Main/UpPanel/CoinLabel"));
             Assert.Equal(45, GameMain.Inst.ItemPack.Count);
         }
 
@@ -125,13 +122,13 @@ namespace Game.Tests
             NewDevice();
             Play.Type("call \"UI Root/UI001_Login\" OpenInhiritPanel");
             Restore("login", code.ToLower(), "1234");
-            Assert.Equal(code, Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel1"));
-            Assert.Equal("Mika", Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel2"));
-            Assert.Equal("4321", Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel4"));
+            Assert.Equal(code, Play.Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel1"));
+            Assert.Equal("Mika", Play.Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel2"));
+            Assert.Equal("4321", Play.Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel4"));
 
             Play.Type("call \"UI Root/UI001_Login\" InheritSaveAndResetGame", "frames 60",
                 "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-            Assert.Equal("4321", Label("UI Root/UI002_Main/UpPanel/CoinLabel"));
+            Assert.Equal("4321", Play.Label("UI Root/UI002_Main/UpPanel/CoinLabel"));
             Assert.Equal(code, GameMain.saveData.Inherit_Code);
         }
 
@@ -150,7 +147,7 @@ namespace Game.Tests
                 (code, "123", 50361) })      // a password is 4 characters
             {
                 Restore("game", typed, pwd);
-                Assert.Equal(Str(message), Dialog);
+                Assert.Equal(Play.Text(message), Play.Dialog());
                 Assert.True(Play.Find(Panel + "InheritHomePage").activeInHierarchy);
             }
         }
@@ -163,13 +160,13 @@ namespace Game.Tests
             GameMain.saveData.Gold = 150;
             Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel",
                 "call \"UI Root/UI002_Main\" OpenEditPlayerName", "frames 120");
-            Assert.Equal("Mika", Label("UI Root/UI002_Main/EditNamePage/InputOldName"));
+            Assert.Equal("Mika", Play.Label("UI Root/UI002_Main/EditNamePage/InputOldName"));
 
             Play.Type("call \"UI Root/UI002_Main/EditNamePage/InputNewName\" set_text Nora",
                 "call \"UI Root/UI002_Main\" SendEditPlayerName", "frames 120");
-            Assert.Equal(Str(50453), Dialog);
-            Assert.Equal("Nora", Label("UI Root/UI002_Main/UpPanel/TitleLabel"));
-            Assert.Equal("50", Label("UI Root/UI002_Main/UpPanel/GoldLabel"));
+            Assert.Equal(Play.Text(50453), Play.Dialog());
+            Assert.Equal("Nora", Play.Label("UI Root/UI002_Main/UpPanel/TitleLabel"));
+            Assert.Equal("50", Play.Label("UI Root/UI002_Main/UpPanel/GoldLabel"));
             Assert.Equal("Nora", GameMain.saveData.Inherit_Name);
         }
 
@@ -181,7 +178,7 @@ namespace Game.Tests
 
             Hub(keepServer: true);
             Play.Type("call \"UI Root/UI002_Main\" OpenEditPlayerName", "frames 120");
-            Assert.Equal(Str(50434), Dialog);
+            Assert.Equal(Play.Text(50434), Play.Dialog());
             Assert.Null(Play.Find("UI Root/UI002_Main/EditNamePage/Title"));   // the page never opened
 
             Bind("Nora");
@@ -190,14 +187,14 @@ namespace Game.Tests
                 "call \"UI Root/UI002_Main\" OpenEditPlayerName", "frames 120",
                 "call \"UI Root/UI002_Main/EditNamePage/InputNewName\" set_text Mika",
                 "call \"UI Root/UI002_Main\" SendEditPlayerName", "frames 120");
-            Assert.Equal(Str(50454), Dialog);
+            Assert.Equal(Play.Text(50454), Play.Dialog());
 
             GameMain.saveData.Gold = 150;
             Play.Type("call \"UI Root/UI002_Main\" SendEditPlayerName", "frames 120");
-            Assert.Equal(Str(50369), Dialog);
+            Assert.Equal(Play.Text(50369), Play.Dialog());
             Assert.Equal(150, GameMain.saveData.Gold);
             Assert.Equal("Nora", GameMain.saveData.Inherit_Name);
-            Assert.Equal("Nora", Label("UI Root/UI002_Main/UpPanel/TitleLabel"));
+            Assert.Equal("Nora", Play.Label("UI Root/UI002_Main/UpPanel/TitleLabel"));
         }
     }
 }

@@ -123,17 +123,15 @@ frames 300";
         /// <summary>From a fresh start (Play.Start()) to the first battle won, its win panel up.</summary>
         public static void WinTheFirstBattle() { Play.Type(Lines(ToFirstBattle + "\n" + WinFirstBattle)); }
 
-        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
-        static bool Active(string path) { GameObject go = Play.Find(path); return go != null && go.activeInHierarchy; }
         static string EnemyHp() { return string.Join(" ", StageInfo.Inst.Enemys.OrderBy(e => e.ListIndex).Select(e => e.Hp_Inst.transform.Find("HpText").GetComponent<UILabel>().text)); }
-        static string Ap() { return Label("UI Root/UI003_Battle/MainPanel/Gizmo/SlimeAPObj/ApLabel"); }
+        static string Ap() { return Play.Label("UI Root/UI003_Battle/MainPanel/Gizmo/SlimeAPObj/ApLabel"); }
 
         [Fact]
         public void FightingAStagePlacesUnitsUsesASkillAndTheAiAnswers()
         {
             Play.Start();
             Play.Type(Lines(ToFirstBattle).TakeWhile(l => !l.Contains("RaidToBattle")).ToArray());
-            Assert.Equal("LV.1Fin Fish", Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/AreaTitleLabel"));
+            Assert.Equal("LV.1Fin Fish", Play.Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/AreaTitleLabel"));
             Play.Type("call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 400");
             Assert.Equal(19, GameMain.saveData.Energy);
             Assert.Equal("66/66 65/65 65/65", EnemyHp());
@@ -145,7 +143,7 @@ frames 300";
             Assert.Equal(new[] { "5", "10", "11" }, StageInfo.Inst.Players.Skip(1).Select(p => p.Cell.name));
             Assert.Equal("1", Ap());
             Play.Type(EndTurn, "frames 600");
-            Assert.Equal("27", Label("UI Root/UI003_Battle/MainPanel/Players/Player/2/hp_label"));
+            Assert.Equal("27", Play.Label("UI Root/UI003_Battle/MainPanel/Players/Player/2/hp_label"));
             Assert.Equal("4", Ap());
 
             Play.Type(win.Skip(firstEnd + 2).TakeWhile(l => l != "frames 150").Concat(new[] { "frames 150" }).ToArray());
@@ -154,7 +152,7 @@ frames 300";
 
             // The harmless mistake: the archer that just used its skill is asked for its normal attack.
             Play.Type("tap \"Map_01(Clone)/11\"", "call " + UI + " MonsterSkillClick 0", "frames 10");
-            Assert.Equal("This monster already attacked.", Label("UI Root/UI003_Battle/MainPanel/Alert/AlertText"));
+            Assert.Equal("This monster already attacked.", Play.Label("UI Root/UI003_Battle/MainPanel/Alert/AlertText"));
             Assert.Equal("57/66 52/65 52/65", EnemyHp());
             Assert.Equal("1", Ap());
         }
@@ -164,13 +162,13 @@ frames 300";
         {
             Play.Start();
             WinTheFirstBattle();
-            Assert.True(Active("UI Root/UI003_Battle/GameWin"));
-            Assert.Equal("140", Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/coinText"));
-            Assert.Equal("7", Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/SlimeExpLabel"));
-            Assert.Equal("EXP + 20", Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/players/0/exp_text"));
-            Assert.Equal("x1", Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017/amount"));
+            Assert.True(Play.Active("UI Root/UI003_Battle/GameWin"));
+            Assert.Equal("140", Play.Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/coinText"));
+            Assert.Equal("7", Play.Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/SlimeExpLabel"));
+            Assert.Equal("EXP + 20", Play.Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/players/0/exp_text"));
+            Assert.Equal("x1", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017/amount"));
             Play.Type("call " + UI + " DropItemPress \"UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017\"");
-            Assert.Equal("Energy Jelly", Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/Tip/text"));
+            Assert.Equal("Energy Jelly", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/Tip/text"));
             Assert.Equal(5140, GameMain.saveData.Coin);
             Assert.Equal(46, GameMain.Inst.ItemPack.Count);
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionCourseRecord);
@@ -180,8 +178,8 @@ frames 300";
 
             Play.Type("call " + UI + " LeaveToLocal", "frames 200", "call \"UI Root/UI030_NewLession\" EndLessionClick",
                 "call \"UI Root/UI014_LocalCamp\" RaidBack", "frames 5");
-            Assert.True(Active("UI Root/UI014_LocalCamp/UpPanel"));
-            Assert.Equal("5140", Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp/UpPanel"));
+            Assert.Equal("5140", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
             Assert.Equal(1, GameMain.saveData.AdBattleCount);
             Assert.Equal(new uint[] { 911 }, GameMain.saveData.GeneralLevelWinID);
             Assert.InRange(new DateTime(GameMain.saveData.GeneralLevelColdDownTime[0]) - DateTime.Now, TimeSpan.FromMinutes(29), TimeSpan.FromMinutes(30));
@@ -189,7 +187,7 @@ frames 300";
             // On cooldown the fight tile is walked onto instead of opening the raid panel.
             Play.Type("tap MapOriginPos/911", "frames 120");
             Assert.Equal("911", LocalCampStage.Inst.SlimeUint.Cell.name);
-            Assert.False(Active("UI Root/UI014_LocalCamp/RaidsPanel"));
+            Assert.False(Play.Active("UI Root/UI014_LocalCamp/RaidsPanel"));
         }
 
         [Fact]
@@ -200,17 +198,17 @@ frames 300";
             Play.Type(Lines(ToFirstBattle).Concat(win.Take(Array.IndexOf(win, EndTurn))).ToArray());
             for (int round = 1; round <= BattleMain.BATTLE_ROUND_LIMIT; round++)
             {
-                Assert.False(Active("UI Root/UI003_Battle/GameLose"));
+                Assert.False(Play.Active("UI Root/UI003_Battle/GameLose"));
                 Play.Type(EndTurn, "frames 600");
             }
-            Assert.True(Active("UI Root/UI003_Battle/GameLose"));
+            Assert.True(Play.Active("UI Root/UI003_Battle/GameLose"));
             Assert.Equal(BattleMain.BATTLE_ROUND_LIMIT + 1, StageInfo.Inst.RoundCounter);
-            Assert.Equal("Feed your slime to grow stronger.", Label("UI Root/UI003_Battle/GameLose/Contant/LoseLabel"));
+            Assert.Equal("Feed your slime to grow stronger.", Play.Label("UI Root/UI003_Battle/GameLose/Contant/LoseLabel"));
 
             Play.Type("call " + UI + " OnCheckLeaveGame \"UI Root/UI003_Battle/MainPanel/Gizmo/TurnInfo/SetObj\"");
-            Assert.Equal("Leave the battle? It counts as a loss.", Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
+            Assert.Equal("Leave the battle? It counts as a loss.", Play.Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
             Play.Type("call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick", "frames 200");
-            Assert.True(Active("UI Root/UI014_LocalCamp/UpPanel"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp/UpPanel"));
             Assert.Equal(5000, GameMain.saveData.Coin);
             Assert.Empty(GameMain.saveData.RaidsRecordStage);
             Assert.False(GameMain.saveData.NewTeachIsOvered_1);
@@ -224,12 +222,12 @@ frames 300";
             Play.Start();
             Play.Type(Lines(ToFirstBattle).TakeWhile(l => l != "tap MapOriginPos/911").ToArray());
             Play.Type(toTile.Split('|').Concat(new[] { "frames 5" }).ToArray());
-            Assert.Equal(cost.ToString(), Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
+            Assert.Equal(cost.ToString(), Play.Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
 
             GameMain.saveData.Energy = cost - 1;
             GameMain.saveData.EnergyLessPointTime = DateTime.Now.Ticks;
             Play.Type("call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 120");
-            Assert.Equal("Not enough energy.", Label("UI Root/UI000_Common/ConfirmDialog/Text"));
+            Assert.Equal("Not enough energy.", Play.Label("UI Root/UI000_Common/ConfirmDialog/Text"));
             Assert.Equal(cost - 1, GameMain.saveData.Energy);
             Assert.True(StageInfo.Inst == null);
 

@@ -6,18 +6,13 @@ namespace Game.Tests
     /// <summary>Jobs A1-A4: boot gate, intro, new guest profile, continue a saved profile.</summary>
     public class BootTests
     {
-        static string Label(string path)
-        {
-            return Play.Find(path).GetComponent<UILabel>().text;
-        }
-
         [Fact]
         public void BootGateLoadsLoginWhenNotAndroid()
         {
             Play.Start();
             Play.Type("frames 3");
             Assert.Null(Play.Find("StartPage"));
-            Assert.Equal("Ver 1.0.0", Label("UI Root/UI001_Login/Version"));
+            Assert.Equal("Ver 1.0.0", Play.Label("UI Root/UI001_Login/Version"));
         }
 
         [Fact]
@@ -47,7 +42,7 @@ namespace Game.Tests
             Assert.Equal(45, GameMain.Inst.ItemPack.Count);
             Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
             Assert.True(Play.Find("UI Root/UI014_LocalCamp").activeInHierarchy);
-            Assert.Equal("5000", Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
+            Assert.Equal("5000", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
         }
 
         [Fact]
@@ -60,7 +55,7 @@ namespace Game.Tests
 
             Play.Start(keepData: true);
             Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-            Assert.Equal("1234", Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
+            Assert.Equal("1234", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
             Assert.Equal(45, GameMain.Inst.ItemPack.Count);
         }
     }

@@ -11,34 +11,16 @@ namespace Game.Tests
         const string Common = "\"UI Root/UI000_Common\"";
         const string StoreSlot = "\"UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)\"";
 
-        static string Label(string path)
-        {
-            return Play.Find(path).GetComponent<UILabel>().text;
-        }
-
-        static string Dialog()
-        {
-            GameObject d = Play.Find("UI Root/UI000_Common/ConfirmDialog");
-            return d.activeSelf ? Label("UI Root/UI000_Common/ConfirmDialog/Text") : null;
-        }
-
-        static bool Shown(string path)
-        {
-            GameObject go = Play.Find(path);
-            return go != null && go.activeInHierarchy;
-        }
-
         /// <summary>A new profile in the first camp (stage 60001, the slime on tile 922), the welcome lesson closed.</summary>
         static void FirstCamp()
         {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            Play.FirstCamp();
             CloseLesson();
         }
 
         static void CloseLesson()
         {
-            if (Shown("UI Root/UI030_NewLession")) Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
+            if (Play.Active("UI Root/UI030_NewLession")) Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
         }
 
         /// <summary>Taps each tile in turn and lets the slime arrive (closing a lesson the tile opens).</summary>
@@ -74,11 +56,11 @@ namespace Game.Tests
             // The map boss (tile 910, camp 88002; 3 energy and 3 tickets a run) is refused until it is won itself; nothing is spent.
             Walk(920);
             Play.Type("tap MapOriginPos/910", "frames 2");
-            Assert.Equal("3", Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
+            Assert.Equal("3", Play.Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
             long tickets0 = GameMain.saveData.RaidsRemainingCount;
             int energy0 = GameMain.saveData.Energy;
             Play.Type("call " + Camp + " RaidOnce", "frames 2");
-            Assert.Equal("Win this fight once before raiding.", Dialog());
+            Assert.Equal("Win this fight once before raiding.", Play.ShownDialog());
             Assert.Equal(tickets0, GameMain.saveData.RaidsRemainingCount);
             Assert.Equal(energy0, GameMain.saveData.Energy);
             Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10", "call " + Camp + " RaidBack", "frames 2");
@@ -87,19 +69,19 @@ namespace Game.Tests
             GameMain.saveData.GeneralLevelColdDownTime[0] = DateTime.Now.Ticks - 1;
             Play.Type("frames 2", "tap MapOriginPos/911", "frames 2");
             Assert.Empty(GameMain.saveData.GeneralLevelWinID);
-            Assert.Equal("1", Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
+            Assert.Equal("1", Play.Label("UI Root/UI014_LocalCamp/RaidsPanel/AreaLists/EnergyLabel"));
             foreach (int runs in new[] { 1, 5 })
             {
                 long tickets = GameMain.saveData.RaidsRemainingCount;
                 int energy = GameMain.saveData.Energy, coin = GameMain.saveData.Coin, items = Items(), level = GameMain.saveData.Level;
                 Play.Type("call " + Camp + (runs == 1 ? " RaidOnce" : " RaidQuintic"), "frames 2");
-                Assert.True(Shown("UI Root/UI014_LocalCamp/RaidsPanel/GameWin"));
+                Assert.True(Play.Active("UI Root/UI014_LocalCamp/RaidsPanel/GameWin"));
                 Assert.Equal(tickets - runs, GameMain.saveData.RaidsRemainingCount);
                 // Energy is not taken when the sweep levels the slime up (the level-up panel refills it).
                 bool levelUp = GameMain.saveData.Level > level;
                 Assert.Equal(levelUp ? energy : energy - runs, GameMain.saveData.Energy);
-                Assert.Equal(levelUp, Shown("UI Root/UI028_LevelUpPanel"));
-                Assert.Equal((GameMain.saveData.Coin - coin).ToString(), Label("UI Root/UI014_LocalCamp/RaidsPanel/GameWin/Contant/NormalObj/coinText"));
+                Assert.Equal(levelUp, Play.Active("UI Root/UI028_LevelUpPanel"));
+                Assert.Equal((GameMain.saveData.Coin - coin).ToString(), Play.Label("UI Root/UI014_LocalCamp/RaidsPanel/GameWin/Contant/NormalObj/coinText"));
                 Assert.True(GameMain.saveData.Coin > coin);
                 int shown = Play.Find("UI Root/UI014_LocalCamp/RaidsPanel/GameWin/Contant/treasure/frame/obj").transform.Cast<Transform>()
                     .Select(t => t.Find("amount").GetComponent<UILabel>().text).Where(a => a != "").Sum(a => int.Parse(a.Substring(1)));
@@ -114,7 +96,7 @@ namespace Game.Tests
             Assert.InRange(new DateTime(GameMain.saveData.GeneralLevelColdDownTime[0]) - DateTime.Now, TimeSpan.FromMinutes(29), TimeSpan.FromMinutes(30));
             Walk(911);
             Assert.Equal("911", SlimeTile());
-            Assert.False(Shown("UI Root/UI014_LocalCamp/RaidsPanel"));
+            Assert.False(Play.Active("UI Root/UI014_LocalCamp/RaidsPanel"));
         }
 
         [Theory]
@@ -129,9 +111,9 @@ namespace Game.Tests
             Play.Type("tap MapOriginPos/931", "frames 2", "call \"UI Root/UI000_Common/MissionDialog/TwoCheck/Yes\" OnClick", "frames 10",
                 "call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2", "call \"UI Root/UI015_MissionList\" MissionClick " + Board, "frames 2",
                 Yes1, "frames 10", "call \"UI Root/UI015_MissionList\" MissionConfirmClick " + Board, "frames 2", Yes1, "frames 10");
-            Assert.True(Shown("UI Root/UI028_LevelUpPanel"));
-            Assert.Equal("1000", Label("UI Root/UI028_LevelUpPanel/ClearVew/front/Board/CoinLabel"));
-            Assert.Equal("10", Label("UI Root/UI028_LevelUpPanel/ClearVew/front/Board/GoldLabel"));
+            Assert.True(Play.Active("UI Root/UI028_LevelUpPanel"));
+            Assert.Equal("1000", Play.Label("UI Root/UI028_LevelUpPanel/ClearVew/front/Board/CoinLabel"));
+            Assert.Equal("10", Play.Label("UI Root/UI028_LevelUpPanel/ClearVew/front/Board/GoldLabel"));
             GameMain.saveData.Hp = 3;
             GameMain.saveData.Energy = 4;
             int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold;
@@ -139,11 +121,11 @@ namespace Game.Tests
             if (ad)
             {
                 Play.Type("call \"UI Root/UI028_LevelUpPanel\" ViewAds", "frames 2");
-                Assert.Equal("20", Label("UI Root/UI028_LevelUpPanel/ClearVew/front/Board/GoldLabel"));
+                Assert.Equal("20", Play.Label("UI Root/UI028_LevelUpPanel/ClearVew/front/Board/GoldLabel"));
                 Play.Type("call \"UI Root/UI028_LevelUpPanel\" ViewAds", "frames 2");
             }
             Play.Type("call \"UI Root/UI028_LevelUpPanel\" ConformClick", "frames 2");
-            Assert.False(Shown("UI Root/UI028_LevelUpPanel"));
+            Assert.False(Play.Active("UI Root/UI028_LevelUpPanel"));
             Assert.Equal(coin + 1000, GameMain.saveData.Coin);
             Assert.Equal(gold + goldPaid, GameMain.saveData.Gold);
             Assert.Equal(10, GameMain.saveData.Hp);
@@ -164,7 +146,7 @@ namespace Game.Tests
             OpenMapStore();
             var slot = Play.Find("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)").GetComponent<global::StoreSlot>();
             bool coins = slot._sData.Item == null ? slot._sData.NatureSkill.BuyCoinPrice != 0 : slot._sData.Item.BuyPrice != 0;
-            int price = int.Parse(Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/PriceLabel"));
+            int price = int.Parse(Play.Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/PriceLabel"));
             int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold, items = GameMain.Inst.ItemPack.Count, skills = GameMain.Inst.NaturePack.Count;
 
             Play.Type("call " + Common + " MapStoreBuyClick " + StoreSlot, "frames 2");
@@ -173,13 +155,13 @@ namespace Game.Tests
             Assert.Equal(coins ? gold : gold - price, GameMain.saveData.Gold);
             Assert.Equal(items + skills + slot._sData.Count, GameMain.Inst.ItemPack.Count + GameMain.Inst.NaturePack.Count);
             Assert.True(GameMain.saveData.StoreBuyRecord[slot._sData.Index]);
-            Assert.Equal("Sold out", Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/Bye/Lable"));
-            Assert.Equal("-" + price, Label("UI Root/UI000_Common/MapStore/MoneyTip/MoneyLabel"));
-            Assert.Equal(GameMain.saveData.Coin.ToString(), Label("UI Root/UI000_Common/MapStore/UpPanel/CoinLabel"));
+            Assert.Equal("Sold out", Play.Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/Bye/Lable"));
+            Assert.Equal("-" + price, Play.Label("UI Root/UI000_Common/MapStore/MoneyTip/MoneyLabel"));
+            Assert.Equal(GameMain.saveData.Coin.ToString(), Play.Label("UI Root/UI000_Common/MapStore/UpPanel/CoinLabel"));
 
             // A sold slot only answers that it is sold out.
             Play.Type("call " + Common + " MapStoreBuyClick " + StoreSlot, "frames 2");
-            Assert.Equal("This item is sold out.", Dialog());
+            Assert.Equal("This item is sold out.", Play.ShownDialog());
             Assert.Equal(coins ? coin - price : coin, GameMain.saveData.Coin);
         }
 
@@ -196,12 +178,12 @@ namespace Game.Tests
             Play.Type("call " + Common + " MapStoreBuyClick " + StoreSlot, "frames 2");
 
             bool coins = slot._sData.Item == null || slot._sData.Item.BuyPrice != 0;
-            Assert.Equal(coins ? "Not enough coins." : "Not enough gold.", Dialog());
+            Assert.Equal(coins ? "Not enough coins." : "Not enough gold.", Play.ShownDialog());
             Assert.Equal(100, GameMain.saveData.Coin);
             Assert.Equal(0, GameMain.saveData.Gold);
             Assert.Equal(items, GameMain.Inst.ItemPack.Count);
             Assert.False(GameMain.saveData.StoreBuyRecord[slot._sData.Index]);
-            Assert.Equal("Buy", Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/Bye/Lable"));
+            Assert.Equal("Buy", Play.Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/Bye/Lable"));
         }
 
         static int Offers()
@@ -226,7 +208,7 @@ namespace Game.Tests
             Assert.DoesNotContain(true, GameMain.saveData.StoreBuyRecord);
             Assert.Equal(6, Offers());
             Assert.Equal(6, Play.Find("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid").transform.childCount);
-            Assert.False(Shown("UI Root/UI000_Common/loadingAnm"));
+            Assert.False(Play.Active("UI Root/UI000_Common/loadingAnm"));
 
             // A stamp from the day before means a schedule hour has passed: the open store restocks
             // and the stamp moves to the current period's refresh hour.
@@ -239,7 +221,7 @@ namespace Game.Tests
             Assert.Equal(period.Ticks, GameMain.saveData.StoreLastRefreshTime);
 
             // The label counts down to the next refresh hour.
-            string left = Label("UI Root/UI000_Common/MapStore/RefreshTime").Substring("Next restock: ".Length).Trim();
+            string left = Play.Label("UI Root/UI000_Common/MapStore/RefreshTime").Substring("Next restock: ".Length).Trim();
             TimeSpan expected = GameMain.Inst.FindNextRefreshStoreDateTime(DateTime.Now) - DateTime.Now;
             Assert.InRange((TimeSpan.Parse(left) - expected).Duration().TotalSeconds, 0, 2);
         }
@@ -251,19 +233,19 @@ namespace Game.Tests
             Play.Type("call \"UI Root/UI014_LocalCamp\" OpenSetTeleportMark", "frames 2");
             Assert.Equal("My mark", Play.Find("UI Root/UI021_TeleportMark/Content").GetComponent<UIInput>().value);
             Play.Type("call \"UI Root/UI021_TeleportMark\" OKClick", "frames 10");
-            Assert.False(Shown("UI Root/UI021_TeleportMark"));
+            Assert.False(Play.Active("UI Root/UI021_TeleportMark"));
             Assert.Equal(new uint[] { 922 }, GameMain.saveData.MapMarkTileID);
             Assert.Equal(new ushort[] { 60001 }, GameMain.saveData.MapMarkSrageID);
             Assert.Equal(new[] { "My mark" }, GameMain.saveData.MapMarkDescript);
 
             // The same tile again.
             Play.Type("call \"UI Root/UI014_LocalCamp\" OpenSetTeleportMark", "frames 2");
-            Assert.Equal("This tile already has a mark:\nMy mark", Dialog());
+            Assert.Equal("This tile already has a mark:\nMy mark", Play.ShownDialog());
             Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10");
 
             // While the slime moves.
             Play.Type("tap MapOriginPos/921", "frames 1", "call \"UI Root/UI014_LocalCamp\" OpenSetTeleportMark", "frames 40");
-            Assert.Equal("Marks cannot be set while moving.", Dialog());
+            Assert.Equal("Marks cannot be set while moving.", Play.ShownDialog());
             Assert.Single(GameMain.saveData.MapMarkTileID);
 
             // At the limit of 10 marks (9 more stored elsewhere).
@@ -276,8 +258,8 @@ namespace Game.Tests
                 GameMain.saveData.MapMarkDescript.Add("far");
             }
             Play.Type("call \"UI Root/UI014_LocalCamp\" OpenSetTeleportMark", "frames 2");
-            Assert.Equal("Teleport marks in use: 10 / 10. Free a mark or raise the limit.", Dialog());
-            Assert.False(Shown("UI Root/UI021_TeleportMark"));
+            Assert.Equal("Teleport marks in use: 10 / 10. Free a mark or raise the limit.", Play.ShownDialog());
+            Assert.False(Play.Active("UI Root/UI021_TeleportMark"));
             Assert.Equal(10, GameMain.saveData.MapMarkTileID.Count);
         }
 
@@ -302,18 +284,18 @@ namespace Game.Tests
             Town();
             Walk(5221);
             Play.Type("tap MapOriginPos/5211", "frames 2");
-            Assert.Equal("2 / 10", Label("UI Root/UI022_TeleportList/TeleprtLimitLabel"));
-            Assert.Equal("Sprout Meadow", Label(Slots + "1/TitleLabel"));
+            Assert.Equal("2 / 10", Play.Label("UI Root/UI022_TeleportList/TeleprtLimitLabel"));
+            Assert.Equal("Sprout Meadow", Play.Label(Slots + "1/TitleLabel"));
 
             Play.Type("call " + List + " RemoveTeleportMark \"" + Slots + "1\"", "frames 1");
             Assert.Equal(new uint[] { 922 }, GameMain.saveData.MapMarkTileID);
-            Assert.Equal("1 / 10", Label("UI Root/UI022_TeleportList/TeleprtLimitLabel"));
+            Assert.Equal("1 / 10", Play.Label("UI Root/UI022_TeleportList/TeleprtLimitLabel"));
             Assert.Null(Play.Find(Slots + "1"));
 
             // Travel costs 2 gold and is refused below that.
             GameMain.saveData.Gold = 1;
             Play.Type("call " + List + " GotoMapMark \"" + Slots + "0\"", "frames 2");
-            Assert.Equal("Teleporting costs 2 gold.", Dialog());
+            Assert.Equal("Teleporting costs 2 gold.", Play.ShownDialog());
             Assert.Equal(60052, GameMain.Inst.LocalAreaID);
             Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10");
 
@@ -323,8 +305,8 @@ namespace Game.Tests
             Assert.Equal(60001, GameMain.Inst.LocalAreaID);
             Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
             Assert.Equal("922", SlimeTile());
-            Assert.Equal("Sprout Meadow", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
-            Assert.Equal("28", Label("UI Root/UI014_LocalCamp/UpPanel/GoldLabel"));
+            Assert.Equal("Sprout Meadow", Play.Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.Equal("28", Play.Label("UI Root/UI014_LocalCamp/UpPanel/GoldLabel"));
         }
 
         /// <summary>Sets the secret store's opening hours (a window runs from H:00 to H+1:59) so that now is inside one, or not; the town shows its NPC only when open.</summary>
@@ -345,7 +327,7 @@ namespace Game.Tests
             Town();
             Walk(5223);
             Play.Type("tap MapOriginPos/5214", "frames 2");
-            Assert.True(Shown("UI Root/UI026_SecretStoreList"));
+            Assert.True(Play.Active("UI Root/UI026_SecretStoreList"));
             Assert.Equal(6, GameMain.saveData.SecretStoreCommodityRecord.Distinct().Count());
             Assert.Equal(6, Play.Find("UI Root/UI026_SecretStoreList/Missions/Scroll View/Grid").transform.childCount);
             Assert.True(new DateTime(GameMain.saveData.SecretStoreEndTime) > DateTime.Now);
@@ -357,11 +339,11 @@ namespace Game.Tests
             if (offer.IsCommFill)
             {
                 Assert.True(GameMain.saveData.SecretStoreBuyRecord[0]);
-                Assert.Equal("Sold out", Label(Slot + "/Confirm/Lable"));
+                Assert.Equal("Sold out", Play.Label(Slot + "/Confirm/Lable"));
             }
             else
             {
-                Assert.Equal("You do not meet the trade conditions.", Dialog());
+                Assert.Equal("You do not meet the trade conditions.", Play.ShownDialog());
                 Assert.False(GameMain.saveData.SecretStoreBuyRecord[0]);
                 Assert.Equal((coin, gold), (GameMain.saveData.Coin, GameMain.saveData.Gold));
                 Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10");
@@ -370,11 +352,11 @@ namespace Game.Tests
             // Reopened within its window the store keeps its draw; once the window's end passes it closes.
             var draw = GameMain.saveData.SecretStoreCommodityRecord.ToList();
             Play.Type("call \"UI Root/UI026_SecretStoreList\" Back", "tap MapOriginPos/5214", "frames 2");
-            Assert.True(Shown("UI Root/UI026_SecretStoreList"));
+            Assert.True(Play.Active("UI Root/UI026_SecretStoreList"));
             Assert.Equal(draw, GameMain.saveData.SecretStoreCommodityRecord);
             GameMain.saveData.SecretStoreEndTime = DateTime.Now.Ticks - 1;
             Play.Type("frames 2");
-            Assert.False(Shown("UI Root/UI026_SecretStoreList"));
+            Assert.False(Play.Active("UI Root/UI026_SecretStoreList"));
             Assert.Equal(0, GameMain.saveData.SecretStoreEndTime);
             Assert.False(Play.Find("MapOriginPos/5214").GetComponent<HexCellLocal>().GetDecorate().activeSelf);
         }
@@ -387,7 +369,7 @@ namespace Game.Tests
             Town();
             Walk(5223);
             Walk(5214);
-            Assert.False(Shown("UI Root/UI026_SecretStoreList"));
+            Assert.False(Play.Active("UI Root/UI026_SecretStoreList"));
             Assert.Equal("5214", SlimeTile());
             Assert.Empty(GameMain.saveData.SecretStoreCommodityRecord);
         }
@@ -400,15 +382,15 @@ namespace Game.Tests
             Town();
             Walk(5223, 5224, 5215);
             Play.Type("tap MapOriginPos/5216", "frames 2");
-            Assert.Equal("Corn Field Raid  Lv.5", Label("UI Root/UI027_UrgentMissionList/Missions/Scroll View/Grid/Board(Clone)/TitleLabel"));
-            Assert.Equal("Minutes left: 59", Label("UI Root/UI027_UrgentMissionList/Missions/Scroll View/Grid/Board(Clone)/LastTimeLabel"));
+            Assert.Equal("Corn Field Raid  Lv.5", Play.Label("UI Root/UI027_UrgentMissionList/Missions/Scroll View/Grid/Board(Clone)/TitleLabel"));
+            Assert.Equal("Minutes left: 59", Play.Label("UI Root/UI027_UrgentMissionList/Missions/Scroll View/Grid/Board(Clone)/LastTimeLabel"));
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.UrgentOpenSort);
 
             // Refused without the energy it costs.
             GameMain.saveData.Energy = 0;
             Play.Type("call \"UI Root/UI027_UrgentMissionList\" BattleClick " + Slot, "frames 2");
-            Assert.Equal("Not enough energy.", Dialog());
-            Assert.True(Shown("UI Root/UI027_UrgentMissionList"));
+            Assert.Equal("Not enough energy.", Play.ShownDialog());
+            Assert.True(Play.Active("UI Root/UI027_UrgentMissionList"));
             Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10");
 
             GameMain.saveData.Energy = 20;
@@ -416,7 +398,7 @@ namespace Game.Tests
             Assert.Equal(19, GameMain.saveData.Energy);
             Assert.Equal(EnumState.enumBattleType.UrgentMission, GameMain.Inst.BattleType);
             Assert.Equal(88003u, GameMain.Inst.BattleCampID);
-            Assert.True(Shown("UI Root/UI003_Battle"));
+            Assert.True(Play.Active("UI Root/UI003_Battle"));
             Assert.Equal("icon_10046", Play.Find("UI Root/UI003_Battle/MainPanel/Enemys/0/icon").GetComponent<UISprite>().spriteName);
         }
 
@@ -458,12 +440,12 @@ namespace Game.Tests
             int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold;
 
             Play.Type("call \"UI Root/UI000_Common/RewardFlyPanel/Yes\" OnClick", "frames 10");
-            Assert.False(Shown("UI Root/UI000_Common/RewardFlyPanel"));
+            Assert.False(Play.Active("UI Root/UI000_Common/RewardFlyPanel"));
             Assert.Equal(bonus == "BONUS_0" ? 10 : 5, GameMain.saveData.Hp);
             Assert.Equal(bonus == "BONUS_1", GameMain.saveData.UseAdBuff);
             Assert.Equal(bonus == "BONUS_2" ? coin + 30000 : coin, GameMain.saveData.Coin);
             Assert.Equal(bonus == "BONUS_3" ? gold + 15 : gold, GameMain.saveData.Gold);
-            Assert.Equal(GameMain.saveData.Coin.ToString(), Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
+            Assert.Equal(GameMain.saveData.Coin.ToString(), Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
         }
     }
 }

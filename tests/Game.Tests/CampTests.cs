@@ -15,52 +15,37 @@ namespace Game.Tests
         const string Board = "\"UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)\"";
         const string Set = " \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"";
 
-        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
-        static bool Active(string path) { GameObject go = Play.Find(path); return go != null && go.activeInHierarchy; }
-        static bool Lit(int tile) { return Active("MapOriginPos/" + tile + "/MoveHexMask(Clone)"); }
+        static bool Lit(int tile) { return Play.Active("MapOriginPos/" + tile + "/MoveHexMask(Clone)"); }
         static string SlimeTile() { return LocalCampStage.Inst.SlimeUint.Cell.name; }
 
         /// <summary>A new profile in its first camp (stage 60001, the slime on tile 922), the welcome lesson closed.</summary>
         static void FirstCamp()
         {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200",
-                "call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
-        }
-
-        /// <summary>A profile past the first tutorial battle (setup changes its save), continued: login lands in the hub.</summary>
-        static void ToHub(Action<PlayerSaveData> setup = null)
-        {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-            GameMain.saveData.NewTeachIsOvered_1 = true;
-            setup?.Invoke(GameMain.saveData);
-            GameMain.Inst.Save();
-            Play.Start(keepData: true);
-            Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            Play.FirstCamp();
+            Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
         }
 
         [Fact]
         public void SwitchingStageOnTheMapAsksThenOpensTheOtherCamp()
         {
-            ToHub(s => s.NewestStageID = 60002);
+            Play.ToHub(s => s.NewestStageID = 60002);
             Play.Type("call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/0\"" + Set, "frames 30");
-            Assert.Equal("Whisper Woods", Label("UI Root/UI006_LocalMap/Stages/0/60002/NameLabel"));
-            Assert.True(Active("UI Root/UI006_LocalMap/Stages/0/60001/ClearIcon"));
+            Assert.Equal("Whisper Woods", Play.Label("UI Root/UI006_LocalMap/Stages/0/60002/NameLabel"));
+            Assert.True(Play.Active("UI Root/UI006_LocalMap/Stages/0/60001/ClearIcon"));
 
             // Another stage than the current one asks first; No keeps the map.
             Play.Type("call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/0/60002\"", "frames 2");
-            Assert.Equal("Leave Sprout Meadow and travel to Whisper Woods?", Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
+            Assert.Equal("Leave Sprout Meadow and travel to Whisper Woods?", Play.Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
             Play.Type("call \"UI Root/UI000_Common/QuesConfirmDialog/No\" OnClick", "frames 30");
             Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
-            Assert.True(Active("UI Root/UI006_LocalMap"));
+            Assert.True(Play.Active("UI Root/UI006_LocalMap"));
 
             Play.Type("call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/0/60002\"",
                 "call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick", "frames 90");
             Assert.Equal(60002, (int)GameMain.saveData.CurrentStageID);
-            Assert.Equal("Whisper Woods", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
-            Assert.False(Active("UI Root/UI006_LocalMap"));
-            Assert.False(Active("UI Root/UI000_Common/Loading"));
+            Assert.Equal("Whisper Woods", Play.Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.False(Play.Active("UI Root/UI006_LocalMap"));
+            Assert.False(Play.Active("UI Root/UI000_Common/Loading"));
             Assert.Equal("2022", SlimeTile());
             Assert.NotNull(Play.Find("MapOriginPos/2013/monster_100(Clone)"));
         }
@@ -68,11 +53,11 @@ namespace Game.Tests
         [Fact]
         public void BlackSeaOpensStraightFromTheHubAndRefillsItsChestsEachDay()
         {
-            ToHub(s => s.NewestStageID = s.CompleteNewestStageID = DataTableManager.GetLastStage().ID);
+            Play.ToHub(s => s.NewestStageID = s.CompleteNewestStageID = DataTableManager.GetLastStage().ID);
             string area8 = "call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/8\"" + Set;
             Play.Type(area8, "call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick", "frames 90");
             Assert.Equal(60051, (int)GameMain.saveData.CurrentStageID);
-            Assert.Equal("Black Sea", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.Equal("Black Sea", Play.Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
             // The Black Sea does not count as stage progress.
             Assert.Equal(DataTableManager.GetLastStage().ID, GameMain.saveData.NewestStageID);
 
@@ -88,7 +73,7 @@ namespace Game.Tests
             Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 30", area8, "frames 90");
             Assert.DoesNotContain(1120u, GameMain.saveData.TreasureTakeRecord);
             Assert.Equal("1121", SlimeTile());
-            Assert.True(Active("MapOriginPos/1120/Treasure(Clone)"));
+            Assert.True(Play.Active("MapOriginPos/1120/Treasure(Clone)"));
         }
 
         [Fact]
@@ -115,14 +100,14 @@ namespace Game.Tests
                 "tap MapOriginPos/922", "frames 60", "call \"UI Root/UI030_NewLession\" EndLessionClick", "tap MapOriginPos/913", "frames 60");
             Assert.Equal("913", SlimeTile());
             Assert.Equal(9, GameMain.saveData.Hp);
-            Assert.Equal("9", Label("UI Root/UI014_LocalCamp/UpPanel/HeartLabel"));
+            Assert.Equal("9", Play.Label("UI Root/UI014_LocalCamp/UpPanel/HeartLabel"));
 
             // Before the stage's boss is beaten the teleport tile is plain ground.
             Assert.Null(Play.Find("MapOriginPos/904/Teleport(Clone)"));
             Play.Type("tap MapOriginPos/904", "frames 60");
             Assert.Equal("904", SlimeTile());
             Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
-            Assert.True(Active("UI Root/UI014_LocalCamp"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp"));
         }
 
         [Fact]
@@ -131,16 +116,16 @@ namespace Game.Tests
             FirstCamp();
             Play.Type("tap MapOriginPos/923", "frames 120");
             Assert.Equal(5500, GameMain.saveData.Coin);
-            Assert.Equal("500", Label("UI Root/UI000_Common/GetPanel/CoinGet/Num"));
+            Assert.Equal("500", Play.Label("UI Root/UI000_Common/GetPanel/CoinGet/Num"));
             Assert.Equal("icon_coin", Play.Find("UI Root/UI000_Common/GetPanel/CoinGet/Icon").GetComponent<UISprite>().spriteName);
-            Assert.False(Active("MapOriginPos/923/Treasure(Clone)"));
+            Assert.False(Play.Active("MapOriginPos/923/Treasure(Clone)"));
             Assert.Contains(923u, GameMain.saveData.TreasureTakeRecord);
 
             Play.Type("call \"UI Root/UI000_Common\" CloseGetPanel", "frames 10", "tap MapOriginPos/922", "frames 60",
                 "call \"UI Root/UI030_NewLession\" EndLessionClick", "tap MapOriginPos/923", "frames 120");
             Assert.Equal("923", SlimeTile());
             Assert.Equal(5500, GameMain.saveData.Coin);
-            Assert.False(Active("UI Root/UI000_Common/GetPanel"));
+            Assert.False(Play.Active("UI Root/UI000_Common/GetPanel"));
         }
 
         [Fact]
@@ -148,23 +133,23 @@ namespace Game.Tests
         {
             FirstCamp();
             Play.Type("tap MapOriginPos/912", "frames 2");
-            Assert.Equal("Fish Trouble", Label("UI Root/UI000_Common/MissionDialog/TitleLabel"));
-            Assert.Equal("A Fin Fish keeps splashing my field. Can you stop it?", Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
+            Assert.Equal("Fish Trouble", Play.Label("UI Root/UI000_Common/MissionDialog/TitleLabel"));
+            Assert.Equal("A Fin Fish keeps splashing my field. Can you stop it?", Play.Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
             Play.Type("call \"UI Root/UI000_Common\" DialogueClick", "call \"UI Root/UI000_Common\" OpenMissionTargetTip");
-            Assert.Equal("Leave it to us!", Label("UI Root/UI000_Common/MissionDialog/DialogueRight/Content"));
+            Assert.Equal("Leave it to us!", Play.Label("UI Root/UI000_Common/MissionDialog/DialogueRight/Content"));
             Assert.Equal("icon_10042", Play.Find("UI Root/UI000_Common/MissionDialog/MonsterTargetTip/Pic").GetComponent<UISprite>().spriteName);
 
             Play.Type(Yes2, "frames 10");
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionActionRecord);
             Assert.Equal(new ushort[] { 0 }, GameMain.saveData.MissionCourseRecord);
-            Assert.False(Active("MapOriginPos/912/monster_046(Clone)"));
+            Assert.False(Play.Active("MapOriginPos/912/monster_046(Clone)"));
             Assert.Equal("922", SlimeTile());
 
             Play.Type("call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2");
-            Assert.Equal("Fish Trouble", Label("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/MissionTitleLabel"));
-            Assert.Equal("Fin Fish : 0 / 1", Label("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/MissionTargetLabel"));
-            Assert.False(Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/Confirm"));
-            Assert.False(Active("UI Root/UI014_LocalCamp/MissionCompIcon"));
+            Assert.Equal("Fish Trouble", Play.Label("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/MissionTitleLabel"));
+            Assert.Equal("Fin Fish : 0 / 1", Play.Label("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/MissionTargetLabel"));
+            Assert.False(Play.Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)/Confirm"));
+            Assert.False(Play.Active("UI Root/UI014_LocalCamp/MissionCompIcon"));
         }
 
         [Fact]
@@ -172,13 +157,13 @@ namespace Game.Tests
         {
             FirstCamp();
             Play.Type("tap MapOriginPos/931", "frames 2", Yes2, "frames 10");
-            Assert.True(Active("UI Root/UI014_LocalCamp/MissionCompIcon"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp/MissionCompIcon"));
 
             Play.Type("call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2", "call \"UI Root/UI015_MissionList\" MissionClick " + Board, "frames 2");
-            Assert.Equal("Welcome to Sprout Meadow, little slime! Will you hear me out?", Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
+            Assert.Equal("Welcome to Sprout Meadow, little slime! Will you hear me out?", Play.Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
             Play.Type(Yes1, "frames 10", "call \"UI Root/UI015_MissionList\" MissionConfirmClick " + Board, "frames 2");
-            Assert.Equal("Good to meet you. Take this for the road.", Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
-            Assert.Equal("Complete", Label("UI Root/UI000_Common/MissionDialog/OneCheck/Yes/Label"));
+            Assert.Equal("Good to meet you. Take this for the road.", Play.Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
+            Assert.Equal("Complete", Play.Label("UI Root/UI000_Common/MissionDialog/OneCheck/Yes/Label"));
 
             Play.Type(Yes1, "frames 10");
             Assert.Equal(5300, GameMain.saveData.Coin);
@@ -187,9 +172,9 @@ namespace Game.Tests
             Assert.Equal(46, GameMain.Inst.ItemPack.Count);
             Assert.Empty(GameMain.saveData.MissionActionRecord);
             Assert.Equal(new ushort[] { 2 }, GameMain.saveData.MissionCompleteRecord);
-            Assert.Equal("+ 300", Label("UI Root/UI015_MissionList/CoinPlusLabel"));
-            Assert.Equal("+ 60", Label("UI Root/UI015_MissionList/ExpPlusLabel"));
-            Assert.True(Active("UI Root/UI028_LevelUpPanel"));
+            Assert.Equal("+ 300", Play.Label("UI Root/UI015_MissionList/CoinPlusLabel"));
+            Assert.Equal("+ 60", Play.Label("UI Root/UI015_MissionList/ExpPlusLabel"));
+            Assert.True(Play.Active("UI Root/UI028_LevelUpPanel"));
             Assert.Null(Play.Find("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
         }
 
@@ -201,7 +186,7 @@ namespace Game.Tests
             int items = GameMain.Inst.ItemPack.Count;
 
             Play.Type("tap MapOriginPos/921", "frames 60");
-            Assert.Equal("Your bag is full. Sell or use some items first.", Label("UI Root/UI000_Common/ConfirmDialog/Text"));
+            Assert.Equal("Your bag is full. Sell or use some items first.", Play.Label("UI Root/UI000_Common/ConfirmDialog/Text"));
             Assert.Equal("922", SlimeTile());
 
             // Talking needs no room, but the reward waits until there is room.
@@ -210,14 +195,14 @@ namespace Game.Tests
             Assert.Equal(new ushort[] { 2 }, GameMain.saveData.MissionActionRecord);
             Assert.Equal(5000, GameMain.saveData.Coin);
             Assert.Equal(items, GameMain.Inst.ItemPack.Count);
-            Assert.True(Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
+            Assert.True(Play.Active("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
         }
 
         /// <summary>A profile at stage (past the first tutorial): from the hub's map into its camp, the boss next to the
         /// start beaten (the battle's own force-win button), back in the camp, then onto the teleport tile.</summary>
         static void BeatBossAndTakeTeleport(int stage, int world)
         {
-            ToHub(s => s.NewestStageID = s.CurrentStageID = (ushort)stage);
+            Play.ToHub(s => s.NewestStageID = s.CurrentStageID = (ushort)stage);
             int t = (stage - 60000) * 1000;
             Play.Type("call \"UI Root/UI002_Main\" AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/" + world + "\"" + Set, "frames 30",
                 "call \"UI Root/UI006_LocalMap\" LocalAreaClick \"UI Root/UI006_LocalMap/Stages/" + world + "/" + stage + "\"", "frames 90",
@@ -226,7 +211,7 @@ namespace Game.Tests
                 "call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200",
                 "call \"UI Root/UI030_NewLession\" EndLessionClick", "call \"UI Root/UI014_LocalCamp\" RaidBack");
             Assert.Equal(stage, GameMain.saveData.CompleteNewestStageID);
-            Assert.True(Active("MapOriginPos/" + (t + 4) + "/Teleport(Clone)"));
+            Assert.True(Play.Active("MapOriginPos/" + (t + 4) + "/Teleport(Clone)"));
             Play.Type("tap MapOriginPos/" + (t + 12), "frames 60", "tap MapOriginPos/" + (t + 4), "frames 60");
         }
 
@@ -237,7 +222,7 @@ namespace Game.Tests
             Assert.Equal(60004, (int)GameMain.saveData.NewestStageID);
             Assert.Equal(60004, (int)GameMain.saveData.CurrentStageID);
             Assert.True(Play.Find("UI Root/UI006_LocalMap/Stages/1/60004/NewIcon").activeSelf);
-            Assert.Equal("Foggy Cape", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.Equal("Foggy Cape", Play.Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
             Assert.Equal("4022", SlimeTile());
         }
 
@@ -247,12 +232,12 @@ namespace Game.Tests
             BeatBossAndTakeTeleport(60002, 0);
             Assert.Equal(60003, (int)GameMain.saveData.NewestStageID);
             Assert.Equal(0, (int)GameMain.saveData.CurrentStageID);
-            Assert.Equal("You cleared this world! A new world awaits: Saltwind Shore", Label("UI Root/UI006_LocalMap/ClearVew/front/Board/ContentLabel"));
-            Assert.False(Active("UI Root/UI014_LocalCamp"));
+            Assert.Equal("You cleared this world! A new world awaits: Saltwind Shore", Play.Label("UI Root/UI006_LocalMap/ClearVew/front/Board/ContentLabel"));
+            Assert.False(Play.Active("UI Root/UI014_LocalCamp"));
 
             Play.Type("call \"UI Root/UI006_LocalMap\" ClearAnimation", "frames 60");
-            Assert.False(Active("UI Root/UI006_LocalMap/ClearVew"));
-            Assert.True(Active("UI Root/UI002_Main/MainPanel/Worlds/1"));
+            Assert.False(Play.Active("UI Root/UI006_LocalMap/ClearVew"));
+            Assert.True(Play.Active("UI Root/UI002_Main/MainPanel/Worlds/1"));
         }
 
         [Fact]
@@ -260,21 +245,21 @@ namespace Game.Tests
         {
             BeatBossAndTakeTeleport(60004, 1);
             Assert.NotNull(Play.Find("ED(Clone)"));
-            Assert.False(Active("UI Root/UI014_LocalCamp") || Active("UI Root/UI006_LocalMap"));
+            Assert.False(Play.Active("UI Root/UI014_LocalCamp") || Play.Active("UI Root/UI006_LocalMap"));
             Assert.Equal(10, GameMain.saveData.PeckLimitUpCount_Energy);
             Assert.Equal(70, GameMain.Inst.PLAYER_MONSTER_LEVEL_LIMIT);
 
             Play.Type("frames 4000");
             Assert.Null(Play.Find("ED(Clone)"));
-            Assert.Equal("Thank You for Playing", Label("UI Root/UI031_GameEndPage/ClearVew/front/Board/TitleLabel"));
+            Assert.Equal("Thank You for Playing", Play.Label("UI Root/UI031_GameEndPage/ClearVew/front/Board/TitleLabel"));
             // The credits must have scrolled to their end before a tap leaves.
             Play.Type("call \"UI Root/UI031_GameEndPage\" EndClick", "frames 200");
-            Assert.True(Active("UI Root/UI031_GameEndPage"));
+            Assert.True(Play.Active("UI Root/UI031_GameEndPage"));
 
             Play.Type("call \"UI Root/UI031_GameEndPage\" AddSpeedPress", "call \"UI Root/UI031_GameEndPage\" AddSpeedPress", "frames 300",
                 "call \"UI Root/UI031_GameEndPage\" AddSpeedRelease", "call \"UI Root/UI031_GameEndPage\" EndClick", "frames 200");
-            Assert.False(Active("UI Root/UI031_GameEndPage"));
-            Assert.True(Enumerable.Range(0, 9).All(i => Active("UI Root/UI002_Main/MainPanel/Worlds/" + i)));
+            Assert.False(Play.Active("UI Root/UI031_GameEndPage"));
+            Assert.True(Enumerable.Range(0, 9).All(i => Play.Active("UI Root/UI002_Main/MainPanel/Worlds/" + i)));
         }
     }
 }

@@ -13,42 +13,25 @@ namespace Game.Tests
         // The settings slide-out's tween and toggle sprite, as the wired buttons pass them.
         const string Set = " \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"";
 
-        /// <summary>A new profile past the first tutorial (setup changes its save), continued: login lands in the hub.</summary>
-        static void ToHub(Action<PlayerSaveData> setup = null)
-        {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-            GameMain.saveData.NewTeachIsOvered_1 = true;
-            GameMain.Inst.Save();
-            setup?.Invoke(GameMain.saveData);
-            SaveLoadData.SaveData(GameMain.saveData);
-            Play.Start(keepData: true);
-            Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-        }
-
-        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
-        static string Sprite(string path) { return Play.Find(path).GetComponent<UISprite>().spriteName; }
-        static bool Active(string path) { return Play.Find(path).activeInHierarchy; }
-
         [Fact]
         public void HubOpensTheAreaClickedAndTheWorldMap()
         {
-            ToHub();
-            Assert.True(Active("UI Root/UI002_Main/MainPanel/Worlds/0/NewIcon"));
+            Play.ToHub();
+            Assert.True(Play.Active("UI Root/UI002_Main/MainPanel/Worlds/0/NewIcon"));
             Assert.Equal("0", Play.Find("UI Root/UI002_Main/MainPanel/BgMask").GetComponent<UITexture>().mainTexture.name);
 
             // Harmless mistake: an object whose name is no world id of the hub is ignored.
             string output = Play.Type("call " + Hub + " AreaClick \"UI Root/UI031_GameEndPage/ClearVew/front/Board/Names/9\"" + Set, "frames 30");
             Assert.Equal("", output);
-            Assert.False(Active("UI Root/UI006_LocalMap"));
+            Assert.False(Play.Active("UI Root/UI006_LocalMap"));
 
             Play.Type("call " + Hub + " AreaClick \"UI Root/UI002_Main/MainPanel/Worlds/0\"" + Set, "frames 30");
-            Assert.True(Active("UI Root/UI006_LocalMap"));
-            Assert.Equal("Greenfield", Label("UI Root/UI006_LocalMap/Others/TitleNamr"));
+            Assert.True(Play.Active("UI Root/UI006_LocalMap"));
+            Assert.Equal("Greenfield", Play.Label("UI Root/UI006_LocalMap/Others/TitleNamr"));
 
             Play.Type("call " + Hub + " WorldMapOpen", "frames 30");
-            Assert.False(Active("UI Root/UI002_Main"));
-            Assert.Equal("Black Sea", Label("UI Root/UI005_WorldMap/Areas/8/NameLabel"));
+            Assert.False(Play.Active("UI Root/UI002_Main"));
+            Assert.Equal("Black Sea", Play.Label("UI Root/UI005_WorldMap/Areas/8/NameLabel"));
         }
 
         [Theory]
@@ -57,15 +40,15 @@ namespace Game.Tests
         [InlineData(0, true, "0 1 2 3 4 5 6 7 8")]
         public void AreasOpenWithStageProgress(ushort newest, bool allCleared, string open)
         {
-            ToHub(s =>
+            Play.ToHub(s =>
             {
                 s.NewestStageID = allCleared ? DataTableManager.GetLastStage().ID : newest;
                 if (allCleared) s.CompleteNewestStageID = s.NewestStageID;
             });
-            string shown = string.Join(" ", Enumerable.Range(0, 9).Where(i => Active("UI Root/UI002_Main/MainPanel/Worlds/" + i)));
+            string shown = string.Join(" ", Enumerable.Range(0, 9).Where(i => Play.Active("UI Root/UI002_Main/MainPanel/Worlds/" + i)));
             Assert.Equal(open, shown);
             // An area before the newest one is marked done, not new.
-            Assert.Equal(open != "0", !Active("UI Root/UI002_Main/MainPanel/Worlds/0/NewLabel"));
+            Assert.Equal(open != "0", !Play.Active("UI Root/UI002_Main/MainPanel/Worlds/0/NewLabel"));
         }
 
         [Theory]
@@ -79,29 +62,29 @@ namespace Game.Tests
         [InlineData("ShopOpen", "UI029_Shop")]
         public void HubButtonOpensItsPanel(string button, string panel)
         {
-            ToHub();
+            Play.ToHub();
             Play.Type("call " + Hub + " " + button, "frames 120");
-            Assert.True(Active("UI Root/" + panel));
-            Assert.False(Active("UI Root/UI002_Main"));
+            Assert.True(Play.Active("UI Root/" + panel));
+            Assert.False(Play.Active("UI Root/UI002_Main"));
         }
 
         [Fact]
         public void SettingsToggleMusicSoundGraphicsAndOpenTheFanPage()
         {
-            ToHub();
+            Play.ToHub();
             Play.Type("call " + Hub + " MusicSetting" + Set, "call " + Hub + " AudioSetting" + Set, "call " + Hub + " PerformanceSetting" + Set);
             Assert.False(GameMain.saveData.MusicState);
             Assert.False(GameMain.saveData.AudioState);
             Assert.True(GameMain.saveData.IsOpenPerformance);
-            Assert.Equal("Main_setting_music_off", Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/MusicBtn"));
-            Assert.Equal("Main_setting_sound_off", Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/AudioBtn"));
-            Assert.Equal("Main_setting_high", Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/Perforce"));
+            Assert.Equal("Main_setting_music_off", Play.Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/MusicBtn"));
+            Assert.Equal("Main_setting_sound_off", Play.Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/AudioBtn"));
+            Assert.Equal("Main_setting_high", Play.Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/Perforce"));
             Assert.True(SoundManager.Inst.MSource.mute && SoundManager.Inst.ASource.mute);
             Assert.Equal(4, QualitySettings.GetQualityLevel());
             Assert.Equal(LightShadows.Soft, Play.Find("CameraCollection/llight_1").GetComponent<Light>().shadows);
 
             Play.Type("call " + Hub + " MusicSetting" + Set, "call " + Hub + " PerformanceSetting" + Set);
-            Assert.Equal("Main_setting_music_on", Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/MusicBtn"));
+            Assert.Equal("Main_setting_music_on", Play.Sprite("UI Root/UI002_Main/UpPanel/SetObj/Btns/MusicBtn"));
             Assert.False(SoundManager.Inst.MSource.mute);
             Assert.Equal(2, QualitySettings.GetQualityLevel());
             Assert.Equal(LightShadows.None, Play.Find("CameraCollection/llight_1").GetComponent<Light>().shadows);
@@ -117,23 +100,23 @@ namespace Game.Tests
         [Fact]
         public void LanguageChangeIsSavedAndTextReloads()
         {
-            ToHub();
+            Play.ToHub();
             int before = GameSetting.GetLanguageSetting();
             try
             {
                 Play.Type("call " + Hub + " LanguageSetting" + Set);
-                Assert.True(Active("UI Root/UI000_Common/LanguagePanel"));
-                Assert.Equal("Ability_star", Sprite("UI Root/UI000_Common/LanguagePanel/Languages/" + before + "/Start"));
+                Assert.True(Play.Active("UI Root/UI000_Common/LanguagePanel"));
+                Assert.Equal("Ability_star", Play.Sprite("UI Root/UI000_Common/LanguagePanel/Languages/" + before + "/Start"));
 
                 Play.Type("call \"UI Root/UI000_Common\" LanguageChangeClick 1", "call \"UI Root/UI000_Common\" LanguageCheckClick");
-                Assert.Equal("Ability_star", Sprite("UI Root/UI000_Common/LanguagePanel/Languages/1/Start"));
+                Assert.Equal("Ability_star", Play.Sprite("UI Root/UI000_Common/LanguagePanel/Languages/1/Start"));
                 Assert.Equal(before, GameMain.saveData.Laguage);
 
                 Play.Type("call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick", "frames 2");
                 Assert.Equal(1, GameMain.saveData.Laguage);
                 Assert.Equal(1, PlayerPrefs.GetInt("lang"));
-                Assert.False(Active("UI Root/UI000_Common/LanguagePanel"));
-                Assert.Equal("町", Label("UI Root/UI002_Main/UnderPanel/Town/TownLabel"));
+                Assert.False(Play.Active("UI Root/UI000_Common/LanguagePanel"));
+                Assert.Equal("町", Play.Label("UI Root/UI002_Main/UnderPanel/Town/TownLabel"));
             }
             finally { GameSetting.SetLanguageSetting(before); }
         }
@@ -141,18 +124,18 @@ namespace Game.Tests
         [Fact]
         public void TutorialStepShowsOnceAndSavesItsFlag()
         {
-            ToHub();
+            Play.ToHub();
             Play.Type("call " + Hub + " BagOpen", "frames 30");
-            Assert.True(Active("UI Root/UI030_NewLession"));
-            Assert.Equal("Items can heal HP, refill energy or give coins.", Label("UI Root/UI030_NewLession/Dialogue/Content"));
+            Assert.True(Play.Active("UI Root/UI030_NewLession"));
+            Assert.Equal("Items can heal HP, refill energy or give coins.", Play.Label("UI Root/UI030_NewLession/Dialogue/Content"));
 
             Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "call \"UI Root/UI010_WorldBag\" Back", "frames 30");
             Assert.True(GameMain.saveData.NewTeachIsOvered_6);
-            Assert.False(Active("UI Root/UI030_NewLession"));
+            Assert.False(Play.Active("UI Root/UI030_NewLession"));
 
             Play.Type("call " + Hub + " BagOpen", "frames 30");
-            Assert.True(Active("UI Root/UI010_WorldBag"));
-            Assert.False(Active("UI Root/UI030_NewLession"));
+            Assert.True(Play.Active("UI Root/UI010_WorldBag"));
+            Assert.False(Play.Active("UI Root/UI030_NewLession"));
             Assert.True(SaveLoadData.LoadData().NewTeachIsOvered_6);
         }
 
@@ -161,14 +144,14 @@ namespace Game.Tests
         {
             long now = DateTime.Now.Ticks;
             // Saved 4 minutes ago with 3 minutes of the running point done: one point is due while away.
-            ToHub(s =>
+            Play.ToHub(s =>
             {
                 s.Energy = 10;
                 s.EnergyOffLineTime = now - TimeSpan.FromMinutes(4).Ticks;
                 s.EnergyLessPointTime = now - TimeSpan.FromMinutes(7).Ticks;
             });
-            Assert.Equal("11", Label("UI Root/UI002_Main/UpPanel/MoveLabel"));
-            Assert.Matches("^0[23] : [0-5][0-9]$", Label("UI Root/UI002_Main/UpPanel/EnergyRcTimeLabel"));
+            Assert.Equal("11", Play.Label("UI Root/UI002_Main/UpPanel/MoveLabel"));
+            Assert.Matches("^0[23] : [0-5][0-9]$", Play.Label("UI Root/UI002_Main/UpPanel/EnergyRcTimeLabel"));
 
             // Online: the point in progress is due a second ago; the next one counts from its due time.
             long due = DateTime.Now.Ticks - GameMain.RECOVER_ENERGY_TIME - TimeSpan.TicksPerSecond;
@@ -176,15 +159,15 @@ namespace Game.Tests
             Play.Type("frames 3");
             Assert.Equal(12, GameMain.saveData.Energy);
             Assert.Equal(due + GameMain.RECOVER_ENERGY_TIME, GameMain.saveData.EnergyLessPointTime);
-            Assert.Equal("12", Label("UI Root/UI002_Main/UpPanel/MoveLabel"));
-            Assert.Matches("^04 : 5[0-9]$", Label("UI Root/UI002_Main/UpPanel/EnergyRcTimeLabel"));
+            Assert.Equal("12", Play.Label("UI Root/UI002_Main/UpPanel/MoveLabel"));
+            Assert.Matches("^04 : 5[0-9]$", Play.Label("UI Root/UI002_Main/UpPanel/EnergyRcTimeLabel"));
 
             // At the limit the countdown stops.
             GameMain.saveData.Energy = GameMain.saveData.EnergyLimitValue - 1;
             GameMain.saveData.EnergyLessPointTime = DateTime.Now.Ticks - GameMain.RECOVER_ENERGY_TIME - TimeSpan.TicksPerSecond;
             Play.Type("frames 3");
             Assert.Equal(20, GameMain.saveData.Energy);
-            Assert.Equal("", Label("UI Root/UI002_Main/UpPanel/EnergyRcTimeLabel"));
+            Assert.Equal("", Play.Label("UI Root/UI002_Main/UpPanel/EnergyRcTimeLabel"));
         }
 
         [Fact]
@@ -197,7 +180,7 @@ namespace Game.Tests
             EngineHost.ApplicationQuit();
             Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "PlayerSaveData.json")));
 
-            ToHub();
+            Play.ToHub();
             Play.Type("call " + Hub + " MusicSetting" + Set);
             EngineHost.ApplicationPause(true);
             Assert.False(SaveLoadData.LoadData().MusicState);

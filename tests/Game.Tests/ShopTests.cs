@@ -10,31 +10,8 @@ namespace Game.Tests
         const string Hub = "\"UI Root/UI002_Main\"";
         const string Camp = "\"UI Root/UI014_LocalCamp\"";
         const string Yes = "call \"UI Root/UI000_Common/QuesConfirmDialog/Yes\" OnClick";
-        const string Dialog = "UI Root/UI000_Common/ConfirmDialog/Text";
         const string Sale = "UI Root/UI002_Main/SalePage/";
         const long Period = 6 * TimeSpan.TicksPerHour;
-
-        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
-        static bool Active(string path) { return Play.Find(path).activeInHierarchy; }
-        static string Text(int id) { return DataTableManager.GetTableString((uint)id); }
-
-        /// <summary>A new profile in the first camp.</summary>
-        static void FirstCamp()
-        {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-        }
-
-        /// <summary>A new profile past the first battle (setup changes its save), continued: login lands in the hub.</summary>
-        static void ToHub(Action<PlayerSaveData> setup)
-        {
-            FirstCamp();
-            GameMain.saveData.NewTeachIsOvered_1 = true;
-            setup(GameMain.saveData);
-            GameMain.Inst.Save();
-            Play.Start(keepData: true);
-            Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-        }
 
         /// <summary>The shop opened once from the hub and left: the store is set up and lists its prices.</summary>
         static void VisitShop()
@@ -45,42 +22,42 @@ namespace Game.Tests
         [Fact]
         public void ShopListsPricesRefusesUnpaidAndGrantsPaid()
         {
-            FirstCamp();
+            Play.FirstCamp();
             Play.Type("call " + Camp + " ShopOpen", "frames 2");
-            Assert.Equal(Text(50198), Label(Dialog));
-            Assert.False(Active("UI Root/UI029_Shop"));
+            Assert.Equal(Play.Text(50198), Play.Dialog());
+            Assert.False(Play.Active("UI Root/UI029_Shop"));
 
             GameMain.saveData.NewTeachIsOvered_1 = true;
             Play.Type("call " + Camp + " ShopOpen", "frames 30");
             const string slot = "UI Root/UI029_Shop/Missions/Scroll View/Grid/Board(Clone)";
-            Assert.Equal("50 Gold", Label(slot + "/TitleLabel"));
-            Assert.Equal("NT$" + StandInStore.PriceOf(IAPManager.PRODUCT_StoreGold50), Label(slot + "/Bye/Lable"));
+            Assert.Equal("50 Gold", Play.Label(slot + "/TitleLabel"));
+            Assert.Equal("NT$" + StandInStore.PriceOf(IAPManager.PRODUCT_StoreGold50), Play.Label(slot + "/Bye/Lable"));
 
             string buy = "call \"UI Root/UI029_Shop\" BuyIAP \"" + slot + "\"";
             Play.Type(buy, "frames 3");
             Assert.Equal(30, (int)GameMain.saveData.Gold);
-            Assert.False(Active("UI Root/UI000_Common/ServerLoadingAnm"));
+            Assert.False(Play.Active("UI Root/UI000_Common/ServerLoadingAnm"));
 
             StandInStore.PayNextPurchase = true;
             Play.Type(buy, "frames 3");
             Assert.Equal(80, (int)GameMain.saveData.Gold);
-            Assert.Equal("80", Label("UI Root/UI029_Shop/UpPanel/GoldLabel"));
+            Assert.Equal("80", Play.Label("UI Root/UI029_Shop/UpPanel/GoldLabel"));
             Assert.Equal(80, (int)SaveLoadData.LoadData().Gold);
         }
 
         [Fact]
         public void EnergyCapIsBoughtOnceForGold()
         {
-            ToHub(s => s.Gold = 1000);
+            Play.ToHub(s => s.Gold = 1000);
             Play.Type("call " + Hub + " PlusEnergyClick", "frames 2");
-            Assert.Equal(Text(50561), Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
+            Assert.Equal(Play.Text(50561), Play.Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));
             Play.Type(Yes, "frames 2");
-            Assert.Equal("/30", Label("UI Root/UI002_Main/UpPanel/MoveMaxLabel"));
-            Assert.Equal("500", Label("UI Root/UI002_Main/UpPanel/GoldLabel"));
+            Assert.Equal("/30", Play.Label("UI Root/UI002_Main/UpPanel/MoveMaxLabel"));
+            Assert.Equal("500", Play.Label("UI Root/UI002_Main/UpPanel/GoldLabel"));
 
             // Harmless mistake: buying it a second time.
             Play.Type("call " + Hub + " PlusEnergyClick", "frames 2");
-            Assert.Equal(Text(50566), Label(Dialog));
+            Assert.Equal(Play.Text(50566), Play.Dialog());
             Assert.Equal(500, (int)GameMain.saveData.Gold);
             Assert.Equal(30, GameMain.saveData.EnergyLimitValue);
         }
@@ -89,28 +66,28 @@ namespace Game.Tests
         public void SaleSellsForGoldAndMoneyOffersStayUnpaid()
         {
             // Eight periods in: the Pandora's box pair, one for 1 gold, ten through the store.
-            ToHub(s => s.SaleIAPStartTimeTicks = DateTime.Now.Ticks - 8 * Period - TimeSpan.TicksPerHour);
+            Play.ToHub(s => s.SaleIAPStartTimeTicks = DateTime.Now.Ticks - 8 * Period - TimeSpan.TicksPerHour);
             VisitShop();
             int items = GameMain.Inst.ItemPack.Count;
 
             Play.Type("call " + Hub + " OpenSale", "frames 2");
-            Assert.Equal("X1", Label(Sale + "Sale/AmountLabel"));
-            Assert.Equal("1", Label(Sale + "Sale/GoldOKBtn/Label"));
+            Assert.Equal("X1", Play.Label(Sale + "Sale/AmountLabel"));
+            Assert.Equal("1", Play.Label(Sale + "Sale/GoldOKBtn/Label"));
             Play.Type("call " + Hub + " BuyIAPSale", "frames 2");
-            Assert.Equal(Text(50483), Label(Sale + "BuyEfLabel"));
+            Assert.Equal(Play.Text(50483), Play.Label(Sale + "BuyEfLabel"));
             Assert.Equal(29, (int)GameMain.saveData.Gold);
             Assert.Equal(items + 1, GameMain.Inst.ItemPack.Count);
             Play.Type("call " + Hub + " CloseIAPComplete", "call " + Hub + " OpenSale", "frames 2");
-            Assert.Equal("X10", Label(Sale + "Sale/AmountLabel"));
-            Assert.Equal("NT$" + StandInStore.PriceOf("pandorasboxten"), Label(Sale + "Sale/IAPOKBtn/Label"));
+            Assert.Equal("X10", Play.Label(Sale + "Sale/AmountLabel"));
+            Assert.Equal("NT$" + StandInStore.PriceOf("pandorasboxten"), Play.Label(Sale + "Sale/IAPOKBtn/Label"));
 
             Play.Type("call " + Hub + " BuyIAPSale", "frames 3");
             Assert.Equal(items + 1, GameMain.Inst.ItemPack.Count);
-            Assert.True(Active(Sale + "Sale"));
+            Assert.True(Play.Active(Sale + "Sale"));
 
             StandInStore.PayNextPurchase = true;
             Play.Type("call " + Hub + " BuyIAPSale", "frames 3");
-            Assert.Equal(Text(50482), Label(Sale + "BuyEfLabel"));
+            Assert.Equal(Play.Text(50482), Play.Label(Sale + "BuyEfLabel"));
             Assert.Equal(items + 11, GameMain.Inst.ItemPack.Count);
             Assert.Equal(18, GameMain.saveData.SaleIAPCurrentIndex);
         }
@@ -121,32 +98,32 @@ namespace Game.Tests
         [InlineData(8, 15, 16)]    // a new period moves on to the next pair's single
         public void SaleOfferRotatesEverySixHours(int periods, int stored, int index)
         {
-            ToHub(s =>
+            Play.ToHub(s =>
             {
                 s.SaleIAPStartTimeTicks = DateTime.Now.Ticks - periods * Period - TimeSpan.TicksPerHour;
                 s.SaleIAPCurrentIndex = stored;
             });
             Play.Type("call " + Hub + " OpenSale", "frames 2");
             Assert.Equal(index, GameMain.saveData.SaleIAPCurrentIndex);
-            Assert.Equal(index % 2 == 0 ? "X1" : "X10", Label(Sale + "Sale/AmountLabel"));
-            Assert.StartsWith("04:59:", Label("UI Root/UI002_Main/MainPanel/SaleObj/TimeLabel"));
+            Assert.Equal(index % 2 == 0 ? "X1" : "X10", Play.Label(Sale + "Sale/AmountLabel"));
+            Assert.StartsWith("04:59:", Play.Label("UI Root/UI002_Main/MainPanel/SaleObj/TimeLabel"));
         }
 
         [Fact]
         public void GoldBuysAreRefusedWithoutEnoughGold()
         {
-            ToHub(s =>
+            Play.ToHub(s =>
             {
                 s.Gold = 0;
                 s.SaleIAPStartTimeTicks = DateTime.Now.Ticks - 8 * Period - TimeSpan.TicksPerHour;
             });
             int items = GameMain.Inst.ItemPack.Count;
             Play.Type("call " + Hub + " PlusEnergyClick", "frames 2");
-            Assert.Equal(Text(50103), Label(Dialog));
+            Assert.Equal(Play.Text(50103), Play.Dialog());
             Assert.Equal(20, GameMain.saveData.EnergyLimitValue);
 
             Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "call " + Hub + " OpenSale", "call " + Hub + " BuyIAPSale", "frames 2");
-            Assert.Equal(Text(50103), Label(Dialog));
+            Assert.Equal(Play.Text(50103), Play.Dialog());
             Assert.Equal(items, GameMain.Inst.ItemPack.Count);
             Assert.Equal(16, GameMain.saveData.SaleIAPCurrentIndex);
         }
@@ -154,15 +131,15 @@ namespace Game.Tests
         [Fact]
         public void RaidCountsAreSoldOnlyWhenPaid()
         {
-            FirstCamp();
+            Play.FirstCamp();
             GameMain.saveData.NewTeachIsOvered_1 = GameMain.saveData.NewTeachIsOvered_2 = GameMain.saveData.NewTeachIsOvered_3 = true;
             GameMain.saveData.RaidsRemainingCount = 10;
             Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "call " + Camp + " ShopOpen", "frames 30", "call \"UI Root/UI029_Shop\" Back", "frames 60",
                 "tap MapOriginPos/921", "frames 200", "tap MapOriginPos/911", "frames 2");
-            Assert.True(Active("UI Root/UI014_LocalCamp/RaidsPanel/RaidPlusIcon"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp/RaidsPanel/RaidPlusIcon"));
             Play.Type("call " + Camp + " OpenRaidsIAPPage", "frames 2");
             const string page = "UI Root/UI014_LocalCamp/RaidsPanel/SalePage/";
-            Assert.Equal("NT$" + StandInStore.PriceOf(IAPManager.PRODUCT_RaidsCount50), Label(page + "Sale/IAPOKBtn/Label"));
+            Assert.Equal("NT$" + StandInStore.PriceOf(IAPManager.PRODUCT_RaidsCount50), Play.Label(page + "Sale/IAPOKBtn/Label"));
 
             Play.Type("call " + Camp + " BuyRaidsIAP", "frames 3");
             Assert.Equal(10, GameMain.saveData.RaidsRemainingCount);
@@ -170,9 +147,9 @@ namespace Game.Tests
             StandInStore.PayNextPurchase = true;
             Play.Type("call " + Camp + " BuyRaidsIAP", "frames 3");
             Assert.Equal(60, GameMain.saveData.RaidsRemainingCount);
-            Assert.Equal("+50", Label(page + "BuyEfLabel"));
+            Assert.Equal("+50", Play.Label(page + "BuyEfLabel"));
             Play.Type("call " + Camp + " CloseSalePage", "frames 2");
-            Assert.Equal(Text(50521) + "60", Label("UI Root/UI014_LocalCamp/RaidsPanel/FreeLabel"));
+            Assert.Equal(Play.Text(50521) + "60", Play.Label("UI Root/UI014_LocalCamp/RaidsPanel/FreeLabel"));
         }
     }
 }

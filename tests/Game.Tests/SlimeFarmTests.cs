@@ -10,17 +10,6 @@ namespace Game.Tests
         const string Farm = "\"UI Root/UI012_EatMain\"";
         const string Talent = "\"UI Root/UI017_Talent\"";
 
-        static string Label(string path)
-        {
-            return Play.Find(path).GetComponent<UILabel>().text;
-        }
-
-        static string Dialog()
-        {
-            GameObject d = Play.Find("UI Root/UI000_Common/ConfirmDialog");
-            return d.activeSelf ? Label("UI Root/UI000_Common/ConfirmDialog/Text") : null;
-        }
-
         [Fact]
         public void TappingTheSlimePaysCoinsCracksTheRockAndThe500thTapEarnsTheX5Ad()
         {
@@ -28,16 +17,16 @@ namespace Game.Tests
             long finish = GameMain.saveData.SlimeTreasureFinishTime;
             Play.Type("call " + Farm + " SlimeAttackClick", "frames 31");
             Assert.Equal(5001, GameMain.saveData.Coin);
-            Assert.Equal("5001", Label("UI Root/UI012_EatMain/UpPanel/CoinLabel"));
+            Assert.Equal("5001", Play.Label("UI Root/UI012_EatMain/UpPanel/CoinLabel"));
             Assert.Equal(finish - 10000000, GameMain.saveData.SlimeTreasureFinishTime);
 
             for (int i = 1; i < 500; i++) Play.Type("call " + Farm + " SlimeAttackClick");
             Play.Type("frames 33");
             Assert.Equal(5500, GameMain.saveData.Coin);
             Assert.Equal("rock_04", Play.Find("UI Root/UI012_EatMain/rackObj/rockBg").GetComponent<UISprite>().spriteName);
-            Assert.Equal("00:00:00", Label("UI Root/UI012_EatMain/rackObj/rockTime"));
+            Assert.Equal("00:00:00", Play.Label("UI Root/UI012_EatMain/rackObj/rockTime"));
             Assert.True(Play.Find("UI Root/UI012_EatMain/Con5Obj").activeSelf);
-            Assert.StartsWith("00:2", Label("UI Root/UI012_EatMain/Con5Obj/rockTime"));
+            Assert.StartsWith("00:2", Play.Label("UI Root/UI012_EatMain/Con5Obj/rockTime"));
 
             Play.Type("call " + Farm + " SlimeAttackClick", "frames 31");
             Assert.Equal(5505, GameMain.saveData.Coin);
@@ -56,7 +45,7 @@ namespace Game.Tests
             int shown = 0;
             for (int i = 0; i < 8; i++)
             {
-                string amount = Label("UI Root/UI000_Common/GetSlimeAtkItem/Items/" + i + "/Amount");
+                string amount = Play.Label("UI Root/UI000_Common/GetSlimeAtkItem/Items/" + i + "/Amount");
                 if (amount != "") shown += int.Parse(amount);
             }
             Assert.Equal(8, shown);
@@ -68,7 +57,7 @@ namespace Game.Tests
             Assert.Equal(GameMain.TreasureWaitTime[s.SlimeTreasureRare], s.SlimeTreasureFinishTime - s.SlimeTreasureStartTime);
             Assert.Equal(3, s.SlimeTreasureBrokeTime.Count);
             Assert.Equal("TreasR" + s.SlimeTreasureRare, Play.Find("UI Root/UI012_EatMain/rackObj/rockTreasure").GetComponent<UISprite>().spriteName);
-            Assert.NotEqual("00:00:00", Label("UI Root/UI012_EatMain/rackObj/rockTime"));
+            Assert.NotEqual("00:00:00", Play.Label("UI Root/UI012_EatMain/rackObj/rockTime"));
         }
 
         [Fact]
@@ -78,7 +67,7 @@ namespace Game.Tests
             Play.Type("call " + Farm + " MaterialOpen", "frames 30");
             Pick("ItemPanel", 50028);
             Pick("ItemPanel", 50029);
-            Assert.Equal("25", Label("UI Root/UI013_EatMaterialEdit/SkillAmountLabel"));
+            Assert.Equal("25", Play.Label("UI Root/UI013_EatMaterialEdit/SkillAmountLabel"));
 
             Play.Type("call \"UI Root/UI013_EatMaterialEdit\" EatClick", "frames 5");
             PlayerSaveData s = GameMain.saveData;
@@ -87,7 +76,7 @@ namespace Game.Tests
             Assert.Equal(25, s.EatMonElement);
             Assert.Equal(new uint[] { 50028, 50029 }, s.EattedItems);
             Assert.Equal(43, GameMain.Inst.ItemPack.Count);
-            Assert.Equal("25 / 100", Label("UI Root/UI012_EatMain/UnderPanel/MonElementLabel"));
+            Assert.Equal("25 / 100", Play.Label("UI Root/UI012_EatMain/UnderPanel/MonElementLabel"));
             Assert.True(Play.Find("UI Root/UI028_LevelUpPanel").activeSelf);
         }
 
@@ -99,13 +88,13 @@ namespace Game.Tests
             foreach (uint id in new uint[] { 50012, 50017, 50022, 50028, 50029 }) Pick("ItemPanel", id);
             Play.Type("call \"UI Root/UI013_EatMaterialEdit\" EatClick", "frames 5");
             Assert.Equal(100, GameMain.saveData.EatMonElement);
-            Assert.Equal("+ 55", Label("UI Root/UI012_EatMain/MonElementPlusValue"));
+            Assert.Equal("+ 55", Play.Label("UI Root/UI012_EatMain/MonElementPlusValue"));
             Assert.NotEqual(0, GameMain.saveData.SlimeType);
 
             Play.Type("call \"UI Root/UI028_LevelUpPanel\" ConformClick", "frames 5", "call " + Farm + " MaterialOpen", "frames 30");
             Pick("ItemPanel", 50012);
             Play.Type("call \"UI Root/UI013_EatMaterialEdit\" EatClick", "frames 5");
-            Assert.Equal("The meter is already full.", Dialog());
+            Assert.Equal("The meter is already full.", Play.ShownDialog());
             Assert.Equal(40, GameMain.Inst.ItemPack.Count);
         }
 
@@ -123,7 +112,7 @@ namespace Game.Tests
             Play.Type("frames 300");
             Assert.False(Play.Find("UI Root/UI012_EatMain").activeSelf);
             Assert.True(Play.Find("UI Root/UI009_MemberDetials ").activeSelf);
-            Assert.Equal("Fin Fish", Label("UI Root/UI009_MemberDetials /UpPanel/TitleLabel"));
+            Assert.Equal("Fin Fish", Play.Label("UI Root/UI009_MemberDetials /UpPanel/TitleLabel"));
         }
 
         [Theory]
@@ -133,7 +122,7 @@ namespace Game.Tests
         {
             OpenFarm(s => { s.EatMonElement = (byte)meter; s.Coin = coin; s.SlimeType = 13; });
             Play.Type("call " + Farm + " ToGeneration", "frames 2");
-            Assert.Equal(message, Dialog());
+            Assert.Equal(message, Play.ShownDialog());
             Assert.Equal(coin, GameMain.saveData.Coin);
             Assert.Equal(meter, GameMain.saveData.EatMonElement);
             Assert.Equal(4, GameMain.Inst.PlayerPack.Count);
@@ -144,14 +133,14 @@ namespace Game.Tests
         {
             OpenFarm();
             Play.Type("call " + Farm + " MonsterOpen", "frames 30", "call \"UI Root/UI018_EatCatchMon\" OKPress");
-            Assert.Equal("Choose a monster first.", Dialog());
+            Assert.Equal("Choose a monster first.", Play.ShownDialog());
 
             Pick("MonsPanel", 10042);
             Play.Type("call \"UI Root/UI018_EatCatchMon\" OKPress", "frames 5");
             Assert.Equal(3, GameMain.Inst.CatchPack.Count);
             Assert.Equal(5, GameMain.saveData.EatMonElement);
             Assert.Equal(0.2f, GameMain.saveData.LevelPercent, 3);
-            Assert.Equal("+ 10", Label("UI Root/UI012_EatMain/ExpPlusValue"));
+            Assert.Equal("+ 10", Play.Label("UI Root/UI012_EatMain/ExpPlusValue"));
         }
 
         [Fact]
@@ -160,8 +149,8 @@ namespace Game.Tests
             OpenFarm(s => s.Gold = 150);
             Play.Type("call " + Farm + " OpenTalent", "frames 30", "call " + Talent + " AddTalentPoint 7", "call " + Talent + " AddTalentPoint 7");
             Assert.Equal(2, GameMain.saveData.TalentLevel[7]);
-            Assert.Equal("3", Label("UI Root/UI017_Talent/AbPointLabel"));
-            Assert.Equal("Lv  2", Label("UI Root/UI017_Talent/TalentObj/7/Lv"));
+            Assert.Equal("3", Play.Label("UI Root/UI017_Talent/AbPointLabel"));
+            Assert.Equal("Lv  2", Play.Label("UI Root/UI017_Talent/TalentObj/7/Lv"));
 
             Play.Type("call " + Talent + " Back", "frames 30", "call " + Farm + " SlimeAttackClick", "frames 31");
             Assert.Equal(5003, GameMain.saveData.Coin);
@@ -169,7 +158,7 @@ namespace Game.Tests
             Play.Type("call " + Farm + " OpenTalent", "frames 30", "call " + Talent + " TalentResetClick", "tap \"UI Root/UI000_Common/QuesConfirmDialog/Yes\"");
             Assert.Equal(50, GameMain.saveData.Gold);
             Assert.All(GameMain.saveData.TalentLevel, l => Assert.Equal(0, l));
-            Assert.Equal("5", Label("UI Root/UI017_Talent/AbPointLabel"));
+            Assert.Equal("5", Play.Label("UI Root/UI017_Talent/AbPointLabel"));
         }
 
         [Fact]
@@ -179,22 +168,21 @@ namespace Game.Tests
             Play.Type("call " + Farm + " OpenTalent", "frames 30");
             for (int i = 0; i < 6; i++) Play.Type("call " + Talent + " AddTalentPoint 0");
             Assert.Equal(5, GameMain.saveData.TalentLevel[0]);
-            Assert.Equal("This talent is already at max level.", Dialog());
+            Assert.Equal("This talent is already at max level.", Play.ShownDialog());
 
             Play.Type("call " + Talent + " AddTalentPoint 1", "call " + Talent + " AddTalentPoint 1");
             Assert.Equal(1, GameMain.saveData.TalentLevel[1]);
-            Assert.Equal("No talent points left.", Dialog());
+            Assert.Equal("No talent points left.", Play.ShownDialog());
 
             Play.Type("call " + Talent + " TalentResetClick");
-            Assert.Equal("You need 100 gold to reset talents.", Dialog());
+            Assert.Equal("You need 100 gold to reset talents.", Play.ShownDialog());
             Assert.Equal(5, GameMain.saveData.TalentLevel[0]);
         }
 
         /// <summary>A new profile past the first battle and the farm lessons (save set as after them); the camp's guide closed, then the farm opened.</summary>
         static void OpenFarm(Action<PlayerSaveData> setup = null)
         {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            Play.FirstCamp();
             PlayerSaveData s = GameMain.saveData;
             s.NewTeachIsOvered_1 = s.NewTeachIsOvered_7 = s.NewTeachIsOvered_7_1 = s.NewTeachIsOvered_7_2 = true;
             s.NewTeachIsOvered_7_3 = s.NewTeachIsOvered_7_4 = s.NewTeachIsOvered_7_5 = true;

@@ -9,32 +9,6 @@ namespace Game.Tests
         const string Common = "\"UI Root/UI000_Common/";
         const string Details = "\"UI Root/UI009_MemberDetials \"";
 
-        static void Login()
-        {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
-        }
-
-        static string Label(string path)
-        {
-            return Play.Find(path).GetComponent<UILabel>().text;
-        }
-
-        static string Sprite(string path)
-        {
-            return Play.Find(path).GetComponent<UISprite>().spriteName;
-        }
-
-        static string Dialog()
-        {
-            return Label("UI Root/UI000_Common/ConfirmDialog/Text");
-        }
-
-        static string Str(uint id)
-        {
-            return DataTableManager.GetTableString(id);
-        }
-
         /// <summary>Puts the finger on a slot of a common pick panel and taps through, as its drag area does.</summary>
         static void Pick(string panel, object slot)
         {
@@ -44,24 +18,24 @@ namespace Game.Tests
         [Fact]
         public void TeamsBrowseAndAnEmptyTeamIsRefusedAsMain()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI004_BattleTeam", "frames 30");
-            Assert.Equal(Str(50231), Label("UI Root/UI004_BattleTeam/TeamLabel"));
-            Assert.Equal("Line_Select", Sprite("UI Root/UI004_BattleTeam/SelectBg"));
+            Assert.Equal(Play.Text(50231), Play.Label("UI Root/UI004_BattleTeam/TeamLabel"));
+            Assert.Equal("Line_Select", Play.Sprite("UI Root/UI004_BattleTeam/SelectBg"));
             Play.Type("call \"UI Root/UI004_BattleTeam\" RotateTeam true", "frames 20");
-            Assert.Equal(GameMain.Inst.PlayerPack[10003].GetHp().ToString(), Label("UI Root/UI004_BattleTeam/CharaInfo/ChaLHpabel"));
+            Assert.Equal(GameMain.Inst.PlayerPack[10003].GetHp().ToString(), Play.Label("UI Root/UI004_BattleTeam/CharaInfo/ChaLHpabel"));
 
             Play.Type("call \"UI Root/UI004_BattleTeam\" ChangeTeamRight", "frames 40", "call \"UI Root/UI004_BattleTeam\" SetMainTeam");
-            Assert.Equal(Str(50232), Label("UI Root/UI004_BattleTeam/TeamLabel"));
-            Assert.Equal("Line_Select_Dark", Sprite("UI Root/UI004_BattleTeam/SelectBg"));
-            Assert.Equal(Str(50236), Dialog());
+            Assert.Equal(Play.Text(50232), Play.Label("UI Root/UI004_BattleTeam/TeamLabel"));
+            Assert.Equal("Line_Select_Dark", Play.Sprite("UI Root/UI004_BattleTeam/SelectBg"));
+            Assert.Equal(Play.Text(50236), Play.Dialog());
             Assert.Equal(0, GameMain.saveData.NowPartyIndex);
         }
 
         [Fact]
         public void EditTeamPicksFreeMonstersRemovesAndBecomesMain()
         {
-            Login();
+            Play.FirstCamp();
             GameMain.saveData.SearchAreaData[0].SearchAreaMonsterID[0] = 10005;
             Play.Type("call GameMain ShowUI UI004_BattleTeam", "frames 30", "call \"UI Root/UI004_BattleTeam\" ChangeToIndex 1", "frames 40",
                 "call \"UI Root/UI004_BattleTeam\" EditPress", "frames 5");
@@ -69,67 +43,67 @@ namespace Game.Tests
             Pick("MonsPanel", 10005);
             Pick("MonsPanel", 10003);
             Assert.Equal(new uint[] { 10004, 10003, 0, 0, 0 }, GameMain.Inst.Partys[1].ToArray());
-            Assert.Equal("icon_10003", Sprite("UI Root/UI007_TeamEdit/Team/1/Pic"));
+            Assert.Equal("icon_10003", Play.Sprite("UI Root/UI007_TeamEdit/Team/1/Pic"));
 
             Play.Type("call \"UI Root/UI007_TeamEdit\" RemoveMaterial 0", "call \"UI Root/UI007_TeamEdit\" OKPress", "frames 40",
                 "call \"UI Root/UI004_BattleTeam\" SetMainTeam");
             Assert.Equal(new uint[] { 10003, 0, 0, 0, 0 }, GameMain.Inst.Partys[1].ToArray());
             Assert.Equal(1, GameMain.saveData.NowPartyIndex);
-            Assert.Equal("Line_Select", Sprite("UI Root/UI004_BattleTeam/SelectBg"));
+            Assert.Equal("Line_Select", Play.Sprite("UI Root/UI004_BattleTeam/SelectBg"));
         }
 
         [Fact]
         public void RosterOpensMonsterDetails()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI020_HeroShow", "frames 5");
             Pick("MonsPanel", 10005);
             Play.Type("frames 30");
-            Assert.Equal("Rice Archer", Label("UI Root/UI009_MemberDetials /UpPanel/TitleLabel"));
-            Assert.Equal("45", Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
+            Assert.Equal("Rice Archer", Play.Label("UI Root/UI009_MemberDetials /UpPanel/TitleLabel"));
+            Assert.Equal("45", Play.Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
             Assert.NotNull(UI009_MemberDetials.Inst.CharacModel);
         }
 
         [Fact]
         public void AdvanceTierChecksLevelMoneyAndFragments()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI020_HeroShow", "frames 5");
             Pick("MonsPanel", 10005);
             Play.Type("frames 30", "call " + Details + " AdvanceClick");
-            Assert.Equal(Str(50528), Dialog());
+            Assert.Equal(Play.Text(50528), Play.Dialog());
 
             PlayerAbility ab = GameMain.Inst.PlayerPack[10005].Ability;
             ab.Lv = 100;
             GameMain.saveData.Coin = 9999;
             Play.Type("call " + Details + " AdvanceClick");
-            Assert.Equal(Str(50102), Dialog());
+            Assert.Equal(Play.Text(50102), Play.Dialog());
 
             GameMain.saveData.Coin = 20000;
             Play.Type("call " + Details + " AdvanceClick");
             Assert.Equal(1, ab.Tier);
             Assert.Equal(10000, GameMain.saveData.Coin);
-            Assert.Equal(GameMain.Inst.PlayerPack[10005].GetHp().ToString(), Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
-            Assert.NotEqual("45", Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
+            Assert.Equal(GameMain.Inst.PlayerPack[10005].GetHp().ToString(), Play.Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
+            Assert.NotEqual("45", Play.Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
 
             ab.Tier = 5;
             GameMain.saveData.Gold = 99;
             Play.Type("call " + Details + " AdvanceClick");
-            Assert.Equal(Str(50103), Dialog());
+            Assert.Equal(Play.Text(50103), Play.Dialog());
             GameMain.saveData.Gold = 100;
             Play.Type("call " + Details + " AdvanceClick");
-            Assert.Equal(Str(50494), Dialog());
+            Assert.Equal(Play.Text(50494), Play.Dialog());
             ab.Tier = 10;
             Play.Type("call " + Details + " AdvanceClick");
-            Assert.Equal(Str(50235), Dialog());
+            Assert.Equal(Play.Text(50235), Play.Dialog());
         }
 
         [Fact]
         public void TeachNatureSkillMovesItFromThePackToTheMonster()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI023_AbilitySelectHero", "frames 5", "call \"UI Root/UI023_AbilitySelectHero\" OKPress");
-            Assert.Equal(Str((uint)LocalLabelID.Tip020), Dialog());
+            Assert.Equal(Play.Text((int)LocalLabelID.Tip020), Play.Dialog());
 
             Pick("MonsPanel", 10002);
             Play.Type("call \"UI Root/UI023_AbilitySelectHero\" OKPress", "frames 5");
@@ -140,13 +114,13 @@ namespace Game.Tests
             Assert.Equal(80005u, GameMain.Inst.PlayerPack[10002].Ability.NartualSkill);
             Assert.Equal(6, GameMain.Inst.NaturePack.Count);
             Assert.False(GameMain.Inst.NaturePack.ContainsKey(uid));
-            Assert.Equal("Nature Skill : Attack Up", Label("UI Root/UI009_MemberDetials /AbilityInfoTitle"));
+            Assert.Equal("Nature Skill : Attack Up", Play.Label("UI Root/UI009_MemberDetials /AbilityInfoTitle"));
         }
 
         [Fact]
         public void EncyclopediaListsEveryMonsterAndOpensOnlyOwnedOnes()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI043_Illustrated", "frames 5");
             int listed = 0, book = 0;
             foreach (MonItemSlot s in MonItemManager.Inst.GetMonItemSlots()) if (s.mUnit != null && s.gameObject.activeSelf) listed++;
@@ -158,32 +132,32 @@ namespace Game.Tests
             Pick("MonsPanel", 10003);
             Play.Type("frames 30");
             Assert.False(Play.Find("UI Root/UI043_Illustrated").activeSelf);
-            Assert.Equal("Eggplant Lancer", Label("UI Root/UI044_IllustratorDetials/UpPanel/TitleLabel"));
+            Assert.Equal("Eggplant Lancer", Play.Label("UI Root/UI044_IllustratorDetials/UpPanel/TitleLabel"));
         }
 
         [Fact]
         public void WishPoolsListBagAndNatureSkillsWithWishValues()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI038_ItemWishPool", "frames 5");
             Assert.True(Play.Find("UI Root/UI000_Common/ItemWishPoolPanel").activeSelf);
             foreach (ItemUnit iu in GameMain.Inst.ItemPack.Values)
             {
                 string expected = iu.Rare == 1 ? "1" : iu.Rare == 5 ? "32" : null;
                 if (expected != null)
-                    Assert.Equal(expected, Label("UI Root/UI000_Common/ItemWishPoolPanel/Item/Scroll View/Grid/" + iu.Uid + "/WishPoolLabel"));
+                    Assert.Equal(expected, Play.Label("UI Root/UI000_Common/ItemWishPoolPanel/Item/Scroll View/Grid/" + iu.Uid + "/WishPoolLabel"));
             }
 
             Play.Type("call GameMain ShowUI UI039_NSkillWishPool", "frames 5");
             foreach (NatureAbilityUnit n in GameMain.Inst.NaturePack.Values)
                 if (n.ID == 80085)
-                    Assert.Equal("32", Label("UI Root/UI000_Common/NSkillWishPoolPanel/Item/Scroll View/Grid/" + n.Uid + "/WishPoolLabel"));
+                    Assert.Equal("32", Play.Label("UI Root/UI000_Common/NSkillWishPoolPanel/Item/Scroll View/Grid/" + n.Uid + "/WishPoolLabel"));
         }
 
         [Fact]
         public void BagSellsAndUsesItemsAndRefusesNone()
         {
-            Login();
+            Play.FirstCamp();
             Play.Type("call GameMain ShowUI UI010_WorldBag", "frames 5");
             uint coinItem = 0, buffItem = 0;
             foreach (ItemUnit iu in GameMain.Inst.ItemPack.Values)
@@ -193,12 +167,12 @@ namespace Game.Tests
             }
             Pick("ItemPanel", coinItem);
             Play.Type("call \"UI Root/UI010_WorldBag\" MinusSliderClick", "call \"UI Root/UI010_WorldBag\" SellOut");
-            Assert.Equal(Str(50243), Dialog());
+            Assert.Equal(Play.Text(50243), Play.Dialog());
 
             Play.Type("call \"UI Root/UI010_WorldBag\" PlusSliderClick", "call \"UI Root/UI010_WorldBag\" SellOut", "frames 2");
             Assert.Equal(5300, GameMain.saveData.Coin);
-            Assert.Equal("44 / 200", Label("UI Root/UI010_WorldBag/UpPanel/AmountLabel"));
-            Assert.Equal("You sold it for 300 coins.", Label("UI Root/UI010_WorldBag/UnderPanel/MoneyPlusPool/MoneyPlusLabel(Clone)"));
+            Assert.Equal("44 / 200", Play.Label("UI Root/UI010_WorldBag/UpPanel/AmountLabel"));
+            Assert.Equal("You sold it for 300 coins.", Play.Label("UI Root/UI010_WorldBag/UnderPanel/MoneyPlusPool/MoneyPlusLabel(Clone)"));
 
             Pick("ItemPanel", buffItem);
             Play.Type("call \"UI Root/UI010_WorldBag\" SellOut");
@@ -213,21 +187,21 @@ namespace Game.Tests
         [InlineData("UI022_TeleportList", "TeleprtLimitLabel", 200, "0 / 14")]
         public void CapacityUpgradeCostsGoldUntilTheCap(string panel, string label, int cost, string after)
         {
-            Login();
+            Play.FirstCamp();
             string path = "\"UI Root/" + panel + "\"";
             Play.Type(panel == "UI022_TeleportList" ? "call " + path + " Open" : "call GameMain ShowUI " + panel, "frames 5", "call " + path + " PlusPeckClick");
-            Assert.Equal(Str(50103), Dialog());
+            Assert.Equal(Play.Text(50103), Play.Dialog());
 
             GameMain.saveData.Gold = 1000;
             Play.Type("call " + path + " PlusPeckClick", "tap \"UI Root/UI000_Common/QuesConfirmDialog/Yes\"", "frames 2");
             Assert.Equal(1000 - cost, GameMain.saveData.Gold);
-            Assert.Equal(after, Label("UI Root/" + panel + "/" + label));
+            Assert.Equal(after, Play.Label("UI Root/" + panel + "/" + label));
 
             GameMain.saveData.PeckLimitUpCount_Item = 10;
             GameMain.saveData.PeckLimitUpCount_CatchMon = 10;
             GameMain.saveData.MapMarkExpandAmount = 5;
             Play.Type("call " + path + " PlusPeckClick");
-            Assert.Equal(Str(50566), Dialog());
+            Assert.Equal(Play.Text(50566), Play.Dialog());
         }
     }
 }

@@ -10,23 +10,21 @@ namespace Game.Tests
     {
         const string Grid = "UI Root/PopupList/Scroll View/Grid/";
 
-        static string Label(string path) { return Play.Find(path).GetComponent<UILabel>().text; }
-        static bool Active(string path) { GameObject go = Play.Find(path); return go != null && go.activeInHierarchy; }
 
         [Fact]
         public void ParticlePreviewSpawnsThePickedEffectOnThePlane()
         {
             Play.Start("TestMain");
             Play.Type("frames 1");
-            Assert.Equal("Bullet", Label("UI Root/ClassList/Label"));
-            Assert.Equal("<< Bullet_01 >>", Label("UI Root/name"));
+            Assert.Equal("Bullet", Play.Label("UI Root/ClassList/Label"));
+            Assert.Equal("<< Bullet_01 >>", Play.Label("UI Root/name"));
 
             Play.Type("call TestMain ClassListClick", "call TestMain ClassListItemClick \"UI Root/ClassList/Scroll View/2\"",
                 "call TestMain PopupListClick", "call TestMain PopupListItemClick \"" + Grid + "1\"", "tap Plane");
-            Assert.Equal("Standard", Label("UI Root/ClassList/Label"));
-            Assert.Equal("Hit_01", Label(Grid + "0/Label"));
-            Assert.Equal("Hit_02", Label("UI Root/PopupList/Label"));
-            Assert.False(Active("UI Root/PopupList/Scroll View"));
+            Assert.Equal("Standard", Play.Label("UI Root/ClassList/Label"));
+            Assert.Equal("Hit_01", Play.Label(Grid + "0/Label"));
+            Assert.Equal("Hit_02", Play.Label("UI Root/PopupList/Label"));
+            Assert.False(Play.Active("UI Root/PopupList/Scroll View"));
             GameObject fx = Play.Find("Hit_02(Clone)");
             Assert.Equal(Play.Find("Plane").transform.position, fx.transform.position);
 
@@ -49,7 +47,7 @@ namespace Game.Tests
 
             // Conservation effects stay until the category changes.
             Play.Type("call TestMain ClassListItemClick \"UI Root/ClassList/Scroll View/1\"", "tap Plane", "frames 200");
-            Assert.True(Active("Aura_01(Clone)"));
+            Assert.True(Play.Active("Aura_01(Clone)"));
             Play.Type("call TestMain ClassListItemClick \"UI Root/ClassList/Scroll View/2\"", "frames 1");
             Assert.Null(Play.Find("Aura_01(Clone)"));
 
@@ -63,7 +61,7 @@ namespace Game.Tests
             // The effect list only grows: a shorter category hides the rows it does not use.
             Play.Type("call TestMain ClassListItemClick \"UI Root/ClassList/Scroll View/0\"");
             Assert.False(Play.Find(Grid + "1").activeSelf);
-            Assert.Equal("Bullet_01", Label(Grid + "0/Label"));
+            Assert.Equal("Bullet_01", Play.Label(Grid + "0/Label"));
         }
 
         [Fact]
@@ -71,12 +69,12 @@ namespace Game.Tests
         {
             Play.Start("ParticleViewr");
             Play.Type("frames 1");
-            Assert.Equal("<< P0001 >>", Label("UI Root/name"));
+            Assert.Equal("<< P0001 >>", Play.Label("UI Root/name"));
             Play.Type("call \"UI Root/PopupList\" OnClick");
-            Assert.True(Active("UI Root/PopupList/Scroll View"));
+            Assert.True(Play.Active("UI Root/PopupList/Scroll View"));
             Play.Type("call ParticleViewr PopupListItemClick \"" + Grid + "1\"", "tap Plane");
-            Assert.Equal("<< P9813 >>", Label("UI Root/name"));
-            Assert.False(Active("UI Root/PopupList/Scroll View"));
+            Assert.Equal("<< P9813 >>", Play.Label("UI Root/name"));
+            Assert.False(Play.Active("UI Root/PopupList/Scroll View"));
             // Only an effect whose name has "0" second flies; each is removed after its time.
             GameObject fx = Play.Find("P9813(Clone)");
             Assert.False(fx.TryGetComponent(out FXMove _));
@@ -158,7 +156,7 @@ namespace Game.Tests
             Assert.Equal(60002, (int)GameMain.saveData.CurrentStageID);
             Assert.NotNull(Play.Find("MapOriginPos/2000"));
             Assert.Null(Play.Find("MapOriginPos/900"));
-            Assert.Equal("Sprout Meadow", Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.Equal("Sprout Meadow", Play.Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
         }
 
         [Theory]

@@ -18,11 +18,6 @@ namespace Game.Tests
         static readonly string[] Fight = { "call \"UI Root/UI003_Battle\" OnCharacterClick \"UI Root/UI003_Battle/MainPanel/Players/Player/0\"",
             "tap \"Map_01(Clone)/11\"", "frames 30", "tap \"Map_01(Clone)/7\"", "frames 100", "tap \"Map_01(Clone)/8\"", "frames 300" };
 
-        static string Label(string path) => Play.Find(path).GetComponent<UILabel>().text;
-        static string Sprite(string path) => Play.Find(path).GetComponent<UISprite>().spriteName;
-        static bool Shown(string path) => Play.Find(path) is GameObject go && go.activeInHierarchy;
-        static string Str(int id) => DataTableManager.GetTableString((uint)id);
-        static string Dialog() => Shown("UI Root/UI000_Common/ConfirmDialog") ? Label("UI Root/UI000_Common/ConfirmDialog/Text") : null;
         static string Code => GameMain.saveData.Inherit_Code;
 
         /// <summary>Runs frames until the server's answer has shown (a reply comes in real time, frames run faster).</summary>
@@ -34,19 +29,18 @@ namespace Game.Tests
         /// <summary>A new profile past the first tutorial, bound as Mika with password 1234 (C1) unless not asked, in the town (slime on 5222).</summary>
         static void Town(bool bound = true)
         {
-            Play.Start("Login");
-            Play.Type("frames 2", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            Play.FirstCamp();
             GameMain.saveData.NewTeachIsOvered_1 = true;
             Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 60");
             if (bound)
             {
                 Play.Type("call \"UI Root/UI002_Main\" BindSetting \"UI Root/UI002_Main/UpPanel/SetObj\" \"UI Root/UI002_Main/UpPanel/SetObj\"");
-                Until(() => Shown("UI Root/UI000_Common/InheritPanel"));
+                Until(() => Play.Active("UI Root/UI000_Common/InheritPanel"));
                 Play.Type(Common + "TakeHomePage");
                 Until(() => Code != "");
                 Play.Type("call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputName\" set_value Mika",
                     "call \"UI Root/UI000_Common/InheritPanel/BindHomePage/InputPwd\" set_value 1234", Common + "SendBind");
-                Until(() => Shown("UI Root/UI000_Common/InheritPanel/BindOKPage/NameLabel"));
+                Until(() => Play.Active("UI Root/UI000_Common/InheritPanel/BindOKPage/NameLabel"));
                 Play.Type(Common + "BindCompleteConfirm", Common + "CloseInheritPanel");
             }
             Play.Type("call \"UI Root/UI002_Main\" OpenTown");
@@ -85,7 +79,7 @@ namespace Game.Tests
             if (!inTown) Town();
             Walk(5221, 5220);
             Play.Type("tap MapOriginPos/5219");
-            Until(() => Shown("UI Root/UI032_WorldBossMainPage/BossHpLable") || Dialog() != null);
+            Until(() => Play.Active("UI Root/UI032_WorldBossMainPage/BossHpLable") || Play.ShownDialog() != null);
             Play.Type("frames 2");   // the boss model comes a frame later
         }
 
@@ -93,8 +87,8 @@ namespace Game.Tests
         static void ToBattle()
         {
             Play.Type(Boss + "ToWorldBattle");
-            Until(() => Dialog() != null || StageInfo.Inst != null);
-            if (Dialog() == null) Play.Type("frames 400");
+            Until(() => Play.ShownDialog() != null || StageInfo.Inst != null);
+            if (Play.ShownDialog() == null) Play.Type("frames 400");
         }
 
         /// <summary>The post tile 5225, two steps east of the slime.</summary>
@@ -102,7 +96,7 @@ namespace Game.Tests
         {
             Walk(5223, 5224);
             Play.Type("tap MapOriginPos/5225");
-            Until(() => Shown("UI Root/UI042_MailList/MialList"));
+            Until(() => Play.Active("UI Root/UI042_MailList/MialList"));
         }
 
         /// <summary>A post to the server stand-in, as another device running the game sends it.</summary>
@@ -127,7 +121,7 @@ namespace Game.Tests
         static string SendMail(string from, string to, string title, string items = null) =>
             Post("mail.php", ("code", from), ("password", "0000"), ("addressee", to), ("title", title), ("content", "Hello"), ("item", items ?? ""));
 
-        static void Answered() => Until(() => Dialog() != null);
+        static void Answered() => Until(() => Play.ShownDialog() != null);
 
         const string Page = "UI Root/UI032_WorldBossMainPage/";
 
@@ -137,21 +131,21 @@ namespace Game.Tests
             Town();
             Attack(Other("Nora"), 700);
             BossPage(inTown: true);
-            Assert.Equal("Carrot Knight", Label(Page + "UpPanel/TitleLabel"));
-            Assert.Equal("99300", Label(Page + "BossHpLable"));
-            Assert.Equal("100000", Label(Page + "BossMaxHpLable"));
-            Assert.Matches("^(23:00:00|22:59:5[0-9])$", Label(Page + "BossTimeLabel"));   // 23 hours from the boss's start
-            Assert.Equal("100+", Label(Page + "RankOurObj/RankTitle"));   // no fight yet: no rank
-            Assert.Equal("Mika", Label(Page + "RankOurObj/RankLabel"));
-            Assert.False(Shown(Page + "BossNextTimeLabel"));            // free to fight now
-            Assert.Equal("Nora", Label(Page + "BoardLists/Scroll View/Grid/Board(Clone)/Name"));
-            Assert.Equal("700", Label(Page + "BoardLists/Scroll View/Grid/Board(Clone)/Dmg"));
+            Assert.Equal("Carrot Knight", Play.Label(Page + "UpPanel/TitleLabel"));
+            Assert.Equal("99300", Play.Label(Page + "BossHpLable"));
+            Assert.Equal("100000", Play.Label(Page + "BossMaxHpLable"));
+            Assert.Matches("^(23:00:00|22:59:5[0-9])$", Play.Label(Page + "BossTimeLabel"));   // 23 hours from the boss's start
+            Assert.Equal("100+", Play.Label(Page + "RankOurObj/RankTitle"));   // no fight yet: no rank
+            Assert.Equal("Mika", Play.Label(Page + "RankOurObj/RankLabel"));
+            Assert.False(Play.Active(Page + "BossNextTimeLabel"));            // free to fight now
+            Assert.Equal("Nora", Play.Label(Page + "BoardLists/Scroll View/Grid/Board(Clone)/Name"));
+            Assert.Equal("700", Play.Label(Page + "BoardLists/Scroll View/Grid/Board(Clone)/Dmg"));
             Assert.NotNull(Play.Find("monster_002(Clone)"));   // the boss model
 
             Play.Type(Boss + "OpenQuestion");
-            Assert.Equal(Str(50506), Label(Page + "QuesPanel/Labels/0"));
+            Assert.Equal(Play.Text(50506), Play.Label(Page + "QuesPanel/Labels/0"));
             Play.Type(Boss + "CloseQuestion", Boss + "Back", "frames 90");
-            Assert.True(Shown("UI Root/UI014_LocalCamp"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp"));
             Assert.Null(Play.Find("monster_002(Clone)"));
         }
 
@@ -160,8 +154,8 @@ namespace Game.Tests
         {
             Town(bound: false);
             BossPage(inTown: true);
-            Assert.Equal(Str(50434), Dialog());
-            Assert.False(Shown("UI Root/UI032_WorldBossMainPage"));
+            Assert.Equal(Play.Text(50434), Play.ShownDialog());
+            Assert.False(Play.Active("UI Root/UI032_WorldBossMainPage"));
         }
 
         [Fact]
@@ -173,21 +167,21 @@ namespace Game.Tests
             ToBattle();
             Assert.Equal(18, GameMain.saveData.Energy);
             Assert.Equal(EnumState.enumBattleType.WorldBoss, GameMain.Inst.BattleType);
-            Assert.Equal("10", Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
+            Assert.Equal("10", Play.Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
 
             Play.Type(Fight);
-            Assert.True(Shown("UI Root/UI003_Battle/GameWinWorldBoss/Bgs/BossDead"));
-            Assert.Equal("1", Label("UI Root/UI003_Battle/GameWinWorldBoss/Bgs/BossDead/CountLabel"));
+            Assert.True(Play.Active("UI Root/UI003_Battle/GameWinWorldBoss/Bgs/BossDead"));
+            Assert.Equal("1", Play.Label("UI Root/UI003_Battle/GameWinWorldBoss/Bgs/BossDead/CountLabel"));
             Assert.Equal(1, GameMain.saveData.SoulStone);
 
-            Until(() => Shown("UI Root/UI003_Battle/GameWinWorldBoss/Contant/NextBtn"));   // the server took the report
+            Until(() => Play.Active("UI Root/UI003_Battle/GameWinWorldBoss/Contant/NextBtn"));   // the server took the report
             Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal");
-            Until(() => Shown(Page + "BossHpLable"));
-            Assert.Equal("0", Label(Page + "BossHpLable"));
-            Assert.Equal("BOSS_win", Sprite(Page + "UpPanel/BossSuccess/Icon"));
-            Assert.Equal("10", Label(Page + "RankOurObj/DmgLabel"));
-            Assert.Equal("2", Label(Page + "RankOurObj/RankTitle"));
-            Assert.True(Shown(Page + "UnderPanel/RewardObj"));   // the fallen boss's reward waits (L5)
+            Until(() => Play.Active(Page + "BossHpLable"));
+            Assert.Equal("0", Play.Label(Page + "BossHpLable"));
+            Assert.Equal("BOSS_win", Play.Sprite(Page + "UpPanel/BossSuccess/Icon"));
+            Assert.Equal("10", Play.Label(Page + "RankOurObj/DmgLabel"));
+            Assert.Equal("2", Play.Label(Page + "RankOurObj/RankTitle"));
+            Assert.True(Play.Active(Page + "UnderPanel/RewardObj"));   // the fallen boss's reward waits (L5)
         }
 
         [Fact]
@@ -196,23 +190,23 @@ namespace Game.Tests
             BossPage();
             ToBattle();
             Play.Type(Fight);
-            Assert.Equal("4988", Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
+            Assert.Equal("4988", Play.Label("UI Root/UI003_Battle/MainPanel/Enemys/0/hp_label"));
 
             // Leaving a boss fight counts as a loss: the damage so far still goes to attackBoss.php.
             Play.Type("call \"UI Root/UI003_Battle\" OnCheckLeaveGame \"UI Root/UI003_Battle/MainPanel/Gizmo/TurnInfo/SetObj\"",
                 "tap \"UI Root/UI000_Common/QuesConfirmDialog/Yes\"");
-            Until(() => Shown("UI Root/UI003_Battle/GameLoseWorldBoss/Contant/NextBtn"));
+            Until(() => Play.Active("UI Root/UI003_Battle/GameLoseWorldBoss/Contant/NextBtn"));
             Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal");
-            Until(() => Shown(Page + "BossHpLable"));
-            Assert.Equal("99988", Label(Page + "BossHpLable"));
-            Assert.Equal("12", Label(Page + "RankOurObj/DmgLabel"));
-            Assert.Equal("1", Label(Page + "RankOurObj/RankTitle"));
-            Assert.Matches("^(01:00|00:59)$", Label(Page + "BossNextTimeLabel"));   // an hour's wait
+            Until(() => Play.Active(Page + "BossHpLable"));
+            Assert.Equal("99988", Play.Label(Page + "BossHpLable"));
+            Assert.Equal("12", Play.Label(Page + "RankOurObj/DmgLabel"));
+            Assert.Equal("1", Play.Label(Page + "RankOurObj/RankTitle"));
+            Assert.Matches("^(01:00|00:59)$", Play.Label(Page + "BossNextTimeLabel"));   // an hour's wait
 
             // The server holds the next try back for an hour.
             Play.Type(Boss + "ToWorldBattle");
             Answered();
-            Assert.Equal(Str(50436), Dialog());
+            Assert.Equal(Play.Text(50436), Play.ShownDialog());
             Assert.Equal(18, GameMain.saveData.Energy);
         }
 
@@ -232,9 +226,9 @@ namespace Game.Tests
 
             Play.Type(Boss + "ToWorldBattle");
             Answered();
-            Assert.Equal(Str(message), Dialog());
+            Assert.Equal(Play.Text(message), Play.ShownDialog());
             Assert.Equal(energy, GameMain.saveData.Energy);
-            Assert.True(Shown("UI Root/UI032_WorldBossMainPage"));
+            Assert.True(Play.Active("UI Root/UI032_WorldBossMainPage"));
         }
 
         [Fact]
@@ -244,10 +238,10 @@ namespace Game.Tests
             Attack(Code, 300);   // an earlier fight: the next one waits an hour
 
             Play.Type(Boss + "ViewADs");
-            Until(() => Label(Page + "RankOurObj/DmgLabel") == "300");   // the page reopens with fresh data
-            Assert.False(Shown(Page + "BossNextTimeLabel"));
+            Until(() => Play.Label(Page + "RankOurObj/DmgLabel") == "300");   // the page reopens with fresh data
+            Assert.False(Play.Active(Page + "BossNextTimeLabel"));
             ToBattle();
-            Assert.Null(Dialog());
+            Assert.Null(Play.ShownDialog());
             Assert.Equal(EnumState.enumBattleType.WorldBoss, GameMain.Inst.BattleType);
             Assert.Equal(18, GameMain.saveData.Energy);
         }
@@ -261,16 +255,16 @@ namespace Game.Tests
 
             const string Ranking = "UI Root/UI033_WorldBossRanking/";
             Play.Type(Boss + "ToWorldRankPage");
-            Until(() => Shown(Ranking + "UpPanel/RankingLabel"));
+            Until(() => Play.Active(Ranking + "UpPanel/RankingLabel"));
             string rows = string.Join(" ", Play.Find(Ranking + "BoardLists/Scroll View/Grid").GetComponentsInChildren<Transform>()
                 .Where(t => t.name == "Name").Select(t => t.GetComponent<UILabel>().text + "=" + t.parent.Find("Score").GetComponent<UILabel>().text));
             Assert.Equal("Nora=10 Mika=8", rows);
-            Assert.Equal("2", Label(Ranking + "UpPanel/RankingLabel"));
-            Assert.Equal("8", Label(Ranking + "UpPanel/ScoreLabel"));
+            Assert.Equal("2", Play.Label(Ranking + "UpPanel/RankingLabel"));
+            Assert.Equal("8", Play.Label(Ranking + "UpPanel/ScoreLabel"));
 
             Play.Type("call \"UI Root/UI033_WorldBossRanking\" ToWorldBattlePage");
-            Until(() => Shown(Page + "BossHpLable"));
-            Assert.False(Shown("UI Root/UI033_WorldBossRanking"));
+            Until(() => Play.Active(Page + "BossHpLable"));
+            Assert.False(Play.Active("UI Root/UI033_WorldBossRanking"));
         }
 
         [Fact]
@@ -279,30 +273,30 @@ namespace Game.Tests
             BossPage();
             Play.Type(Boss + "ToRewardPage", "frames 60");
             const string List = "UI Root/UI034_WorldBossBonusList/BoardList/";
-            Assert.Equal("2-3", Label(List + "Board1/TitleLabel"));
-            Assert.Equal("8", Label(List + "Board1/stoneLabel"));
-            Assert.Equal("12", Label(List + "Board1/SoulLabel"));
+            Assert.Equal("2-3", Play.Label(List + "Board1/TitleLabel"));
+            Assert.Equal("8", Play.Label(List + "Board1/stoneLabel"));
+            Assert.Equal("12", Play.Label(List + "Board1/SoulLabel"));
 
             Attack(Code, 400);
             Attack(Other("Nora"), 100000);   // the boss falls: Mika ends second
             Play.Type("call \"UI Root/UI034_WorldBossBonusList\" Back");
-            Until(() => Shown(Page + "UnderPanel/RewardObj/StoneLabel"));
-            Assert.Equal("BOSS_win", Sprite(Page + "UpPanel/BossSuccess/Icon"));
-            Assert.Equal("8", Label(Page + "UnderPanel/RewardObj/StoneLabel"));
-            Assert.Equal("12", Label(Page + "UnderPanel/RewardObj/SoulLabel"));
-            Assert.False(Shown(Page + "BattleObj"));
+            Until(() => Play.Active(Page + "UnderPanel/RewardObj/StoneLabel"));
+            Assert.Equal("BOSS_win", Play.Sprite(Page + "UpPanel/BossSuccess/Icon"));
+            Assert.Equal("8", Play.Label(Page + "UnderPanel/RewardObj/StoneLabel"));
+            Assert.Equal("12", Play.Label(Page + "UnderPanel/RewardObj/SoulLabel"));
+            Assert.False(Play.Active(Page + "BattleObj"));
 
             int bosses = GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002);
             Play.Type(Boss + "GetReward");
             Answered();
-            Assert.Equal(Str(50418), Dialog());
+            Assert.Equal(Play.Text(50418), Play.ShownDialog());
             Assert.Equal(8, GameMain.saveData.SoulStone);
             Assert.Equal(bosses + 12, GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002));
 
             // Once taken, the server has nothing left to give: the page reopens without the reward.
             Play.Type(Common + "CloseConfirmDialog");
-            Until(() => !Shown(Page + "UnderPanel/RewardObj"));
-            Assert.True(Shown(Page + "BattleObj"));
+            Until(() => !Play.Active(Page + "UnderPanel/RewardObj"));
+            Assert.True(Play.Active(Page + "BattleObj"));
         }
 
         [Fact]
@@ -313,37 +307,37 @@ namespace Game.Tests
             const string Shop = "UI Root/UI035_WorldBossExchange/";
             const string Exchange = "call \"UI Root/UI035_WorldBossExchange\" ";
             Play.Type(Boss + "ToExchangerPage", "frames 40");
-            Assert.Equal("60", Label(Shop + "UpBoard/StoneAmountLabel"));
-            Assert.Equal("Pepper Imp", Label(Shop + "UpBoard/ExchangeItems/2/TitleLabel"));   // this week's third offer
-            Assert.Equal("x15", Label(Shop + "UpBoard/ExchangeItems/2/CountLabel"));
-            int stock = int.Parse(Label(Shop + "UpBoard/ExchangeItems/2/RemainedLabel"));
+            Assert.Equal("60", Play.Label(Shop + "UpBoard/StoneAmountLabel"));
+            Assert.Equal("Pepper Imp", Play.Label(Shop + "UpBoard/ExchangeItems/2/TitleLabel"));   // this week's third offer
+            Assert.Equal("x15", Play.Label(Shop + "UpBoard/ExchangeItems/2/CountLabel"));
+            int stock = int.Parse(Play.Label(Shop + "UpBoard/ExchangeItems/2/RemainedLabel"));
 
             // Each buy takes 15 stones and one from the stock; the first gives the monster, the next ones evolve it.
             for (int i = 1; i <= stock; i++)
             {
                 Play.Type(Exchange + "ToExchange 2", "frames 70", Exchange + "CloseGetPage", "frames 70");
-                Assert.Equal((60 - 15 * i).ToString(), Label(Shop + "UpBoard/StoneAmountLabel"));
-                Assert.Equal((stock - i).ToString(), Label(Shop + "UpBoard/ExchangeItems/2/RemainedLabel"));
+                Assert.Equal((60 - 15 * i).ToString(), Play.Label(Shop + "UpBoard/StoneAmountLabel"));
+                Assert.Equal((stock - i).ToString(), Play.Label(Shop + "UpBoard/ExchangeItems/2/RemainedLabel"));
             }
             Assert.Equal(stock - 1, GameMain.Inst.PlayerPack[10080].Ability.EvoCount);
             Play.Type(Exchange + "ToExchange 2");
-            Assert.Equal(Str(50441), Dialog());   // sold out
+            Assert.Equal(Play.Text(50441), Play.ShownDialog());   // sold out
             Play.Type(Common + "CloseConfirmDialog", "frames 30", Exchange + "ToExchange 0");
-            Assert.Equal(Str(50476), Dialog());   // 50 stones needed
+            Assert.Equal(Play.Text(50476), Play.ShownDialog());   // 50 stones needed
             Assert.Equal(60 - 15 * stock, GameMain.saveData.SoulStone);
 
             // A draw costs 8 stones and gives one of the pool's monsters (or evolves it when owned).
             int owned = GameMain.Inst.PlayerPack.Count, evolved = GameMain.Inst.PlayerPack.Values.Sum(m => m.Ability.EvoCount);
             Play.Type(Common + "CloseConfirmDialog", "frames 30", Exchange + "ToSoulStoneGacha", "frames 70");
             Assert.Equal(52 - 15 * stock, GameMain.saveData.SoulStone);
-            uint drawn = uint.Parse(Sprite(Shop + "GachaPanel/Treasure/icon").Substring(5));
+            uint drawn = uint.Parse(Play.Sprite(Shop + "GachaPanel/Treasure/icon").Substring(5));
             Assert.Contains(drawn, new uint[] { 10182, 10166, 10161, 10112, 10079, 10028, 10037, 10007, 10008, 10009 });
             Assert.True(GameMain.Inst.PlayerPack.ContainsKey(drawn));
             Assert.Equal(owned + evolved + 1, GameMain.Inst.PlayerPack.Count + GameMain.Inst.PlayerPack.Values.Sum(m => m.Ability.EvoCount));
 
             GameMain.saveData.SoulStone = 7;
             Play.Type(Exchange + "CloseGetPage", "frames 70", Exchange + "ToSoulStoneGacha");
-            Assert.Equal(Str(50476), Dialog());
+            Assert.Equal(Play.Text(50476), Play.ShownDialog());
             Assert.Equal(7, GameMain.saveData.SoulStone);
         }
 
@@ -358,15 +352,15 @@ namespace Game.Tests
 
             MailList();
             const string Row = "UI Root/UI042_MailList/MialList/Scroll View/Grid/Board(Clone)/";
-            Assert.Equal("Hi", Label(Row + "BoardTitleLabel"));
-            Assert.Equal("Nora", Label(Row + "BoardThemeLabel"));
-            Assert.Equal("icon_mail", Sprite(Row + "icon"));
+            Assert.Equal("Hi", Play.Label(Row + "BoardTitleLabel"));
+            Assert.Equal("Nora", Play.Label(Row + "BoardThemeLabel"));
+            Assert.Equal("icon_mail", Play.Sprite(Row + "icon"));
 
             Play.Type(Mail + "MailClick" + Slot);
-            Assert.Equal("Hello", Label("UI Root/UI042_MailList/MailContentObj/ContentLabel"));
+            Assert.Equal("Hello", Play.Label("UI Root/UI042_MailList/MailContentObj/ContentLabel"));
             Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "2");   // readMail.php answered
             Play.Type(Mail + "CloseMailReadPage");
-            Assert.Equal("mail_read", Sprite(Row + "icon"));
+            Assert.Equal("mail_read", Play.Sprite(Row + "icon"));
 
             Play.Type(Mail + "MailClick" + Slot, Mail + "MailDeleteClick");
             Until(() => Play.Find(Row + "icon") == null);
@@ -384,22 +378,22 @@ namespace Game.Tests
                 "{\"category\":\"3\",\"amount\":3},{\"category\":\"4\",\"targetID\":\"10022\",\"amount\":2}]");
             MailList();
             Play.Type(Mail + "MailClick" + Slot);
-            Assert.Equal("icon_coin_mall", Sprite("UI Root/UI042_MailList/MailContentObj/RewardObjs/1/Pic"));
+            Assert.Equal("icon_coin_mall", Play.Sprite("UI Root/UI042_MailList/MailContentObj/RewardObjs/1/Pic"));
             Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "4");
 
             Play.Type(Mail + "MailDeleteClick");
             Answered();
-            Assert.Equal("非已讀信件 or 附帶物品未領取", Dialog());   // items not taken yet
+            Assert.Equal("非已讀信件 or 附帶物品未領取", Play.ShownDialog());   // items not taken yet
 
             Play.Type(Common + "CloseConfirmDialog", "frames 30", Mail + "MailReceiveClick");
             Answered();
-            Assert.Equal(Str(50069), Dialog());
+            Assert.Equal(Play.Text(50069), Play.ShownDialog());
             Assert.Equal(5100, GameMain.saveData.Coin);
             Assert.Equal(80, GameMain.saveData.Gold);
             Assert.Equal(3, GameMain.saveData.SoulStone);
             Assert.Equal(1, GameMain.Inst.PlayerPack[10022].Ability.EvoCount);
-            Assert.Equal("80", Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
-            Assert.Equal("BTN_TURN2", Sprite("UI Root/UI042_MailList/MailContentObj/ReceiveBtn/Background"));
+            Assert.Equal("80", Play.Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
+            Assert.Equal("BTN_TURN2", Play.Sprite("UI Root/UI042_MailList/MailContentObj/ReceiveBtn/Background"));
 
             Play.Type(Common + "CloseConfirmDialog", "frames 30", Mail + "MailReceiveClick", "frames 120");
             Assert.Equal(80, GameMain.saveData.Gold);   // taken once only
@@ -419,13 +413,13 @@ namespace Game.Tests
             Play.Type(Mail + "MailClick" + Slot);
             Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "2");
             Play.Type(Mail + "MailOrReplyClick");
-            Assert.Equal("Nora", Label("UI Root/UI042_MailList/MailReplyObj/InputNewName"));
+            Assert.Equal("Nora", Play.Label("UI Root/UI042_MailList/MailReplyObj/InputNewName"));
 
             Play.Type(Reply + "InputTitleLabel\" set_text Thanks", Reply + "InputContentLabel\" set_text \"See you\"", Mail + "SendMailClick");
             Answered();
-            Assert.Equal(Str(50556), Dialog());
+            Assert.Equal(Play.Text(50556), Play.ShownDialog());
             Assert.Equal(20, GameMain.saveData.Gold);
-            Assert.Equal("20", Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
+            Assert.Equal("20", Play.Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
             Assert.Contains("\"title\":\"Thanks\"", Post("getMail.php", ("code", nora), ("password", "0000")));
         }
 
@@ -448,7 +442,7 @@ namespace Game.Tests
                 Play.Type(Reply + "InputNewName\" set_text \"" + to + "\"", Reply + "InputTitleLabel\" set_text \"" + title + "\"",
                     Reply + "InputContentLabel\" set_text \"" + content + "\"", Mail + "SendMailClick");
                 Answered();
-                Assert.Equal(Str(message), Dialog());
+                Assert.Equal(Play.Text(message), Play.ShownDialog());
                 Assert.Equal(gold, GameMain.saveData.Gold);
                 Play.Type(Common + "CloseConfirmDialog", "frames 30");
             }

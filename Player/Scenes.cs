@@ -182,15 +182,14 @@ namespace Player
         {
             GameObject dirLight = Make("Directional light", null, typeof(Light));
             GameObject spot = Make("Spotlight", null, typeof(Light));
-            GameObject cam = Make("Main Camera", null, typeof(Camera));
-            cam.tag = "MainCamera";
+            GameObject cam = MainCamera();
             GameObject ai = Make("AIPlayer", null, typeof(AIPlayer));
             // The board prefab's inspector value: the camera pivot's resting rotation, which board taps require.
             ((GameObject)Resources.Load("Map/BattleMain")).GetComponent<BattleMain>().MapOrignRotation = Quaternion.identity;
             Wake(dirLight, spot, cam, ai);
         }
 
-        /// <summary>The tool scenes' camera that Camera.main finds (the ray of a tap starts there).</summary>
+        /// <summary>The camera that Camera.main finds (the ray of a tap on the board or a tool scene's plane starts there).</summary>
         static GameObject MainCamera()
         {
             GameObject cam = Make("Main Camera", null, typeof(Camera));

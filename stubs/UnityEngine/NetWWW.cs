@@ -58,8 +58,9 @@ namespace UnityEngine
             return r;
         }
 
-        // A frame is 1/60 s of game time: a request still running when the game looks at it gets up to one frame of real time.
-        public static void WaitFrame(Task task) { if (!task.IsCompleted) task.Wait(TimeSpan.FromSeconds(1 / 60.0)); }
+        // Only loopback hosts are reached: a request still running when the game looks at it gets its answer within that
+        // frame (up to 10 s of real time, the game's own time-out), so replies never race the frame loop on a busy machine.
+        public static void WaitFrame(Task task) { if (!task.IsCompleted) task.Wait(TimeSpan.FromSeconds(10)); }
 
         public static Uri MapUrl(string url)
         {

@@ -399,7 +399,7 @@ namespace Game.Tests
             Assert.Equal(EnumState.enumBattleType.UrgentMission, GameMain.Inst.BattleType);
             Assert.Equal(88003u, GameMain.Inst.BattleCampID);
             Assert.True(Play.Active("UI Root/UI003_Battle"));
-            Assert.Equal("icon_10046", Play.Find("UI Root/UI003_Battle/MainPanel/Enemys/0/icon").GetComponent<UISprite>().spriteName);
+            Assert.Equal("icon_10046", Play.Sprite("UI Root/UI003_Battle/MainPanel/Enemys/0/icon"));
         }
 
         [Theory]
@@ -435,7 +435,7 @@ namespace Game.Tests
 
             Play.Type("tap Reward_Cube(Clone)/RewardPlane", "frames 2");
             Assert.Null(Play.Find("Reward_Cube(Clone)"));
-            string bonus = Play.Find("UI Root/UI000_Common/RewardFlyPanel/ItemInst/Pic").GetComponent<UISprite>().spriteName;
+            string bonus = Play.Sprite("UI Root/UI000_Common/RewardFlyPanel/ItemInst/Pic");
             GameMain.saveData.Hp = 5;
             int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold;
 

@@ -117,7 +117,7 @@ namespace Game.Tests
             Play.Type("tap MapOriginPos/923", "frames 120");
             Assert.Equal(5500, GameMain.saveData.Coin);
             Assert.Equal("500", Play.Label("UI Root/UI000_Common/GetPanel/CoinGet/Num"));
-            Assert.Equal("icon_coin", Play.Find("UI Root/UI000_Common/GetPanel/CoinGet/Icon").GetComponent<UISprite>().spriteName);
+            Assert.Equal("icon_coin", Play.Sprite("UI Root/UI000_Common/GetPanel/CoinGet/Icon"));
             Assert.False(Play.Active("MapOriginPos/923/Treasure(Clone)"));
             Assert.Contains(923u, GameMain.saveData.TreasureTakeRecord);
 
@@ -137,7 +137,7 @@ namespace Game.Tests
             Assert.Equal("A Fin Fish keeps splashing my field. Can you stop it?", Play.Label("UI Root/UI000_Common/MissionDialog/DialogueLeft/Content"));
             Play.Type("call \"UI Root/UI000_Common\" DialogueClick", "call \"UI Root/UI000_Common\" OpenMissionTargetTip");
             Assert.Equal("Leave it to us!", Play.Label("UI Root/UI000_Common/MissionDialog/DialogueRight/Content"));
-            Assert.Equal("icon_10042", Play.Find("UI Root/UI000_Common/MissionDialog/MonsterTargetTip/Pic").GetComponent<UISprite>().spriteName);
+            Assert.Equal("icon_10042", Play.Sprite("UI Root/UI000_Common/MissionDialog/MonsterTargetTip/Pic"));
 
             Play.Type(Yes2, "frames 10");
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionActionRecord);

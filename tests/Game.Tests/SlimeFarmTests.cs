@@ -23,7 +23,7 @@ namespace Game.Tests
             for (int i = 1; i < 500; i++) Play.Type("call " + Farm + " SlimeAttackClick");
             Play.Type("frames 33");
             Assert.Equal(5500, GameMain.saveData.Coin);
-            Assert.Equal("rock_04", Play.Find("UI Root/UI012_EatMain/rackObj/rockBg").GetComponent<UISprite>().spriteName);
+            Assert.Equal("rock_04", Play.Sprite("UI Root/UI012_EatMain/rackObj/rockBg"));
             Assert.Equal("00:00:00", Play.Label("UI Root/UI012_EatMain/rackObj/rockTime"));
             Assert.True(Play.Find("UI Root/UI012_EatMain/Con5Obj").activeSelf);
             Assert.StartsWith("00:2", Play.Label("UI Root/UI012_EatMain/Con5Obj/rockTime"));
@@ -56,7 +56,7 @@ namespace Game.Tests
             Assert.False(Play.Find("UI Root/UI000_Common/GetSlimeAtkItem").activeSelf);
             Assert.Equal(GameMain.TreasureWaitTime[s.SlimeTreasureRare], s.SlimeTreasureFinishTime - s.SlimeTreasureStartTime);
             Assert.Equal(3, s.SlimeTreasureBrokeTime.Count);
-            Assert.Equal("TreasR" + s.SlimeTreasureRare, Play.Find("UI Root/UI012_EatMain/rackObj/rockTreasure").GetComponent<UISprite>().spriteName);
+            Assert.Equal("TreasR" + s.SlimeTreasureRare, Play.Sprite("UI Root/UI012_EatMain/rackObj/rockTreasure"));
             Assert.NotEqual("00:00:00", Play.Label("UI Root/UI012_EatMain/rackObj/rockTime"));
         }
 

@@ -177,7 +177,7 @@ namespace Game.Tests
             Play.Type("call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 300");
             Assert.Equal(88002u, GameMain.Inst.BattleCampID);
             if (enemy == null) Assert.True(StageInfo.Inst == null);
-            else Assert.Equal(enemy, Play.Find("UI Root/UI003_Battle/MainPanel/Enemys/0/icon").GetComponent<UISprite>().spriteName);
+            else Assert.Equal(enemy, Play.Sprite("UI Root/UI003_Battle/MainPanel/Enemys/0/icon"));
         }
     }
 }

@@ -32,10 +32,10 @@ namespace Player
                         break;
                     case "call":
                         if (words.Count < 3) throw new ArgumentException("usage: call PATH METHOD [ARG ...]");
-                        Call(Find(words[1]), words[2], words.Skip(3).ToList());
+                        Call(FindShown(words[1]), words[2], words.Skip(3).ToList());
                         break;
                     case "tap":
-                        EngineHost.Tap(Find(words[1]), UICamera.currentCamera);
+                        EngineHost.Tap(FindShown(words[1]), UICamera.currentCamera);
                         break;
                     case "screen":
                         output.Write(Screen(words.Count > 1 ? words[1] : null));
@@ -59,6 +59,14 @@ namespace Player
         {
             GameObject go = EngineHost.FindPath(path);
             if (go == null) throw new ArgumentException("no object at " + path);
+            return go;
+        }
+
+        /// <summary>What a finger can press: an object shown on screen (active in the hierarchy).</summary>
+        static GameObject FindShown(string path)
+        {
+            GameObject go = Find(path);
+            if (!go.activeInHierarchy) throw new ArgumentException(path + " is not shown");
             return go;
         }
 
@@ -117,8 +125,16 @@ namespace Player
             else if (label != null) sb.AppendLine(path + " \"" + label.text + "\"");
             if (sprite != null) sb.AppendLine(path + " [sprite] " + sprite.spriteName);
             foreach (string text in EngineHost.GuiLabels(t.gameObject)) sb.AppendLine(path + " [gui] " + text);
+            var seen = new Dictionary<string, int>();
             for (int i = 0; i < t.childCount; i++)
-                Print(t.GetChild(i), path + "/" + t.GetChild(i).name, sb);
+            {
+                // several rows of one name print as NAME#N, the form that reaches the N-th
+                if (!t.GetChild(i).gameObject) continue;
+                string name = t.GetChild(i).name;
+                seen[name] = seen.GetValueOrDefault(name) + 1;
+                bool several = Enumerable.Range(0, t.childCount).Count(j => t.GetChild(j).gameObject && t.GetChild(j).name == name) > 1;
+                Print(t.GetChild(i), path + "/" + name + (several ? "#" + seen[name] : ""), sb);
+            }
         }
 
         /// <summary>Splits a line into words; "double quotes" keep spaces (paths such as "UI Root/...").</summary>

@@ -68,9 +68,12 @@ namespace UnityEngine
                 Transform t = r.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
                 {
-                    Transform next = null;
-                    foreach (var c in t.children) if (!c.destroyed && c.gameObject.name == parts[i]) { next = c; break; }
-                    t = next;
+                    // NAME#N: the N-th (from 1) of the children named NAME, in sibling order
+                    string name = parts[i];
+                    int hash = name.LastIndexOf('#'), nth = 1;
+                    if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+                    else nth = 1;
+                    t = t.children.Where(c => !c.destroyed && c.gameObject.name == name).Skip(nth - 1).FirstOrDefault();
                 }
                 if (t != null) return t.gameObject;
             }

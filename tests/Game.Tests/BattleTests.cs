@@ -15,7 +15,7 @@ namespace Game.Tests
     /// The battle seeds its draw (enemies, AI, damage rolls) from game time at its start (StageData.GetMapID),
     /// so the script is exact to the frame: its "frames 28" picks the line-up 10042 + 10046 + 10046.
     /// After the win: `call "UI Root/UI003_Battle" LeaveToLocal`, `frames 200`,
-    /// `call "UI Root/UI030_NewLession" EndLessionClick`, `call "UI Root/UI014_LocalCamp" RaidBack` (cooldown set).
+    /// `call "UI Root/UI014_LocalCamp" RaidBack` (cooldown set).
     /// </summary>
     public class BattleTests
     {
@@ -176,8 +176,7 @@ frames 300";
             Assert.True(GameMain.saveData.LevelPercent > 0);
             Assert.True(GameMain.saveData.NewTeachIsOvered_1);
 
-            Play.Type("call " + UI + " LeaveToLocal", "frames 200", "call \"UI Root/UI030_NewLession\" EndLessionClick",
-                "call \"UI Root/UI014_LocalCamp\" RaidBack", "frames 5");
+            Play.Type("call " + UI + " LeaveToLocal", "frames 200", "call \"UI Root/UI014_LocalCamp\" RaidBack", "frames 5");
             Assert.True(Play.Active("UI Root/UI014_LocalCamp/UpPanel"));
             Assert.Equal("5140", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
             Assert.Equal(1, GameMain.saveData.AdBattleCount);

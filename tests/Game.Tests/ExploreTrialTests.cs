@@ -184,6 +184,8 @@ namespace Game.Tests
         }
 
         static AttributeTrialSlot Slot(int tier) { return Play.Find(Grid).transform.GetChild(tier).GetComponent<AttributeTrialSlot>(); }
+        /// <summary>The tier's battle button (tier 0 is the free one), typed.</summary>
+        static string Fight(int tier) { return "call " + Trial + " BattleClick \"" + Grid + "/Board(Clone)#" + (tier + 1) + "\""; }
 
         [Fact]
         public void TrialFightsTodaysStageForOneEnergyAndPaysShards()
@@ -216,7 +218,7 @@ namespace Game.Tests
 
             // Shards stop at 999.
             GameMain.saveData.AttributeTrialDebris[DayAttribute[Today]] = 995;
-            UI040_AttributeTrial.Inst.BattleClick(Slot(2));
+            Play.Type(Fight(2));
             Play.Type("frames 400", "call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600");
             Assert.Equal("x9", Play.Label("UI Root/UI003_Battle/GameWin/Contant/AttriTrialObj/AmountLabel"));
             Assert.Equal(999, GameMain.saveData.AttributeTrialDebris[DayAttribute[Today]]);
@@ -229,7 +231,7 @@ namespace Game.Tests
         public void PaidTiersChargeEnergyAndTheirPrice(int tier, int coin, int gold)
         {
             ToTrial(s => { s.Coin = 40000; s.Gold = 100; });
-            UI040_AttributeTrial.Inst.BattleClick(Slot(tier));
+            Play.Type(Fight(tier));
             Assert.Equal(19, GameMain.saveData.Energy);
             Assert.Equal(40000 - coin, GameMain.saveData.Coin);
             Assert.Equal(100 - gold, GameMain.saveData.Gold);
@@ -241,16 +243,16 @@ namespace Game.Tests
         {
             ToTrial(s => { s.Coin = 29999; s.Gold = 19; s.AttributeTrialStageStartNumber = new List<byte> { 10, 0, 0 }; });
             Assert.Equal("icon_trailgreen", Play.Sprite(Grid + "/Board(Clone)/StageIcons/9"));
-            string[] said = Enumerable.Range(0, 3).Select(t => { UI040_AttributeTrial.Inst.BattleClick(Slot(t)); return Play.Dialog(); }).ToArray();
+            string[] said = Enumerable.Range(0, 3).Select(t => { Play.Type(Fight(t)); return Play.Dialog(); }).ToArray();
             Assert.Equal(new[] { "This trial is cleared for today.", "Not enough coins.", "Not enough gold." }, said);
             GameMain.saveData.Coin = 30000;
             GameMain.saveData.Energy = 0;
-            UI040_AttributeTrial.Inst.BattleClick(Slot(1));
+            Play.Type(Fight(1));
             Assert.Equal("Not enough energy.", Play.Dialog());
             GameMain.saveData.Energy = 20;
             // A starting monster of another attribute in the team.
             GameMain.Inst.Partys[0][0] = DayAttribute[Today] == 7 ? 10002u : 10003u;
-            UI040_AttributeTrial.Inst.BattleClick(Slot(1));
+            Play.Type(Fight(1));
             Assert.Equal("Your team does not fit the attribute rule.", Play.Dialog());
             Assert.Equal((20, 30000, 19), (GameMain.saveData.Energy, GameMain.saveData.Coin, GameMain.saveData.Gold));
             Assert.Equal(EnumState.enumBattleType.Normal, GameMain.Inst.BattleType);

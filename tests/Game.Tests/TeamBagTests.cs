@@ -189,7 +189,9 @@ namespace Game.Tests
         {
             Play.FirstCamp();
             string path = "\"UI Root/" + panel + "\"";
-            Play.Type(panel == "UI022_TeleportList" ? "call " + path + " Open" : "call GameMain ShowUI " + panel, "frames 5", "call " + path + " PlusPeckClick");
+            if (panel == "UI022_TeleportList") UI022_TeleportList.Inst.Open(); // as the town's teleport tile opens it
+            else Play.Type("call GameMain ShowUI " + panel);
+            Play.Type("frames 5", "call " + path + " PlusPeckClick");
             Assert.Equal(Play.Text(50103), Play.Dialog());
 
             GameMain.saveData.Gold = 1000;

@@ -129,8 +129,7 @@ namespace Game.Tests
 
             // A tap on each cell finds it in the grid (the code keeps no colour on it); the palette has four colours.
             Assert.Equal("", Play.Type("call HexMapEditor SelectColor 3"));
-            EngineHost.Tap(cells[23].gameObject);
-            EngineHost.Tap(cells[5].gameObject);
+            Assert.Equal("", Play.Type("tap \"HexGrid/HexCellLocal(Clone)#1\"", "tap \"HexGrid/HexCellLocal(Clone)#2\""));
             Assert.Empty(errors);
             Assert.StartsWith("error: Index was outside", Play.Type("call HexMapEditor SelectColor 4"));
         }

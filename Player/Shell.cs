@@ -1,4 +1,4 @@
-// The start's typed commands: frames, call, tap, screen, quit (one a line).
+// The start's typed commands: frames, call, tap, set, pause, resume, touch, screen, quit (one a line).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,17 @@ namespace Player
                         break;
                     case "tap":
                         EngineHost.Tap(FindShown(words[1]), UICamera.currentCamera);
+                        break;
+                    case "set":
+                        if (words.Count < 4) throw new ArgumentException("usage: set PATH FIELD VALUE");
+                        Set(Find(words[1]), words[2], words[3]);
+                        break;
+                    case "pause":
+                    case "resume":
+                        EngineHost.ApplicationPause(words[0] == "pause");
+                        break;
+                    case "touch":
+                        EngineHost.Touch(words.Count > 2 ? new Vector2(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)) : (Vector2?)null);
                         break;
                     case "screen":
                         output.Write(Screen(words.Count > 1 ? words[1] : null));
@@ -84,6 +95,17 @@ namespace Player
                 }
             }
             throw new ArgumentException("no public method " + method + " with " + args.Count + " arguments on " + go.name);
+        }
+
+        /// <summary>Assigns a public field of a component on the object, as the Inspector does.</summary>
+        static void Set(GameObject go, string field, string value)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(field, BindingFlags.Public | BindingFlags.Instance);
+                if (f != null) { f.SetValue(c, Convert(value, f.FieldType)); return; }
+            }
+            throw new ArgumentException("no public field " + field + " on " + go.name);
         }
 
         static object Convert(string arg, Type type)

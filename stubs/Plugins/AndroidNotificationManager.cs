@@ -1,4 +1,5 @@
-// Stand-in for the Android Native plug-in's AndroidNotificationManager: records local notifications. Not its maker's code.
+// Stand-in for the Android Native plug-in's AndroidNotificationManager: records local notifications and prints a line for each. Not its maker's code.
+using System;
 using System.Collections.Generic;
 
 public class AndroidNotificationManager
@@ -21,11 +22,13 @@ public class AndroidNotificationManager
     {
         var n = new ScheduledNotification { Id = ++lastId, Title = title, Message = message, Seconds = seconds };
         Scheduled.Add(n);
+        Console.WriteLine("notification: " + title + " | " + message + " | in " + seconds + " s");
         return n.Id;
     }
 
     public void CancelAllLocalNotifications()
     {
         Scheduled.Clear();
+        Console.WriteLine("notifications cleared");
     }
 }

@@ -1,12 +1,13 @@
-// Stand-in for the Unity engine: Input (state set by EngineHost.Tap), Touch, Physics.Raycast (hits EngineHost.TapTarget), RaycastHit. Not Unity's code.
+// Stand-in for the Unity engine: Input (state set by EngineHost.Tap and EngineHost.Touch), Touch, Physics.Raycast (hits EngineHost.TapTarget), RaycastHit. Not Unity's code.
 using System;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Moved }
+    public enum TouchPhase { Moved, Stationary }
 
     public struct Touch
     {
+        internal Touch(Vector2 delta) { deltaPosition = delta; phase = delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved; }
         public Vector2 deltaPosition { get; }
         public TouchPhase phase { get; }
     }
@@ -15,6 +16,7 @@ namespace UnityEngine
     {
         internal static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
         internal static Vector3 mouse;
+        internal static Vector2? finger;   // a finger held down, moving by this delta each frame
 
         public static Vector3 mousePosition { get { return mouse; } }
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && held[button]; }
@@ -22,13 +24,17 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && up[button]; }
         public static float GetAxis(string axisName) { return 0f; }
         public static bool GetKeyDown(string name) { return false; }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static Touch GetTouch(int index)
+        {
+            if (index != 0 || finger == null) throw new ArgumentException("Index out of bounds.");
+            return new Touch(finger.Value);
+        }
 
         internal static void EndFrame()
         {
             for (int i = 0; i < 3; i++) { down[i] = up[i] = false; held[i] = false; }
         }
-        internal static void Reset() { EndFrame(); mouse = Vector3.zero; }
+        internal static void Reset() { EndFrame(); mouse = Vector3.zero; finger = null; }
     }
 
     public struct RaycastHit

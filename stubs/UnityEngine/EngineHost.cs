@@ -55,6 +55,9 @@ namespace UnityEngine
             finally { TapTarget = before; }
         }
 
+        // Holds one finger down that moves by delta each frame (Input.GetTouch(0)); null lifts it.
+        public static void Touch(Vector2? delta) { Input.finger = delta; }
+
         // Sends OnApplicationPause(paused) / OnApplicationQuit to every awake MonoBehaviour, as the device would.
         public static void ApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused, true); }
         public static void ApplicationQuit() { Engine.SendToAll("OnApplicationQuit", null, false); }

@@ -143,9 +143,9 @@ namespace UnityEngine
                     using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                     await client.ConnectAsync(host, port, cts.Token);
                     ms = (int)sw.ElapsedMilliseconds;
+                    done = true;
                 }
-                catch (Exception) { ms = -1; }
-                finally { done = true; }
+                catch (Exception) { } // no answer: never done, time stays -1
             });
         }
 

@@ -155,6 +155,11 @@ frames 300";
             Assert.Equal("This monster already attacked.", Play.Label("UI Root/UI003_Battle/MainPanel/Alert/AlertText"));
             Assert.Equal("57/66 52/65 52/65", EnemyHp());
             Assert.Equal("1", Ap());
+
+            // A finger dragged sideways over the map turns the view (from the third move of over 8 pixels).
+            Quaternion view = BattleMain.Inst.CamLookTrans.rotation;
+            Play.Type("touch 40 0", "call " + UI + " MapRotatePress", "frames 5", "call " + UI + " MapRotateRelease", "touch");
+            Assert.NotEqual(view, BattleMain.Inst.CamLookTrans.rotation);
         }
 
         [Fact]

@@ -175,14 +175,12 @@ namespace Game.Tests
         {
             // On the login screen the save is left alone.
             Play.Start("Login");
-            Play.Type("frames 2");
-            EngineHost.ApplicationPause(true);
+            Play.Type("frames 2", "pause");
             EngineHost.ApplicationQuit();
             Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "PlayerSaveData.json")));
 
             Play.ToHub();
-            Play.Type("call " + Hub + " MusicSetting" + Set);
-            EngineHost.ApplicationPause(true);
+            Play.Type("call " + Hub + " MusicSetting" + Set, "pause");
             Assert.False(SaveLoadData.LoadData().MusicState);
             var n = AndroidNotificationManager.Instance.Scheduled.Last();
             Assert.Equal(GameMain.saveData.TreasureNotificationID, n.Id);
@@ -190,7 +188,7 @@ namespace Game.Tests
             Assert.Contains(n.Message, new[] { "Your slime treasure is ready to open!", "Come back and open your treasure!" });
             Assert.InRange(n.Seconds, 1, 500);
 
-            EngineHost.ApplicationPause(false);
+            Play.Type("resume");
             Assert.Empty(AndroidNotificationManager.Instance.Scheduled);
 
             Play.Type("call " + Hub + " AudioSetting" + Set);

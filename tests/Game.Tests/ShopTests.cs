@@ -1,4 +1,8 @@
 using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -17,6 +21,23 @@ namespace Game.Tests
         static void VisitShop()
         {
             Play.Type("call " + Hub + " ShopOpen", "frames 30", "call \"UI Root/UI029_Shop\" Back", "frames 2");
+        }
+
+        [Fact]
+        public void ShopWaitsForAServerThatDoesNotAnswerThenSaysSo()
+        {
+            Play.ToHub();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string closed = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            foreach (string host in EngineHost.HostMap.Keys.ToList()) EngineHost.HostMap[host] = closed;
+
+            Play.Type("call " + Hub + " ShopOpen", "frames 300");
+            Assert.Null(Play.ShownDialog());   // the game waits 10 s for the ping
+            Play.Type("frames 400");
+            Assert.Equal(Play.Text(50202), Play.ShownDialog());
+            Assert.False(Play.Active("UI Root/UI029_Shop"));
         }
 
         [Fact]

@@ -22,7 +22,9 @@ namespace Game.Tests
             Play.Type("call GameMain ShowUI UI004_BattleTeam", "frames 30");
             Assert.Equal(Play.Text(50231), Play.Label("UI Root/UI004_BattleTeam/TeamLabel"));
             Assert.Equal("Line_Select", Play.Sprite("UI Root/UI004_BattleTeam/SelectBg"));
-            Play.Type("call \"UI Root/UI004_BattleTeam\" RotateTeam true", "frames 20");
+            // A swipe to the right over the team rotates it to the next member.
+            Play.Type("touch 30 0", "call \"UI Root/UI004_BattleTeam\" OnCharaUpPress", "frames 2", "call \"UI Root/UI004_BattleTeam\" OnCharaUpRelease",
+                "touch", "frames 20");
             Assert.Equal(GameMain.Inst.PlayerPack[10003].GetHp().ToString(), Play.Label("UI Root/UI004_BattleTeam/CharaInfo/ChaLHpabel"));
 
             Play.Type("call \"UI Root/UI004_BattleTeam\" ChangeTeamRight", "frames 40", "call \"UI Root/UI004_BattleTeam\" SetMainTeam");
@@ -62,6 +64,15 @@ namespace Game.Tests
             Assert.Equal("Rice Archer", Play.Label("UI Root/UI009_MemberDetials /UpPanel/TitleLabel"));
             Assert.Equal("45", Play.Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
             Assert.NotNull(UI009_MemberDetials.Inst.CharacModel);
+
+            // A drag turns the model and is no click; a press without a drag makes it attack (its race's cry).
+            Quaternion before = UI009_MemberDetials.Inst.CharacModel.transform.rotation;
+            Play.Type("touch 0 0", "call " + Details + " Charac3DPress", "touch 30 0", "frames 5", "call " + Details + " Charac3DRelease",
+                "call " + Details + " Charac3DClick", "touch");
+            Assert.NotEqual(before, UI009_MemberDetials.Inst.CharacModel.transform.rotation);
+            Assert.NotEqual("5001", SoundManager.Inst.ASource.clip?.name);
+            Play.Type("touch 0 0", "call " + Details + " Charac3DPress", "call " + Details + " Charac3DRelease", "call " + Details + " Charac3DClick", "touch");
+            Assert.Equal("5001", SoundManager.Inst.ASource.clip.name);
         }
 
         [Fact]

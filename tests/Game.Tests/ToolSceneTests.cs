@@ -148,9 +148,7 @@ namespace Game.Tests
         public void CampDebugOverrideBuildsTheForcedMap()
         {
             Play.Start("Login");
-            Play.Type("frames 2");
-            SolvariaDebug.Inst.StartToDebug = true;
-            SolvariaDebug.Inst.LocalMapTestID = 60002;
+            Play.Type("frames 2", "set GameMain StartToDebug true", "set GameMain LocalMapTestID 60002");
             Play.Type("call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
             Assert.Equal(60002, (int)GameMain.saveData.CurrentStageID);
             Assert.NotNull(Play.Find("MapOriginPos/2000"));
@@ -170,9 +168,7 @@ namespace Game.Tests
                 "call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 2");
             foreach (int tile in new[] { 921, 920 }) Play.Type("tap MapOriginPos/" + tile, "frames 16", "call \"UI Root/UI030_NewLession\" EndLessionClick");
             Play.Type("tap MapOriginPos/910", "frames 2");
-            DrameniaDebug.Inst.SkillDebug = debug;
-            DrameniaDebug.Inst.StageID = stage;
-            DrameniaDebug.Inst.MapID = map;
+            Play.Type("set GameMain SkillDebug " + debug, "set GameMain StageID " + stage, "set GameMain MapID " + map);
             Play.Type("call \"UI Root/UI014_LocalCamp\" RaidToBattle", "frames 300");
             Assert.Equal(88002u, GameMain.Inst.BattleCampID);
             if (enemy == null) Assert.True(StageInfo.Inst == null);

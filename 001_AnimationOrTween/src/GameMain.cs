@@ -1446,10 +1446,10 @@ public class GameMain : MonoBehaviour
                 UI037_SearchMemberEdit.Inst.Open();
                 break;
             case UIMember.UI038_ItemWishPool:
-                ItemWishPoolPanel.Inst.Open();
+                UI038_ItemWishPool.Inst.Open();
                 break;
             case UIMember.UI039_NSkillWishPool:
-                NSkillWishPoolPanel.Inst.Open();
+                UI039_NSkillWishPool.Inst.Open();
                 break;
             case UIMember.UI040_AttributeTrial:
                 UI040_AttributeTrial.Inst.Open();

@@ -58,8 +58,6 @@ public class ItemWishPoolPanel : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    public void Open() { ShowItem(GameMain.Inst.ItemPack, GameMain.Inst.WishPoolSortItem); }
-
     void Update()
     {
         if (PressStart)

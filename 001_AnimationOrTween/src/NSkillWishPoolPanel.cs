@@ -64,8 +64,6 @@ public class NSkillWishPoolPanel : MonoBehaviour {
         gameObject.SetActive(false);
     }
 
-    public void Open() { ShowItem(GameMain.Inst.NaturePack, GameMain.Inst.WishPoolSortNSkill); }
-
     /// <summary>
     /// Long-press detection: while a press is held, after 0.5 s of accumulated time the slot under
     /// the pointer is reported through onItemPress; a scroll drag cancels the press but the timer

@@ -408,7 +408,6 @@ public class UI001_Login : MonoBehaviour
 		TempInheritData = GameMain.Inst.CharacterTransfer(TempInheritData);
 		//Unity無法解讀AES加密，因此存檔時才編碼，解碼時已經有Server解完提供 固使用此行做單次解析
 		PlayerSaveData ServerSaveData_Json = JsonUtility.FromJson(TempInheritData, GameMain.saveData.GetType()) as PlayerSaveData;
-		GameMain.saveData = JsonUtility.FromJson(TempInheritData, GameMain.saveData.GetType()) as PlayerSaveData;
 
 		// 標題
 		_InheritOkPage.transform.Find("Title").GetComponent<UILabel>().text = DataTableManager.GetTableString(50339);

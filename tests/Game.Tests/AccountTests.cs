@@ -119,13 +119,22 @@ namespace Game.Tests
             GameMain.saveData.Coin = 4321;
             string code = Bind("Mika");
 
-            NewDevice();
-            Play.Type("call \"UI Root/UI001_Login\" OpenInhiritPanel");
+            // The other device has its own profile; a preview backed out of leaves it to Start.
+            NewProfile(keepServer: true);
+            Play.Start("Login", keepData: true);
+            Play.Type("frames 2", "call \"UI Root/UI001_Login\" OpenInhiritPanel");
             Restore("login", code.ToLower(), "1234");
             Assert.Equal(code, Play.Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel1"));
             Assert.Equal("Mika", Play.Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel2"));
             Assert.Equal("4321", Play.Label("UI Root/UI001_Login/InheritPanel/InheritConformPage/InheritContectLabel4"));
+            Play.Type("call \"UI Root/UI001_Login\" CloseInheritOkPage", "call \"UI Root/UI001_Login\" CloseInheritHomePage",
+                "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
+            Assert.Equal("", GameMain.saveData.Inherit_Name);
+            Assert.Equal("5000", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
 
+            Play.Start("Login", keepData: true);
+            Play.Type("frames 2", "call \"UI Root/UI001_Login\" OpenInhiritPanel");
+            Restore("login", code, "1234");
             Play.Type("call \"UI Root/UI001_Login\" InheritSaveAndResetGame", "frames 60",
                 "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
             Assert.Equal("4321", Play.Label("UI Root/UI002_Main/UpPanel/CoinLabel"));

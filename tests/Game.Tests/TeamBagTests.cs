@@ -135,23 +135,47 @@ namespace Game.Tests
             Assert.Equal("Eggplant Lancer", Play.Label("UI Root/UI044_IllustratorDetials/UpPanel/TitleLabel"));
         }
 
+        /// <summary>Taps each town tile in turn and lets the slime arrive.</summary>
+        static void Walk(params int[] tiles)
+        {
+            foreach (int tile in tiles) Play.Type("tap MapOriginPos/" + tile, "frames 16");
+        }
+
+        /// <summary>Back from a wish pool: the pool and its list are gone and the town is shown, the slime still on its tile.</summary>
+        static void BackToTown(string pool, string list, string tile)
+        {
+            Play.Type("call \"UI Root/" + pool + "\" Back", "frames 60");
+            Assert.False(Play.Active("UI Root/" + pool));
+            Assert.False(Play.Active("UI Root/UI000_Common/" + list));
+            Assert.Equal("Town", Play.Label("UI Root/UI014_LocalCamp/UpPanel/TitleLabel"));
+            Assert.True(Play.Active("UI Root/UI014_LocalCamp"));
+            Assert.Equal(tile, LocalCampStage.Inst.SlimeUint.Cell.name);
+        }
+
         [Fact]
-        public void WishPoolsListBagAndNatureSkillsWithWishValues()
+        public void WishPoolsInTownListBagAndNatureSkillsWithWishValuesAndLeadBack()
         {
             Play.FirstCamp();
-            Play.Type("call GameMain ShowUI UI038_ItemWishPool", "frames 5");
-            Assert.True(Play.Find("UI Root/UI000_Common/ItemWishPoolPanel").activeSelf);
+            GameMain.saveData.NewTeachIsOvered_1 = true;
+            Play.Type("call \"UI Root/UI014_LocalCamp\" Back", "frames 40", "call \"UI Root/UI002_Main\" OpenTown", "frames 200",
+                "call \"UI Root/UI030_NewLession\" EndLessionClick");
+            Walk(5221, 5220, 5210);
+            Play.Type("frames 30");
+            Assert.True(Play.Active("UI Root/UI000_Common/ItemWishPoolPanel"));
             foreach (ItemUnit iu in GameMain.Inst.ItemPack.Values)
             {
                 string expected = iu.Rare == 1 ? "1" : iu.Rare == 5 ? "32" : null;
                 if (expected != null)
                     Assert.Equal(expected, Play.Label("UI Root/UI000_Common/ItemWishPoolPanel/Item/Scroll View/Grid/" + iu.Uid + "/WishPoolLabel"));
             }
+            BackToTown("UI038_ItemWishPool", "ItemWishPoolPanel", "5220");
 
-            Play.Type("call GameMain ShowUI UI039_NSkillWishPool", "frames 5");
+            Walk(5221, 5222, 5223, 5224, 5215, 5206);
+            Play.Type("frames 30");
             foreach (NatureAbilityUnit n in GameMain.Inst.NaturePack.Values)
                 if (n.ID == 80085)
                     Assert.Equal("32", Play.Label("UI Root/UI000_Common/NSkillWishPoolPanel/Item/Scroll View/Grid/" + n.Uid + "/WishPoolLabel"));
+            BackToTown("UI039_NSkillWishPool", "NSkillWishPoolPanel", "5215");
         }
 
         [Fact]

@@ -16,6 +16,8 @@ namespace Player
                 if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
                 else script = args[i];
             }
+            // The server stand-in keeps its accounts, boss and mail with the profile (the tests start without a file).
+            GameServer.ServerHost.DataFile = Path.Combine(EngineHost.DataPath, "server.json");
             Boot.Start();
             SceneManager.LoadScene(scene);
             EngineHost.Frame();

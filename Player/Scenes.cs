@@ -131,6 +131,8 @@ namespace Player
             PrefabNodes("UI/UI006_LocalMap", "Stages/0/60001", "Stages/0/60002", "Stages/1/60003", "Stages/1/60004");
             // The map store's board template carries its StoreSlot, as in the prefab, so each clone wakes with it.
             ((GameObject)Resources.Load("UI/UI000_Common")).transform.Find("MapStore/StoreBoard").gameObject.AddComponent<StoreSlot>();
+            // The mail list's row template carries its MailSlot likewise.
+            ((GameObject)Resources.Load("UI/UI042_MailList")).transform.Find("Board").gameObject.AddComponent<MailSlot>();
             // The flying reward's plane has the collider the camp's tap ray looks for by name.
             ((GameObject)Resources.Load("Models/Others/Reward_Cube")).transform.Find("RewardPlane").gameObject.AddComponent<BoxCollider>();
             Prefab("UI/UI000_Common", uiRoot.transform);

@@ -30,7 +30,7 @@ namespace GameServer
                 case "readMail.php": return MailCall(s, f, a => OnMail(a, f["id"], m => Read(m)));
                 case "deleteMail.php": return MailCall(s, f, a => OnMail(a, f["id"], m => Delete(a, m)));
                 case "receiveMail.php": return MailCall(s, f, a => OnMail(a, f["id"], m => Claim(m)));
-                case "mail.php": return MailCall(s, f, a => Send(s, a, f, now));
+                case "mail.php": return f["code"] == null ? Send(s, f["sender"] ?? "", f, now) : MailCall(s, f, a => Send(s, a.Shown, f, now));
                 case "getbundlefolder.php": return ""; // no bundles hosted: an empty "@" list
             }
             return null;
@@ -243,7 +243,8 @@ namespace GameServer
         }
 
         // mail.php: addressee is a name or a code; an optional "item" field (JSON array of ItemVo) attaches items.
-        static string Send(State s, Account from, NameValueCollection f, DateTime now)
+        // A post without a code is the operator's (gift) mail, signed with its "sender" field.
+        static string Send(State s, string from, NameValueCollection f, DateTime now)
         {
             string to = f["addressee"] ?? "";
             Account a = s.Accounts.Find(o => o.Name != "" && o.Name == to) ?? s.Find(to.ToUpperInvariant());
@@ -251,7 +252,7 @@ namespace GameServer
             var items = string.IsNullOrEmpty(f["item"]) ? new List<Item>() : JsonSerializer.Deserialize<List<Item>>(f["item"], State.Json);
             a.Mail.Add(new Mail
             {
-                Id = s.NextMailId++, Sender = from.Shown, Title = f["title"] ?? "", Content = f["content"] ?? "",
+                Id = s.NextMailId++, Sender = from, Title = f["title"] ?? "", Content = f["content"] ?? "",
                 SendTime = now, Items = items, State = items.Count > 0 ? "3" : "1",
             });
             return Ok;

@@ -7,22 +7,25 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    // Seed values for each world boss, chosen to fit the game's tables (monster 10002, map 6001).
+    // Seed values for each world boss, chosen to fit the game's tables (monster 10002, map 6001);
+    // the environment variables GAME_BOSS_HP and GAME_BOSS_SECONDS set its HP and fight length.
     public static class Settings
     {
         public const uint BossId = 10002;
         public const uint BossMap = 6001;
         public const int BossRank = 1;          // grade 1..9 (UI003_Battle: soul stones per kill)
         public const int BossLv = 10;
-        public const int BossMaxHp = 100000;
+        public static int BossMaxHp => Env("GAME_BOSS_HP", 100000);
         public const int BossAtk = 100;
         public const int BattleHpMax = 5000;    // the boss's HP in one battle
         public const int BossCondition = 99;    // team attribute required; 99 = any
-        public const int FightSeconds = 23 * 3600;
+        public static int FightSeconds => Env("GAME_BOSS_SECONDS", 23 * 3600);
         public const int RestSeconds = 3600;    // the game counts one hour down after the fight ends
         public const int AttackCooldownSeconds = 3600;
         public const int DamageLimitBattles = 100; // playerDamage / bossBattleHpMax >= 100 refuses
         public const int MailKeepDays = 30;
+
+        static int Env(string name, int value) => int.TryParse(Environment.GetEnvironmentVariable(name), out int v) ? v : value;
     }
 
     public class Item

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Jobs L1-L6 (world boss) and M1-M3 (mail) in the town, against the server stand-in.</summary>
-    public class WorldBossMailTests
+    public class WorldBossMailTests : System.IDisposable
     {
         const string Common = "call \"UI Root/UI000_Common\" ";
         const string Boss = "call \"UI Root/UI032_WorldBossMainPage\" ";
@@ -19,6 +19,9 @@ namespace Game.Tests
             "tap \"Map_01(Clone)/11\"", "frames 30", "tap \"Map_01(Clone)/7\"", "frames 100", "tap \"Map_01(Clone)/8\"", "frames 300" };
 
         static string Code => GameMain.saveData.Inherit_Code;
+
+        /// <summary>The boss HP setting a test gave is dropped after it.</summary>
+        public void Dispose() => System.Environment.SetEnvironmentVariable("GAME_BOSS_HP", null);
 
         /// <summary>Runs frames until the server's answer has shown (a reply comes in real time, frames run faster).</summary>
         static void Until(System.Func<bool> shown)
@@ -118,8 +121,12 @@ namespace Game.Tests
         /// <summary>A boss fight's report (attackBoss.php), as UI003_Battle sends it at the end of a battle.</summary>
         static void Attack(string code, int damage) => Post("attackBoss.php", ("code", code), ("damage", damage.ToString()));
 
-        static string SendMail(string from, string to, string title, string items = null) =>
-            Post("mail.php", ("code", from), ("password", "0000"), ("addressee", to), ("title", title), ("content", "Hello"), ("item", items ?? ""));
+        static string SendMail(string from, string to, string title) =>
+            Post("mail.php", ("code", from), ("password", "0000"), ("addressee", to), ("title", title), ("content", "Hello"));
+
+        /// <summary>The operator's gift mail to Mika (mail.php without a code), as the README's curl posts it.</summary>
+        static string Gift(string items) =>
+            Post("mail.php", ("sender", "Operator"), ("addressee", "Mika"), ("title", "Gift"), ("content", "Hello"), ("item", items));
 
         static void Answered() => Until(() => Play.ShownDialog() != null);
 
@@ -270,6 +277,7 @@ namespace Game.Tests
         [Fact]
         public void RewardListAndClaimAfterTheBossFalls()
         {
+            System.Environment.SetEnvironmentVariable("GAME_BOSS_HP", "10");   // one fight fells the boss
             BossPage();
             Play.Type(Boss + "ToRewardPage", "frames 60");
             const string List = "UI Root/UI034_WorldBossBonusList/BoardList/";
@@ -277,21 +285,23 @@ namespace Game.Tests
             Assert.Equal("8", Play.Label(List + "Board1/stoneLabel"));
             Assert.Equal("12", Play.Label(List + "Board1/SoulLabel"));
 
-            Attack(Code, 400);
-            Attack(Other("Nora"), 100000);   // the boss falls: Mika ends second
-            Play.Type("call \"UI Root/UI034_WorldBossBonusList\" Back");
+            Play.Type("call \"UI Root/UI034_WorldBossBonusList\" Back", "frames 60");
+            ToBattle();
+            Play.Type(Fight);
+            Until(() => Play.Active("UI Root/UI003_Battle/GameWinWorldBoss/Contant/NextBtn"));
+            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal");
             Until(() => Play.Active(Page + "UnderPanel/RewardObj/StoneLabel"));
             Assert.Equal("BOSS_win", Play.Sprite(Page + "UpPanel/BossSuccess/Icon"));
-            Assert.Equal("8", Play.Label(Page + "UnderPanel/RewardObj/StoneLabel"));
-            Assert.Equal("12", Play.Label(Page + "UnderPanel/RewardObj/SoulLabel"));
+            Assert.Equal("10", Play.Label(Page + "UnderPanel/RewardObj/StoneLabel"));   // Mika felled it alone: first
+            Assert.Equal("15", Play.Label(Page + "UnderPanel/RewardObj/SoulLabel"));
             Assert.False(Play.Active(Page + "BattleObj"));
 
             int bosses = GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002);
             Play.Type(Boss + "GetReward");
             Answered();
             Assert.Equal(Play.Text(50418), Play.ShownDialog());
-            Assert.Equal(8, GameMain.saveData.SoulStone);
-            Assert.Equal(bosses + 12, GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002));
+            Assert.Equal(1 + 10, GameMain.saveData.SoulStone);   // the kill's stone and the reward's
+            Assert.Equal(bosses + 15, GameMain.Inst.CatchPack.Values.Count(m => m.MData.ID == 10002));
 
             // Once taken, the server has nothing left to give: the page reopens without the reward.
             Play.Type(Common + "CloseConfirmDialog");
@@ -302,8 +312,14 @@ namespace Game.Tests
         [Fact]
         public void SoulStonesBuyTheWeeksMonstersAndPayForTheGacha()
         {
-            BossPage();
-            GameMain.saveData.SoulStone = 60;
+            Town();
+            Gift("[{\"category\":\"3\",\"amount\":60}]");   // the operator's 60 soul stones, taken at the post
+            MailList();
+            Play.Type(Mail + "MailClick" + Slot, "frames 30", Mail + "MailReceiveClick");
+            Answered();
+            Play.Type(Common + "CloseConfirmDialog", Mail + "CloseMailReadPage", Mail + "Back", "frames 60");
+            Walk(5224, 5223, 5222);
+            BossPage(inTown: true);
             const string Shop = "UI Root/UI035_WorldBossExchange/";
             const string Exchange = "call \"UI Root/UI035_WorldBossExchange\" ";
             Play.Type(Boss + "ToExchangerPage", "frames 40");
@@ -335,10 +351,13 @@ namespace Game.Tests
             Assert.True(GameMain.Inst.PlayerPack.ContainsKey(drawn));
             Assert.Equal(owned + evolved + 1, GameMain.Inst.PlayerPack.Count + GameMain.Inst.PlayerPack.Values.Sum(m => m.Ability.EvoCount));
 
-            GameMain.saveData.SoulStone = 7;
+            for (int i = 0; i < 5 && GameMain.saveData.SoulStone >= 8; i++)   // more draws, down to fewer than 8 stones
+                Play.Type(Exchange + "CloseGetPage", "frames 70", Exchange + "ToSoulStoneGacha", "frames 70");
+            int left = GameMain.saveData.SoulStone;
             Play.Type(Exchange + "CloseGetPage", "frames 70", Exchange + "ToSoulStoneGacha");
             Assert.Equal(Play.Text(50476), Play.ShownDialog());
-            Assert.Equal(7, GameMain.saveData.SoulStone);
+            Assert.InRange(left, 0, 7);
+            Assert.Equal(left, GameMain.saveData.SoulStone);
         }
 
         [Fact]
@@ -371,11 +390,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DeletingOneOfTwoReadMailsKeepsTheOtherListed()
+        {
+            Town();
+            string nora = Other("Nora");
+            SendMail(nora, "Mika", "First");
+            SendMail(nora, "Mika", "Second");   // newest first: the list's first row
+            MailList();
+            const string Grid = "UI Root/UI042_MailList/MialList/Scroll View/Grid/";
+            Play.Type(Mail + "MailClick \"" + Grid + "Board(Clone)#2\"", "frames 30", Mail + "CloseMailReadPage",
+                Mail + "MailClick" + Slot, "frames 30", Mail + "MailDeleteClick");
+            Until(() => Play.Find(Grid + "Board(Clone)#2") == null);
+            Assert.Equal("First", Play.Label(Grid + "Board(Clone)/BoardTitleLabel"));
+            Assert.Equal("mail_read", Play.Sprite(Grid + "Board(Clone)/icon"));
+        }
+
+        [Fact]
         public void ClaimingAttachmentsRaisesBalancesOnceAndOnlyThenAllowsDelete()
         {
             Town();
-            SendMail(Other("Nora"), "Mika", "Gift", "[{\"category\":\"1\",\"amount\":100},{\"category\":\"2\",\"amount\":50}," +
-                "{\"category\":\"3\",\"amount\":3},{\"category\":\"4\",\"targetID\":\"10022\",\"amount\":2}]");
+            Gift("[{\"category\":\"1\",\"amount\":100},{\"category\":\"2\",\"amount\":50},{\"category\":\"3\",\"amount\":3}," +
+                "{\"category\":\"4\",\"targetID\":\"10022\",\"amount\":2},{\"category\":\"5\",\"targetID\":\"50010\",\"amount\":1}]");
+            int items = GameMain.Inst.ItemPack.Count;
             MailList();
             Play.Type(Mail + "MailClick" + Slot);
             Assert.Equal("icon_coin_mall", Play.Sprite("UI Root/UI042_MailList/MailContentObj/RewardObjs/1/Pic"));
@@ -392,6 +428,7 @@ namespace Game.Tests
             Assert.Equal(80, GameMain.saveData.Gold);
             Assert.Equal(3, GameMain.saveData.SoulStone);
             Assert.Equal(1, GameMain.Inst.PlayerPack[10022].Ability.EvoCount);
+            Assert.Equal(items + 1, GameMain.Inst.ItemPack.Count);
             Assert.Equal("80", Play.Label("UI Root/UI042_MailList/UpPanel/GoldLabel"));
             Assert.Equal("BTN_TURN2", Play.Sprite("UI Root/UI042_MailList/MailContentObj/ReceiveBtn/Background"));
 

@@ -109,7 +109,7 @@ namespace Game.Tests
             Assert.Equal("Ver 1.0.0", Play.Label("UI Root/UI001_Login/Version"));
             Play.Type("call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
             Assert.Equal("4321", Play.Label("UI Root/UI002_Main/UpPanel/CoinLabel"));
-            Assert.Equal(45, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(27, GameMain.Inst.ItemPack.Count);
         }
 
         [Fact]

@@ -170,7 +170,7 @@ frames 300";
             Play.Type("call " + UI + " DropItemPress \"UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017\"");
             Assert.Equal("Energy Jelly", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/Tip/text"));
             Assert.Equal(5140, GameMain.saveData.Coin);
-            Assert.Equal(46, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(28, GameMain.Inst.ItemPack.Count);
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionCourseRecord);
             Assert.Contains(88001u, GameMain.saveData.RaidsRecordStage);
             Assert.True(GameMain.saveData.LevelPercent > 0);

@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.Equal(4, GameMain.Inst.Partys[0].FindAll(id => id != 0).Count);
             Assert.Equal(4, GameMain.Inst.CatchPack.Count);
             Assert.Equal(7, GameMain.Inst.NaturePack.Count);
-            Assert.Equal(45, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(27, GameMain.Inst.ItemPack.Count);
             Assert.Equal(60001, (int)GameMain.saveData.CurrentStageID);
             Assert.True(Play.Find("UI Root/UI014_LocalCamp").activeInHierarchy);
             Assert.Equal("5000", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
@@ -56,7 +56,7 @@ namespace Game.Tests
             Play.Start(keepData: true);
             Play.Type("frames 3", "call \"UI Root/UI001_Login\" ClickToStart", "frames 200");
             Assert.Equal("1234", Play.Label("UI Root/UI014_LocalCamp/UpPanel/CoinLabel"));
-            Assert.Equal(45, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(27, GameMain.Inst.ItemPack.Count);
         }
     }
 }

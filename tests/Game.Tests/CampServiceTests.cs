@@ -40,7 +40,7 @@ namespace Game.Tests
 
         static int Items()
         {
-            return GameMain.Inst.ItemPack.Count;
+            return Play.Units();
         }
 
         [Fact]
@@ -146,13 +146,13 @@ namespace Game.Tests
             var slot = Play.Find("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)").GetComponent<global::StoreSlot>();
             bool coins = slot._sData.Item == null ? slot._sData.NatureSkill.BuyCoinPrice != 0 : slot._sData.Item.BuyPrice != 0;
             int price = int.Parse(Play.Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/PriceLabel"));
-            int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold, items = GameMain.Inst.ItemPack.Count, skills = GameMain.Inst.NaturePack.Count;
+            int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold, items = Play.Units(), skills = GameMain.Inst.NaturePack.Count;
 
             Play.Type("call " + Common + " MapStoreBuyClick " + StoreSlot, "frames 2");
 
             Assert.Equal(coins ? coin - price : coin, GameMain.saveData.Coin);
             Assert.Equal(coins ? gold : gold - price, GameMain.saveData.Gold);
-            Assert.Equal(items + skills + slot._sData.Count, GameMain.Inst.ItemPack.Count + GameMain.Inst.NaturePack.Count);
+            Assert.Equal(items + skills + slot._sData.Count, Play.Units() + GameMain.Inst.NaturePack.Count);
             Assert.True(GameMain.saveData.StoreBuyRecord[slot._sData.Index]);
             Assert.Equal("Sold out", Play.Label("UI Root/UI000_Common/MapStore/Store/Scroll View/Grid/StoreBoard(Clone)/Bye/Lable"));
             Assert.Equal("-" + price, Play.Label("UI Root/UI000_Common/MapStore/MoneyTip/MoneyLabel"));
@@ -316,7 +316,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SecretStoreOpensInItsHoursWithSixOffersAndTradesOne()
+        public void SecretStoreOpensInItsHoursWithSixOffersAndTradesOneAskingForTwoUnits()
         {
             const string Slot = "UI Root/UI026_SecretStoreList/Missions/Scroll View/Grid/Board(Clone)";
             // A window's end is stamped at H+2 o'clock of the same day: none starts late enough to cover 23:00.
@@ -325,6 +325,7 @@ namespace Game.Tests
             SecretStoreHours(true);
             Town();
             Walk(5223);
+            GameMain.saveData.Gold = 19;
             Play.Type("tap MapOriginPos/5214", "frames 2");
             Assert.True(Play.Active("UI Root/UI026_SecretStoreList"));
             Assert.Equal(6, GameMain.saveData.SecretStoreCommodityRecord.Distinct().Count());
@@ -332,21 +333,16 @@ namespace Game.Tests
             Assert.True(new DateTime(GameMain.saveData.SecretStoreEndTime) > DateTime.Now);
             Assert.Equal("5223", SlimeTile());
 
-            var offer = Play.Find(Slot).GetComponent<SecretStoreSlot>();
-            int coin = GameMain.saveData.Coin, gold = GameMain.saveData.Gold;
-            Play.Type("call \"UI Root/UI026_SecretStoreList\" TradeConfirm \"" + Slot + "\"", "frames 1");
-            if (offer.IsCommFill)
-            {
-                Assert.True(GameMain.saveData.SecretStoreBuyRecord[0]);
-                Assert.Equal("Sold out", Play.Label(Slot + "/Confirm/Lable"));
-            }
-            else
-            {
-                Assert.Equal("You do not meet the trade conditions.", Play.ShownDialog());
-                Assert.False(GameMain.saveData.SecretStoreBuyRecord[0]);
-                Assert.Equal((coin, gold), (GameMain.saveData.Coin, GameMain.saveData.Gold));
-                Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10");
-            }
+            // The N-th row shows the N-th drawn offer: 20 gold for Corn Mage is refused with 19, nothing taken;
+            // 10 gold for 2 Pearls of Life is traded from the stack of 10.
+            string offer3 = Slot + "#" + (GameMain.saveData.SecretStoreCommodityRecord.IndexOf(3) + 1), offer4 = Slot + "#" + (GameMain.saveData.SecretStoreCommodityRecord.IndexOf(4) + 1);
+            Play.Type("call \"UI Root/UI026_SecretStoreList\" TradeConfirm \"" + offer3 + "\"", "frames 1");
+            Assert.Equal("You do not meet the trade conditions.", Play.ShownDialog());
+            Assert.Equal(19, GameMain.saveData.Gold);
+            Play.Type("call \"UI Root/UI000_Common/ConfirmDialog/Yes\" OnClick", "frames 10", "call \"UI Root/UI026_SecretStoreList\" TradeConfirm \"" + offer4 + "\"", "frames 1");
+            Assert.Equal("Sold out", Play.Label(offer4 + "/Confirm/Lable"));
+            Assert.Equal(29, GameMain.saveData.Gold);
+            Assert.Equal(8, GameMain.Inst.ItemPack.Values.Where(i => i.ID == 50012).Sum(i => i.Amount));
 
             // Reopened within its window the store keeps its draw; once the window's end passes it closes.
             var draw = GameMain.saveData.SecretStoreCommodityRecord.ToList();

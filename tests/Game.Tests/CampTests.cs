@@ -169,7 +169,7 @@ namespace Game.Tests
             Assert.Equal(5300, GameMain.saveData.Coin);
             Assert.Equal(33, GameMain.saveData.Gold);
             Assert.Equal(2, GameMain.saveData.Level);
-            Assert.Equal(46, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(28, GameMain.Inst.ItemPack.Count);
             Assert.Empty(GameMain.saveData.MissionActionRecord);
             Assert.Equal(new ushort[] { 2 }, GameMain.saveData.MissionCompleteRecord);
             Assert.Equal("+ 300", Play.Label("UI Root/UI015_MissionList/CoinPlusLabel"));

@@ -58,6 +58,8 @@ namespace Game.Tests
         public static string ShownDialog() { return Active("UI Root/UI000_Common/ConfirmDialog") ? Dialog() : null; }
         /// <summary>A string table's text.</summary>
         public static string Text(int id) { return DataTableManager.GetTableString((uint)id); }
+        /// <summary>The units in the bag (a stack holds several).</summary>
+        public static int Units() { int n = 0; foreach (ItemUnit iu in GameMain.Inst.ItemPack.Values) n += iu.Amount; return n; }
 
         /// <summary>A new profile in the first camp (stage 60001), its welcome lesson open.</summary>
         public static void FirstCamp()

@@ -38,7 +38,7 @@ namespace Game.Tests
             OpenFarm();
             Play.Type("call " + Farm + " OpenTreasure", "frames 2");
             Assert.False(Play.Find("UI Root/UI000_Common/GetSlimeAtkItem").activeSelf);
-            Assert.Equal(45, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(45, Play.Units());
 
             GameMain.saveData.SlimeTreasureFinishTime = DateTime.Now.Ticks - 1;
             Play.Type("frames 2", "call " + Farm + " OpenTreasure", "frames 30");
@@ -49,7 +49,7 @@ namespace Game.Tests
                 if (amount != "") shown += int.Parse(amount);
             }
             Assert.Equal(8, shown);
-            Assert.Equal(53, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(53, Play.Units());
 
             Play.Type("tap \"UI Root/UI000_Common/GetSlimeAtkItem/Yes\"", "frames 2");
             PlayerSaveData s = GameMain.saveData;
@@ -75,7 +75,7 @@ namespace Game.Tests
             Assert.Equal(0.1f, s.LevelPercent, 3);
             Assert.Equal(25, s.EatMonElement);
             Assert.Equal(new uint[] { 50028, 50029 }, s.EattedItems);
-            Assert.Equal(43, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(26, GameMain.Inst.ItemPack.Count);
             Assert.Equal("25 / 100", Play.Label("UI Root/UI012_EatMain/UnderPanel/MonElementLabel"));
             Assert.True(Play.Find("UI Root/UI028_LevelUpPanel").activeSelf);
         }
@@ -95,7 +95,7 @@ namespace Game.Tests
             Pick("ItemPanel", 50012);
             Play.Type("call \"UI Root/UI013_EatMaterialEdit\" EatClick", "frames 5");
             Assert.Equal("The meter is already full.", Play.ShownDialog());
-            Assert.Equal(40, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(24, GameMain.Inst.ItemPack.Count);
         }
 
         [Fact]

@@ -171,18 +171,18 @@ namespace Game.Tests
 
             Play.Type("call \"UI Root/UI010_WorldBag\" PlusSliderClick", "call \"UI Root/UI010_WorldBag\" SellOut", "frames 2");
             Assert.Equal(5300, GameMain.saveData.Coin);
-            Assert.Equal("44 / 200", Play.Label("UI Root/UI010_WorldBag/UpPanel/AmountLabel"));
+            Assert.Equal("27 / 200", Play.Label("UI Root/UI010_WorldBag/UpPanel/AmountLabel"));
             Assert.Equal("You sold it for 300 coins.", Play.Label("UI Root/UI010_WorldBag/UnderPanel/MoneyPlusPool/MoneyPlusLabel(Clone)"));
 
             Pick("ItemPanel", buffItem);
             Play.Type("call \"UI Root/UI010_WorldBag\" SellOut");
             Assert.Equal(50029u, GameMain.saveData.UseItemID);
             Assert.InRange(GameMain.saveData.UseItemEndTime - System.DateTime.Now.Ticks, 29 * 600000000L, 30 * 600000000L);
-            Assert.Equal(43, GameMain.Inst.ItemPack.Count);
+            Assert.Equal(26, GameMain.Inst.ItemPack.Count);
         }
 
         [Theory]
-        [InlineData("UI010_WorldBag", "UpPanel/AmountLabel", 100, "45 / 210")]
+        [InlineData("UI010_WorldBag", "UpPanel/AmountLabel", 100, "27 / 210")]
         [InlineData("UI018_EatCatchMon", "UpPanel/AmountLabel", 150, "4 / 210")]
         [InlineData("UI022_TeleportList", "TeleprtLimitLabel", 200, "0 / 14")]
         public void CapacityUpgradeCostsGoldUntilTheCap(string panel, string label, int cost, string after)

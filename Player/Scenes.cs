@@ -54,6 +54,14 @@ namespace Player
             }
         }
 
+        /// <summary>A prefab's rarity marks under parent: row i the star sprite of rarity i + 1, which the panel shows alone.</summary>
+        static void PrefabRares(string path, string parent)
+        {
+            var prefab = (GameObject)Resources.Load(path);
+            for (int i = 0; i < 5; i++)
+                prefab.transform.Find(parent + "/" + i).GetComponent<UISprite>().spriteName = "rare_" + (i + 1).ToString("00");
+        }
+
         /// <summary>A prefab's named nodes (the stage nodes of each world area on the local map).</summary>
         static void PrefabNodes(string path, params string[] nodes)
         {
@@ -97,6 +105,13 @@ namespace Player
             Make("UICam_UI_Dep7", uiRoot.transform, typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographic = true;
             PrefabChildren("UI/UI000_Common", "LanguagePanel/Languages", 3);
             PrefabChildren("UI/UI002_Main", "MainPanel/Worlds", 9);
+            // Each world button's open mark and its "New" tag on the newest area.
+            for (int i = 0; i < 9; i++)
+            {
+                Transform world = ((GameObject)Resources.Load("UI/UI002_Main")).transform.Find("MainPanel/Worlds/" + i);
+                world.Find("NewIcon").GetComponent<UISprite>().spriteName = "icon_area_open";
+                world.Find("NewLabel").GetComponent<UILabel>().text = "New";
+            }
             PrefabChildren("UI/UI005_WorldMap", "Areas", 9);
             // The team screen's five member spots, apart from each other and from the origin as laid out in the prefab.
             for (int i = 0; i < 5; i++) ((GameObject)Resources.Load("UI/UI004_BattleTeam")).transform.Find("playerPos/" + i).localPosition = new Vector3(i + 1, 0, 0);
@@ -123,6 +138,17 @@ namespace Player
             PrefabChildren("UI/UI036_Explore", "SearchPanel/Members", 5);
             PrefabChildren("UI/UI037_SearchMemberEdit", "Team", 5);
             PrefabChildren("UI/UI032_WorldBossMainPage", "QuesPanel/Labels", 4);
+            PrefabChildren("UI/UI036_Explore", "QuesPanel/Labels", 6);
+            PrefabChildren("UI/UI040_AttributeTrial", "QuesPanel/Labels", 4);
+            PrefabRares("UI/UI004_BattleTeam", "CharaInfo/ChaRareObj");
+            PrefabRares("UI/UI008_MemberInfo", "CharaInfo/ChaRareObj");
+            PrefabRares("UI/UI009_MemberDetials", "ChaRareObj");
+            PrefabRares("UI/UI019_EatChoseMon", "AbObjNew/ChaRareObj");
+            PrefabRares("UI/UI024_AbilitySelectToMon", "ChaRareObj");
+            PrefabRares("UI/UI044_IllustratorDetials", "ChaRareObj");
+            // The team screen's page marks, one for each of the three teams; the current one lights its "Enable" mark.
+            for (int i = 0; i < 3; i++) ((GameObject)Resources.Load("UI/UI004_BattleTeam")).transform.Find("MainPageIndex/" + i + "/Enable").GetComponent<UISprite>().spriteName = "page_on";
+            PrefabChildren("UI/UI044_IllustratorDetials", "DropItemsObj", 3, typeof(UISprite));
             PrefabNodes("UI/UI034_WorldBossBonusList", "BoardList/Board0", "BoardList/Board1", "BoardList/Board2", "BoardList/Board3", "BoardList/Board4",
                 "BoardList/Board5", "BoardList/Board6", "BoardList/Board7", "BoardList/Board8", "BoardList/Board9");
             PrefabChildren("UI/UI035_WorldBossExchange", "UpBoard/ExchangeItems", 3);

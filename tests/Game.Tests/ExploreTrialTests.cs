@@ -188,7 +188,7 @@ namespace Game.Tests
         static string Fight(int tier) { return "call " + Trial + " BattleClick \"" + Grid + "/Board(Clone)#" + (tier + 1) + "\""; }
 
         [Fact]
-        public void TrialFightsTodaysStageForOneEnergyAndPaysShards()
+        public void TrialFightsTodaysStagesForOneEnergyEachAndPaysShards()
         {
             ToTrial();
             uint first = (uint)(89261 + 30 * Today);
@@ -216,13 +216,20 @@ namespace Game.Tests
             Assert.Equal("Stage02", Play.Label(Grid + "/Board(Clone)/StageLabel"));
             Assert.Equal(new byte[] { 1, 0, 0 }, GameMain.saveData.AttributeTrialStageStartNumber);
 
+            // Stage02 is fought next, for one more energy, on its own camp row's board, and won.
+            Play.Type(Fight(0), "frames 400");
+            Assert.Equal(first + 1, GameMain.Inst.BattleCampID);
+            Assert.Equal(18, GameMain.saveData.Energy);
+            Play.Type("call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600", "call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 300");
+            Assert.Equal("Stage03", Play.Label(Grid + "/Board(Clone)/StageLabel"));
+
             // Shards stop at 999.
             GameMain.saveData.AttributeTrialDebris[DayAttribute[Today]] = 995;
             Play.Type(Fight(2));
             Play.Type("frames 400", "call \"UI Root/UI003_Battle\" ForceWinnerFunc", "call \"UI Root/UI003_Battle\" OnTurnedClick", "frames 600");
             Assert.Equal("x9", Play.Label("UI Root/UI003_Battle/GameWin/Contant/AttriTrialObj/AmountLabel"));
             Assert.Equal(999, GameMain.saveData.AttributeTrialDebris[DayAttribute[Today]]);
-            Assert.Equal(new byte[] { 1, 0, 1 }, GameMain.saveData.AttributeTrialStageStartNumber);
+            Assert.Equal(new byte[] { 2, 0, 1 }, GameMain.saveData.AttributeTrialStageStartNumber);
         }
 
         [Theory]

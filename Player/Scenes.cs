@@ -106,9 +106,10 @@ namespace Player
             PrefabChildren("UI/UI000_Common", "LanguagePanel/Languages", 3);
             PrefabChildren("UI/UI002_Main", "MainPanel/Worlds", 9);
             // Each world button's open mark and its "New" tag on the newest area.
+            Transform worlds = ((GameObject)Resources.Load("UI/UI002_Main")).transform.Find("MainPanel/Worlds");
             for (int i = 0; i < 9; i++)
             {
-                Transform world = ((GameObject)Resources.Load("UI/UI002_Main")).transform.Find("MainPanel/Worlds/" + i);
+                Transform world = worlds.Find(i.ToString());
                 world.Find("NewIcon").GetComponent<UISprite>().spriteName = "icon_area_open";
                 world.Find("NewLabel").GetComponent<UILabel>().text = "New";
             }

@@ -46,7 +46,7 @@ namespace Player
                         EngineHost.ApplicationPause(words[0] == "pause");
                         break;
                     case "touch":
-                        EngineHost.Touch(words.Count > 2 ? new Vector2(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)) : (Vector2?)null);
+                        EngineHost.Touch(words.Count > 2 ? new Vector2((float)Convert(words[1], typeof(float)), (float)Convert(words[2], typeof(float))) : (Vector2?)null);
                         break;
                     case "screen":
                         output.Write(Screen(words.Count > 1 ? words[1] : null));
@@ -147,15 +147,14 @@ namespace Player
             else if (label != null) sb.AppendLine(path + " \"" + label.text + "\"");
             if (sprite != null) sb.AppendLine(path + " [sprite] " + sprite.spriteName);
             foreach (string text in EngineHost.GuiLabels(t.gameObject)) sb.AppendLine(path + " [gui] " + text);
+            // several rows of one name print as NAME#N, the form that reaches the N-th
+            List<Transform> live = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject).ToList();
+            var count = live.GroupBy(c => c.name).ToDictionary(g => g.Key, g => g.Count());
             var seen = new Dictionary<string, int>();
-            for (int i = 0; i < t.childCount; i++)
+            foreach (Transform c in live)
             {
-                // several rows of one name print as NAME#N, the form that reaches the N-th
-                if (!t.GetChild(i).gameObject) continue;
-                string name = t.GetChild(i).name;
-                seen[name] = seen.GetValueOrDefault(name) + 1;
-                bool several = Enumerable.Range(0, t.childCount).Count(j => t.GetChild(j).gameObject && t.GetChild(j).name == name) > 1;
-                Print(t.GetChild(i), path + "/" + name + (several ? "#" + seen[name] : ""), sb);
+                seen[c.name] = seen.GetValueOrDefault(c.name) + 1;
+                Print(c, path + "/" + c.name + (count[c.name] > 1 ? "#" + seen[c.name] : ""), sb);
             }
         }
 

@@ -74,8 +74,7 @@ namespace UnityEngine
                     // NAME#N: the N-th (from 1) of the children named NAME, in sibling order
                     string name = parts[i];
                     int hash = name.LastIndexOf('#'), nth = 1;
-                    if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
-                    else nth = 1;
+                    if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n)) { name = name.Substring(0, hash); nth = n; }
                     t = t.children.Where(c => !c.destroyed && c.gameObject.name == name).Skip(nth - 1).FirstOrDefault();
                 }
                 if (t != null) return t.gameObject;

@@ -147,6 +147,14 @@ namespace Player
             PrefabRares("UI/UI019_EatChoseMon", "AbObjNew/ChaRareObj");
             PrefabRares("UI/UI024_AbilitySelectToMon", "ChaRareObj");
             PrefabRares("UI/UI044_IllustratorDetials", "ChaRareObj");
+            PrefabRares("UI/UI003_Battle", "MainPanel/CharaInfo/ChaRareObj");
+            PrefabRares("UI/UI035_WorldBossExchange", "GachaPanel/Treasure/ChaRareObj");
+            // The battle info's five good-buff rows, each with its "buff" icon.
+            PrefabChildren("UI/UI003_Battle", "MainPanel/CharaInfo/goolBuffs/Buffs", 5);
+            // Each settings slide-out's toggle starts closed, with the sprite SettingOpen reads.
+            foreach (string panel in new[] { "UI002_Main", "UI013_EatMaterialEdit", "UI014_LocalCamp", "UI015_MissionList", "UI017_Talent", "UI019_EatChoseMon",
+                "UI022_TeleportList", "UI026_SecretStoreList", "UI027_UrgentMissionList", "UI029_Shop", "UI042_MailList" })
+                ((GameObject)Resources.Load("UI/" + panel)).transform.Find("UpPanel/SetObj").GetComponent<UISprite>().spriteName = "Main_Top_Setting_off";
             // The team screen's page marks, one for each of the three teams; the current one lights its "Enable" mark.
             for (int i = 0; i < 3; i++) ((GameObject)Resources.Load("UI/UI004_BattleTeam")).transform.Find("MainPageIndex/" + i + "/Enable").GetComponent<UISprite>().spriteName = "page_on";
             PrefabChildren("UI/UI044_IllustratorDetials", "DropItemsObj", 3, typeof(UISprite));

@@ -1,4 +1,4 @@
-// The start's typed commands: frames, call, tap, set, pause, resume, touch, screen, quit (one a line).
+// The start's typed commands: frames, call, tap, press, set, pause, resume, touch, screen, quit (one a line).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,10 @@ namespace Player
                         break;
                     case "tap":
                         EngineHost.Tap(FindShown(words[1]), UICamera.currentCamera);
+                        break;
+                    case "press":
+                        if (words.Count < 3) throw new ArgumentException("usage: press X Y");
+                        EngineHost.Press(new Vector3((float)Convert(words[1], typeof(float)), (float)Convert(words[2], typeof(float)), 0));
                         break;
                     case "set":
                         if (words.Count < 4) throw new ArgumentException("usage: set PATH FIELD VALUE");

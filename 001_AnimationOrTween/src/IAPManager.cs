@@ -45,6 +45,12 @@ public class IAPManager : MonoBehaviour, IStoreListener
         Inst = this;
     }
 
+    // The store is set up at start, so the sale and raid pages read its prices before the shop is opened.
+    void Start()
+    {
+        InitializePurchasing();
+    }
+
     public bool IsInitialized()
     {
         return Controller != null && Extensions != null;

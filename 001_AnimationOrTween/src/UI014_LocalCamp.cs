@@ -488,7 +488,7 @@ public class UI014_LocalCamp : MonoBehaviour
 
     void CheckShopConnectSuccess()
     {
-        // IAP is initialized lazily when the shop is first opened; the shop opens from
+        // IAP is set up at start; until it is ready it is initialized here, and the shop opens from
         // IAPInitComplete instead.
         if (!IAPManager.Inst.IsInitialized())
         {

@@ -55,6 +55,9 @@ namespace UnityEngine
             finally { TapTarget = before; }
         }
 
+        // One frame with the mouse pressed and released at a screen point (pixels from the bottom left) over no object.
+        public static void Press(Vector3 point) { Input.mouse = point; Tap(null); }
+
         // Holds one finger down that moves by delta each frame (Input.GetTouch(0)); null lifts it.
         public static void Touch(Vector2? delta) { Input.finger = delta; }
 

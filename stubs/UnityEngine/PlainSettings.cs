@@ -55,14 +55,20 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
-    // Immediate GUI: draws nothing, but keeps the labels each object's OnGUI drew in the last frame (what `screen` prints).
+    // Immediate GUI: draws nothing, but keeps the labels each object's OnGUI drew in the last frame (what `screen` prints); a toggle reads the Player's press.
     public static class GUI
     {
         internal static readonly List<KeyValuePair<GameObject, string>> drawn = new List<KeyValuePair<GameObject, string>>();
         internal static GameObject drawing;
 
         public static void Label(Rect position, string text, GUIStyle style) { if (drawing != null) drawn.Add(new KeyValuePair<GameObject, string>(drawing, text)); }
-        public static bool Toggle(Rect position, bool value, string text) => value;
+        // Flips when a press ends inside its rect (GUI rects count y from the top of the screen).
+        public static bool Toggle(Rect position, bool value, string text)
+        {
+            float x = Input.mouse.x, y = Screen.height - Input.mouse.y;
+            bool hit = Input.up[0] && x >= position.x && x < position.x + position.width && y >= position.y && y < position.y + position.height;
+            return hit ? !value : value;
+        }
     }
 }
 

@@ -160,6 +160,12 @@ frames 300";
             Quaternion view = BattleMain.Inst.CamLookTrans.rotation;
             Play.Type("touch 40 0", "call " + UI + " MapRotatePress", "frames 5", "call " + UI + " MapRotateRelease", "touch");
             Assert.NotEqual(view, BattleMain.Inst.CamLookTrans.rotation);
+
+            // A long press on a team head opens its info with the monster's rarity row lit.
+            Play.Type("call " + UI + " OnCharacterPress \"UI Root/UI003_Battle/MainPanel/Players/Player/1\"", "frames 40");
+            Assert.Equal("Treant", Play.Label("UI Root/UI003_Battle/MainPanel/CharaInfo/ChaRaceLabel"));
+            Assert.True(Play.Active("UI Root/UI003_Battle/MainPanel/CharaInfo/ChaRareObj/0"));
+            Assert.False(Play.Active("UI Root/UI003_Battle/MainPanel/CharaInfo/ChaRareObj/1"));
         }
 
         [Fact]

@@ -72,6 +72,8 @@ namespace Game.Tests
         public void SettingsToggleMusicSoundGraphicsAndOpenTheFanPage()
         {
             Play.ToHub();
+            Play.Type("call " + Hub + " OpenSetting" + Set);   // the first press opens the slide-out
+            Assert.Equal("Main_Top_Setting_on", Play.Sprite("UI Root/UI002_Main/UpPanel/SetObj"));
             Play.Type("call " + Hub + " MusicSetting" + Set, "call " + Hub + " AudioSetting" + Set, "call " + Hub + " PerformanceSetting" + Set);
             Assert.False(GameMain.saveData.MusicState);
             Assert.False(GameMain.saveData.AudioState);

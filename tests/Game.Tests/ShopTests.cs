@@ -17,12 +17,6 @@ namespace Game.Tests
         const string Sale = "UI Root/UI002_Main/SalePage/";
         const long Period = 6 * TimeSpan.TicksPerHour;
 
-        /// <summary>The shop opened once from the hub and left: the store is set up and lists its prices.</summary>
-        static void VisitShop()
-        {
-            Play.Type("call " + Hub + " ShopOpen", "frames 30", "call \"UI Root/UI029_Shop\" Back", "frames 2");
-        }
-
         [Fact]
         public void ShopWaitsForAServerThatDoesNotAnswerThenSaysSo()
         {
@@ -88,7 +82,6 @@ namespace Game.Tests
         {
             // Eight periods in: the Pandora's box pair, one for 1 gold, ten through the store.
             Play.ToHub(s => s.SaleIAPStartTimeTicks = DateTime.Now.Ticks - 8 * Period - TimeSpan.TicksPerHour);
-            VisitShop();
             int items = GameMain.Inst.ItemPack.Count;
 
             Play.Type("call " + Hub + " OpenSale", "frames 2");
@@ -155,8 +148,7 @@ namespace Game.Tests
             Play.FirstCamp();
             GameMain.saveData.NewTeachIsOvered_1 = GameMain.saveData.NewTeachIsOvered_2 = GameMain.saveData.NewTeachIsOvered_3 = true;
             GameMain.saveData.RaidsRemainingCount = 10;
-            Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "call " + Camp + " ShopOpen", "frames 30", "call \"UI Root/UI029_Shop\" Back", "frames 60",
-                "tap MapOriginPos/921", "frames 200", "tap MapOriginPos/911", "frames 2");
+            Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "frames 60", "tap MapOriginPos/921", "frames 200", "tap MapOriginPos/911", "frames 2");
             Assert.True(Play.Active("UI Root/UI014_LocalCamp/RaidsPanel/RaidPlusIcon"));
             Play.Type("call " + Camp + " OpenRaidsIAPPage", "frames 2");
             const string page = "UI Root/UI014_LocalCamp/RaidsPanel/SalePage/";

@@ -142,6 +142,11 @@ namespace Game.Tests
             Assert.Equal("FPSDisplay [gui] 1.7 ms (600 fps)\n", Play.Type("screen FPSDisplay"));
             Assert.Equal("FPSDisplay [gui] 3.2 ms (316 fps)\n", Play.Type("frames 1", "screen FPSDisplay"));
             Assert.Equal("FPSDisplay [gui] 16.7 ms (60 fps)\n", Play.Type("frames 200", "screen FPSDisplay"));
+
+            // Its "Debug" toggle (top left, 200-300 px across, 30 px high) shows the log lines, and a second press hides them.
+            Debug.Log("particles loaded");
+            Assert.Contains("FPSDisplay [gui] particles loaded\n", Play.Type("press 250 705", "screen FPSDisplay"));
+            Assert.DoesNotContain("particles loaded", Play.Type("press 250 705", "screen FPSDisplay"));
         }
 
         [Fact]

@@ -349,6 +349,7 @@ namespace Game.Tests
             uint drawn = uint.Parse(Play.Sprite(Shop + "GachaPanel/Treasure/icon").Substring(5));
             Assert.Contains(drawn, new uint[] { 10182, 10166, 10161, 10112, 10079, 10028, 10037, 10007, 10008, 10009 });
             Assert.True(GameMain.Inst.PlayerPack.ContainsKey(drawn));
+            Assert.True(Play.Active(Shop + "GachaPanel/Treasure/ChaRareObj/" + (DataTableManager.GetMonsterData(drawn).Rare - 1)));
             Assert.Equal(owned + evolved + 1, GameMain.Inst.PlayerPack.Count + GameMain.Inst.PlayerPack.Values.Sum(m => m.Ability.EvoCount));
 
             for (int i = 0; i < 5 && GameMain.saveData.SoulStone >= 8; i++)   // more draws, down to fewer than 8 stones

@@ -683,7 +683,7 @@ public class UI042_MailList : MonoBehaviour
         }
         else if (GameMain.saveData.Gold < 10)
         {
-            UI000_Common.Inst.ShowConfirmDialog(DataTableManager.GetTableString(50102), null);
+            UI000_Common.Inst.ShowConfirmDialog(DataTableManager.GetTableString(50103), null);
         }
         else
         {

@@ -472,7 +472,7 @@ namespace Game.Tests
                 ("Nora", "T", "", 30, 50555),
                 ("Nora", new string('t', 41), "C", 30, 50549),   // title over 40 bytes
                 ("Nora", "T", new string('c', 201), 30, 50550),  // content over 200 bytes
-                ("Nora", "T", "C", 9, 50102),
+                ("Nora", "T", "C", 9, 50103),
                 ("Nora", "T", "C", 30, 50547) })                 // nobody is called Nora
             {
                 GameMain.saveData.Gold = gold;
@@ -480,6 +480,7 @@ namespace Game.Tests
                     Reply + "InputContentLabel\" set_text \"" + content + "\"", Mail + "SendMailClick");
                 Answered();
                 Assert.Equal(Play.Text(message), Play.ShownDialog());
+                if (gold < 10) Assert.Equal("Not enough gold.", Play.ShownDialog());
                 Assert.Equal(gold, GameMain.saveData.Gold);
                 Play.Type(Common + "CloseConfirmDialog", "frames 30");
             }

@@ -73,41 +73,51 @@ namespace Game.Tests
         [Fact]
         public void CollectGivesTheFoundItemsAndTheExpAndResetsTheArea()
         {
-            Play.ToHub(FreeTwo);
-            Dispatch(0, 10005, 10004);
-            // The ten minutes are over: the save's end stamp lies in the past. This seed makes the area's one event a find.
-            Area(0).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.TicksPerMinute;
-            UnityEngine.Random.InitState(18);
-            Play.Type("call " + Explore + " SelectArea 0");
-            UnityEngine.Random.InitState(Environment.TickCount);
-            Assert.Equal(new[] { 1 }, Area(0).EventList);
-            Assert.True(Play.Active("UI Root/UI036_Explore/AreaLists/Areas/0/DownIcon"));
+            Play.ToHub(s => { FreeTwo(s); s.NewestStageID = 60003; });
+            Dispatch(1, 10005);
+            Play.Type("call " + Explore + " SelectArea 0", "call " + Explore + " ToSelectMonSearching", "frames 30");
+            Pick(10004);
+            Play.Type("call " + Edit + " ToSearchClick", Yes, "frames 60");
+            // The hour is over: the save's end stamp lies in the past.
+            Area(1).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.TicksPerMinute;
+            Play.Type("call " + Explore + " SelectArea 1");
+            Assert.Equal(6, Area(1).EventList.Count);
+            Assert.True(Play.Active("UI Root/UI036_Explore/AreaLists/Areas/1/DownIcon"));
             Assert.True(Play.Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/GetRewardObj"));
-            Assert.Equal("[FFE092FF]00:10:00[-] Found: Four-Leaf Clover", Play.Label("UI Root/UI036_Explore/AreaLists/ContectObj/LogPanel/LogLabel"));
-            int exp = 150;
+            string[] log = Play.Label("UI Root/UI036_Explore/AreaLists/ContectObj/LogPanel/LogLabel").Split('\n');
+            Assert.Equal(6, log.Length);
+            Assert.StartsWith("[FFE092FF]00:10:00[-] ", log[0]);
+            Assert.StartsWith("[FFE092FF]01:00:00[-] ", log[5]);
+            int fights = Area(1).EventList.Count(e => e == 2);
+            int exp = 780 + 15 * fights;
             Assert.Equal("Total EXP: [FFE092FF]" + exp + "[-]", Play.Label("UI Root/UI036_Explore/UnderPanel/UnderObj/DesLabel"));
 
-            uint found = Area(0).EventContent[0];
-            Assert.Equal(50143u, found);
-            Assert.DoesNotContain(GameMain.Inst.ItemPack.Values, i => i.IData.ID == found);
+            var found = Area(1).EventList.Select((e, i) => (e, id: Area(1).EventContent[i])).Where(x => x.e == 1).Select(x => x.id).ToList();
+            int items = GameMain.Inst.ItemPack.Values.Count(i => found.Contains(i.IData.ID));
             PlayerBaseUnit mon = GameMain.Inst.PlayerPack[10005];
             ushort lv = mon.Ability.Lv;
             uint expected = mon.Tool_AddExpToCurrentExp((uint)exp);
             ushort up = (ushort)mon.Tool_InsertExpToUpLevel((uint)exp);
             Play.Type("call " + Explore + " GetReward", "frames 2");
             Assert.Equal("Rewards received!", Play.Dialog());
-            // The find is a named item with its picture, in the bag (and the save) under its id.
-            ItemUnit got = GameMain.Inst.ItemPack.Values.Single(i => i.IData.ID == found);
-            Assert.Equal("Four-Leaf Clover", Play.Text(got.IData.NameID));
-            Assert.Equal("item_50143", got.IData.Art2D);
-            Assert.Contains(SaveLoadData.LoadData().ItemAB, i => i.ID == found);
+            Assert.Equal(items + found.Count, GameMain.Inst.ItemPack.Values.Count(i => found.Contains(i.IData.ID)));
             Assert.Equal(lv + up, mon.Ability.Lv);
             Assert.True(mon.Ability.Lv > lv);
             Assert.Equal(expected, mon.Ability.currentExp);
-            Assert.Equal(0, Area(0).SearchAreaEndTime);
-            Assert.Empty(Area(0).EventList);
+            Assert.Equal(0, Area(1).SearchAreaEndTime);
+            Assert.Empty(Area(1).EventList);
             Assert.True(Play.Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/SelectMonOpenObj"));
-            Assert.Empty(SaveLoadData.LoadData().SearchAreaData[0].EventList);
+            Assert.Empty(SaveLoadData.LoadData().SearchAreaData[1].EventList);
+
+            // Area 0, the one a new profile explores: with this seed its one event is a find, a named item with its
+            // picture that lands in the bag and the save under its id.
+            Area(0).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.TicksPerMinute;
+            UnityEngine.Random.InitState(18);
+            Play.Type("call " + Explore + " SelectArea 0");
+            Assert.Equal("[FFE092FF]00:10:00[-] Found: Four-Leaf Clover", Play.Label("UI Root/UI036_Explore/AreaLists/ContectObj/LogPanel/LogLabel"));
+            Play.Type("call " + Explore + " GetReward", "frames 2");
+            Assert.Equal("item_50143", GameMain.Inst.ItemPack.Values.Single(i => i.IData.ID == 50143).IData.Art2D);
+            Assert.Contains(SaveLoadData.LoadData().ItemAB, i => i.ID == 50143);
         }
 
         [Fact]

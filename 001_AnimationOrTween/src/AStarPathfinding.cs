@@ -64,12 +64,12 @@ internal class AStarPathfinding : IPathfinding
 
 		List<T> path = new List<T>();
 		//消失在這的路徑直到此已經無法跟路徑有連結
-		if (!cameFrom.ContainsKey(destinationNode))
+		if (!cameFrom.ContainsKey(destinationNode) || destinationNode.Equals(originNode))
 			return path;
 		path.Add(destinationNode);
 		T current2 = destinationNode;
-		// When the destination equals the origin, cameFrom holds default(T), so Equals is called
-		// on that value.
+		// The destination differs from the origin here, so the walk never reaches the default(T)
+		// sentinel.
 		while (!cameFrom[current2].Equals(originNode))
 		{
 			T testPath = cameFrom[current2];

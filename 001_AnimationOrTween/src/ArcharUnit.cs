@@ -30,8 +30,9 @@ public class ArcharUnit : CharacterUnit {
                     places2.Add(temp[j]);
             }
         }
-        // Removing ring one also removes cells reached back through neighbours, leaving only
-        // distance-two cells.
+        // Removing ring one and the archer's own cell, both reached back through neighbours,
+        // leaves only distance-two cells.
+        places2.Remove(Cell);
         for (int i = 0; i < places.Count; i++)
         {
             if (places2.Contains(places[i]))

@@ -498,6 +498,7 @@ public class BuffInfo
                 // Max HP is recalculated again after removal; the race and ParmE conditions must
                 // match the start case so the same units are refreshed.
                 case 521:
+                    Owner.RemoveBuff(this);
                     for (int i = 0; i < StageInfo.Inst.Players.Count; i++)
                     {
                         CharacterUnit unit = StageInfo.Inst.Players[i];
@@ -511,6 +512,7 @@ public class BuffInfo
                     }
                     break;
                 case 523:
+                    Owner.RemoveBuff(this);
                     for (int i = 0; i < StageInfo.Inst.Players.Count; i++)
                     {
                         CharacterUnit unit = StageInfo.Inst.Players[i];

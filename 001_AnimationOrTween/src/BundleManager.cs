@@ -104,6 +104,12 @@ public class BundleManager : MonoBehaviour {
             string path = "http://203.0.113.10/chess/Resources/AssetBundles/MainAsset/" + info.FullName;
             DownloadWWW = new WWW(path);
             yield return DownloadWWW;
+            if (!string.IsNullOrEmpty(DownloadWWW.error))
+            {
+                Debug.LogError("下載失敗:" + info.FullName + " " + DownloadWWW.error);
+                TempProcess = 0;
+                continue;
+            }
             File.WriteAllBytes(saveTemp + "/" + info.FullName, DownloadWWW.bytes);
             count++;
             TempProcess = 0;

@@ -160,6 +160,13 @@ public class DBControlManager : MonoBehaviour
 
         string jsonData = JsonUtility.ToJson(GameMain.saveData);
         wwwform.AddField("data", jsonData);
+        long NewInheritTime = GameMain.saveData.Inherit_Time;
+
+        //送出後先還原，伺服器確認後再寫入
+        GameMain.saveData.Inherit_Time = TempInheritTime;
+        GameMain.saveData.Inherit_Code = TempInheritCode;
+        GameMain.saveData.Inherit_Name = TempInheritName;
+        GameMain.saveData.Inherit_Pwd = TempInheritPwd;
 
         using (WWW www = new WWW(url, wwwform))
         {
@@ -194,6 +201,10 @@ public class DBControlManager : MonoBehaviour
 
             if (www.text == "9487")
             {
+                GameMain.saveData.Inherit_Time = NewInheritTime;
+                GameMain.saveData.Inherit_Code = code;
+                GameMain.saveData.Inherit_Name = name;
+                GameMain.saveData.Inherit_Pwd = password;
                 onInheritCallback(www.text);
                 GameMain.Inst.Save();    //存檔碼
             }
@@ -357,6 +368,7 @@ public class DBControlManager : MonoBehaviour
         ToCheckConnect(() =>
         {
             onGetBossAdWatch = callback;
+            this.onErrorCallBack = onErrorCallBack;
             StartCoroutine(IEnumGetBossAdWatch(code));
         }, onErrorCallBack);
     }
@@ -382,6 +394,11 @@ public class DBControlManager : MonoBehaviour
                 yield break;
             }
             yield return www;
+            if (www.error != null)
+            {
+                onErrorCallBack(enumErrorCode.CONNECT_WWWERROR);
+                yield break;
+            }
             if (www.text == "1")//引繼碼空
             {
                 onErrorCallBack(enumErrorCode.GENERAL_CODEISZERO);
@@ -569,6 +586,11 @@ public class DBControlManager : MonoBehaviour
                 yield break;
             }
             yield return www;
+            if (www.error != null)
+            {
+                onErrorCallBack(enumErrorCode.CONNECT_WWWERROR);
+                yield break;
+            }
             if (www.text == "1")//引繼碼空
             {
                 onErrorCallBack(enumErrorCode.GENERAL_CODEISZERO);

@@ -53,6 +53,7 @@ public class DamageUIInst : MonoBehaviour
 				label = GetComponent<UILabel>();
 				ta = GetComponent<TweenAlpha>();
 				ts = GetComponent<TweenScale>();
+				tp = GetComponent<TweenPosition>();
 				break;
 			default:
 				onTracking = TrackingA;

@@ -171,10 +171,11 @@ public class DataTableManager
         if (jsonString == string.Empty)
         {
             CommonFunction.DebugError(" json String is empty");
-            dictnary = null;
+            dictnary = new Dictionary<uint, Content>();
+            return;
         }
 
-        // Deserialisation still runs after the empty-string branch has set the dictionary to null.
+        // Deserialisation runs only when the string is not empty.
         DataUtility.DeserializeObject<Content>(jsonString, ref list);
         foreach (Content content in list as List<Content>)
         {

@@ -56,8 +56,8 @@ public class DataUtility
         }
         catch (Exception ex)
         {
-            // refObj.GetType() throws if the caller passed null, which escapes this catch block.
-            CommonFunction.DebugMsgFormat("JSONDeserializeObject error!(type = {0})\n{1}\n{2}\n", refObj.GetType(), ex.Message, ex.StackTrace);
+            // The logged type is the requested T, so a null refObj is safe here.
+            CommonFunction.DebugMsgFormat("JSONDeserializeObject error!(type = {0})\n{1}\n{2}\n", typeof(T), ex.Message, ex.StackTrace);
             return false;
         }
     }

@@ -301,7 +301,7 @@ public class Director_ED : MonoBehaviour
     /// </summary>
     void ShakeCamera()
     {
-        if(Act01)
+        if(Act01 && !Act02)
         {
             var rod = Random.Range(-30f, 30f);
             var rod2 = Random.Range(-30f, 30f);
@@ -322,7 +322,7 @@ public class Director_ED : MonoBehaviour
     /// </summary>
     void RevCamera()
     {
-        if (Act01) Camera.transform.localPosition = Vector3.MoveTowards(Camera.transform.localPosition, new Vector3(-0.67f, 2.49f, -10f), Time.deltaTime * 15f);
+        if (Act01 && !Act02) Camera.transform.localPosition = Vector3.MoveTowards(Camera.transform.localPosition, new Vector3(-0.67f, 2.49f, -10f), Time.deltaTime * 15f);
         if (Act02) Camera.transform.localPosition = Vector3.MoveTowards(Camera.transform.localPosition, new Vector3(-3.23f, 2.49f, -10f), Time.deltaTime * 15f);
     }
 }

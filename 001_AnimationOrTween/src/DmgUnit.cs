@@ -417,6 +417,7 @@ public class DmgUnit
                     int tp = (int)(OriTarget.GetHP() * (eData.ParmA / 100.0f));
 
                     Atk = tp;
+                    value = Atk;
                     tar.OnHit(this, false);
                     break;
                 }

@@ -79,6 +79,9 @@ public class FXMotion : MonoBehaviour
         transform.position = from.position;
 
         gameObject.SetActive(true);
+        path.Clear();
+        path.Add(from.position);
+        path.Add(to.position);
         float time = 0.4f;
         iTween.MoveTo(transform.gameObject, iTween.Hash("path", path.ToArray(), "time", time * MoveTime, "orienttopath", false,
                                     "looktime", 0.0f, "easetype", iTween.EaseType.linear, "oncomplete", "Complete", "oncompletetarget", gameObject));

@@ -204,8 +204,8 @@ public class LancersUnit : CharacterUnit
         for (int i = 0; i < list2.Count; i++)
         {
             middleTile = null;
-            // Skips cells holding a unit whose ListIndex equals this one's, whatever its faction.
-            if ((bool)list2[i].GetCellCharacter() && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
+            // Skips the cell holding this unit itself (same faction and same list index).
+            if ((bool)list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
                 continue;
             if (list2[i].coordinates.X == base.Cell.coordinates.X)
             {
@@ -330,7 +330,7 @@ public class LancersUnit : CharacterUnit
         for (int i = 0; i < list2.Count; i++)
         {
             middleTile = null;
-            if ((bool)list2[i].GetCellCharacter() && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
+            if ((bool)list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
                 continue;
             if (list2[i].coordinates.X == base.Cell.coordinates.X)
             {
@@ -499,7 +499,12 @@ public class LancersUnit : CharacterUnit
         {
             if (list.Count > 0)
             {
-                // If target[0] is not in the list, nothing runs and the callback is never invoked.
+                // If target[0] is not in the list, nothing is struck and the callback is invoked
+                // so the turn flow can continue.
+                if (!list.Contains(_target) && _del != null)
+                {
+                    _del();
+                }
                 for (int i = 0; i < list.Count; i++)
                 {
                     if (list[i] == _target)

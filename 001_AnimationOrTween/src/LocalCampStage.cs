@@ -861,7 +861,7 @@ public class LocalCampStage : MonoBehaviour
 
                 SoundManager.Inst.PlayAudio("Sound/Audio/Click04");
                 UI014_LocalCamp.Inst.ReleaseAll();
-                UI000_Common.Inst.OpenAlphaMask(0.3f, 0, OpenIllustraterFinish);
+                UI000_Common.Inst.OpenAlphaMask(0.3f, 0, OpenTalentFinish);
             }
             else if (Hex.CData.TileClass == (int)EnumState.enumTileClass.SecretStoreEnter)
             {

@@ -370,6 +370,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TalentTeacherOpensTheTalentPage()
+        {
+            FirstCamp();
+            Town();
+            Play.Type("tap MapOriginPos/5213", "frames 40");
+            Assert.True(Play.Active("UI Root/UI017_Talent"));
+            Assert.False(Play.Active("UI Root/UI043_Illustrated"));
+        }
+
+        [Fact]
         public void UrgentMissionStartsItsTimedBattleForItsEnergy()
         {
             const string Slot = "\"UI Root/UI027_UrgentMissionList/Missions/Scroll View/Grid/Board(Clone)\"";

@@ -148,9 +148,8 @@ public class MissionSlot : MonoBehaviour {
 							+" / "+mData.Param;
 					_Course.text=DataTableManager.GetTableString(19004).Replace("{#a}", strss); 	
 					
-					// Unlike type 1, the shown count is compared with 1 rather than Param, so "3 /
-					// 5" would still show complete if the record held 1.
-					if (GameMain.saveData.MissionCourseRecord[a]==1)
+					// As with type 1, the shown count is compared with Param.
+					if (GameMain.saveData.MissionCourseRecord[a]==mData.Param)
 					{
 						_CompleteIcon.gameObject.SetActive(true);
 						_ConfirmObj.gameObject.SetActive(true);

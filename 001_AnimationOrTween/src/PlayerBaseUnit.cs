@@ -77,13 +77,13 @@ public class PlayerBaseUnit
 	/// </summary>
 	public static bool UpdatePlayer(uint ID, PlayerAbility pAB, PlayerBaseUnit Player)
 	{
-		MonsterData mdata = (pAB != null) ? DataTableManager.GetMonsterData(pAB.UID) : null;
+		MonsterData mdata = (pAB != null) ? DataTableManager.GetMonsterData(pAB.ID) : null;
 		
 		if(mdata == null || pAB == null || Player == null){
 			return false ;
 		}
 		
-		Player.ID = pAB.UID;
+		Player.ID = pAB.ID;
 		Player.Ability = pAB ;
 		Player.MData = mdata ;
 		return true ;
@@ -382,7 +382,7 @@ public class PlayerBaseUnit
 			growthAmount *= 1.2f ;
 		}
 		
-		Atk = (int)(MData.Attack1 + (Lv - 1) * growthAmount + Floor(Lv,5) * ((float)MData.Attack1 / 10.0f) + Floor(Lv,2) * ((float)MData.Attack1 / 10.0f));
+		Atk = (int)(MData.Attack1 + (Lv - 1) * growthAmount + (Floor(Lv,5) / 5) * ((float)MData.Attack1 / 10.0f) + (Floor(Lv,2) / 2) * ((float)MData.Attack1 / 10.0f));
 		
 		int Addtion = 0 ;
 		if(MData.Rare == 1){
@@ -435,7 +435,7 @@ public class PlayerBaseUnit
 			growthAmount *= 1.2f ;
 		}
 		
-		Atk = (int)(mData.Attack1 + (Level - 1) * growthAmount + Floor(Level,5) * ((float)mData.Attack1 / 10.0f) + Floor(Level,2) * ((float)mData.Attack1 / 10.0f));
+		Atk = (int)(mData.Attack1 + (Level - 1) * growthAmount + (Floor(Level,5) / 5) * ((float)mData.Attack1 / 10.0f) + (Floor(Level,2) / 2) * ((float)mData.Attack1 / 10.0f));
 		
 		int rAtk = Atk + (int)(( addInterval / 100.0f) *Atk);
 		
@@ -467,7 +467,7 @@ public class PlayerBaseUnit
 			growthAmount *= 1.2f ;
 		}
 		
-		rHp = (int)(MData.HP1 + (Lv - 1) * growthAmount + Floor(Lv,5) * ((float)MData.HP1 / 10.0f) + Floor(Lv,2)  * ((float)MData.HP1 / 10.0f) );
+		rHp = (int)(MData.HP1 + (Lv - 1) * growthAmount + (Floor(Lv,5) / 5) * ((float)MData.HP1 / 10.0f) + (Floor(Lv,2) / 2)  * ((float)MData.HP1 / 10.0f) );
 
 		int Addtion = 0 ;
 		if(MData.Rare == 1){
@@ -515,7 +515,7 @@ public class PlayerBaseUnit
 			growthAmount *= 1.2f ;
 		}
 		
-		rHp = (int)(mData.HP1 + (Level - 1) * growthAmount + Floor(Level,5) * ((float)mData.HP1 / 10.0f) + Floor(Level,2)  * ((float)mData.HP1 / 10.0f) );
+		rHp = (int)(mData.HP1 + (Level - 1) * growthAmount + (Floor(Level,5) / 5) * ((float)mData.HP1 / 10.0f) + (Floor(Level,2) / 2)  * ((float)mData.HP1 / 10.0f) );
 	
 		rHp = rHp + (int)(( addInterval / 100.0f) *rHp);
 		

@@ -73,6 +73,13 @@ namespace Game.Tests
             Assert.NotEqual("5001", SoundManager.Inst.ASource.clip?.name);
             Play.Type("touch 0 0", "call " + Details + " Charac3DPress", "call " + Details + " Charac3DRelease", "call " + Details + " Charac3DClick", "touch");
             Assert.Equal("5001", SoundManager.Inst.ASource.clip.name);
+
+            // Level 10 adds HP1 / 10 for each multiple of 5 and of 2 reached: 45 + 9 x 1.152 + (2 + 5) x 4.5.
+            GameMain.Inst.PlayerPack[10005].Ability.Lv = 10;
+            Play.Type("call " + Details + " Back", "frames 30");
+            Pick("MonsPanel", 10005);
+            Play.Type("frames 30");
+            Assert.Equal("86", Play.Label("UI Root/UI009_MemberDetials /RightInfo/HpLabel"));
         }
 
         [Fact]

@@ -2410,7 +2410,7 @@ public class StageInfo : MonoBehaviour
         // Waits one frame so the unit's death handling above runs before the effect copies its
         // material.
         yield return null;
-        SkinnedMeshRenderer MonSkinned = unit.GetComponentInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer MonSkinned = unit.GetComponentInChildren<SkinnedMeshRenderer>(true);
 
         FXMotion fx = ParticlePool.Inst.LoadParticle(9811);
         if (fx)

@@ -117,12 +117,17 @@ public class StartPage : MonoBehaviour
 	/// </summary>
 	IEnumerator LoadLevel(string sceneName, EventDelegate evnDelegate = null)
 	{
+		if (evnDelegate != null)
+			DontDestroyOnLoad(transform.root.gameObject);
 		async = SceneManager.LoadSceneAsync(sceneName);
 		yield return async;
 
 
 		if (evnDelegate != null)
+		{
 			evnDelegate.Execute();
+			Destroy(transform.root.gameObject);
+		}
 
 
 

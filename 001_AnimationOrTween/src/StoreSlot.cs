@@ -71,15 +71,14 @@ public class StoreSlot : MonoBehaviour
                 // Multiplies in long then casts to int, so a large price times Count past int
                 // range wraps in the label.
                 _Coin.text = ((int)((long)data.Item.BuyPrice * data.Count)).ToString();
-                // Affordability compares against the unit price, not the total shown; with price
-                // 100, Count 3 and 150 coins the tile says buyable while showing 300.
-                if (GameMain.saveData.Coin >= data.Item.BuyPrice) IsEnoughtToBuy = true;
+                // Affordability compares against the total price shown, unit price times Count.
+                if (GameMain.saveData.Coin >= (long)data.Item.BuyPrice * data.Count) IsEnoughtToBuy = true;
             }
             else
             {
                 _CoinPic.spriteName = "icon_coin_mall";
                 _Coin.text = ((int)((long)data.Item.SaleGold * data.Count)).ToString();
-                if (GameMain.saveData.Gold >= data.Item.SaleGold) IsEnoughtToBuy = true;
+                if (GameMain.saveData.Gold >= (long)data.Item.SaleGold * data.Count) IsEnoughtToBuy = true;
             }
         }
         else
@@ -96,13 +95,13 @@ public class StoreSlot : MonoBehaviour
             {
                 _CoinPic.spriteName = "icon_coin";
                 _Coin.text = ((int)((long)data.NatureSkill.BuyCoinPrice * data.Count)).ToString();
-                if (GameMain.saveData.Coin >= data.NatureSkill.BuyCoinPrice) IsEnoughtToBuy = true;
+                if (GameMain.saveData.Coin >= (long)data.NatureSkill.BuyCoinPrice * data.Count) IsEnoughtToBuy = true;
             }
             else
             {
                 _CoinPic.spriteName = "icon_coin_mall";
                 _Coin.text = ((int)((long)data.NatureSkill.BuyGoldPrice * data.Count)).ToString();
-                if (GameMain.saveData.Gold >= data.NatureSkill.BuyGoldPrice) IsEnoughtToBuy = true;
+                if (GameMain.saveData.Gold >= (long)data.NatureSkill.BuyGoldPrice * data.Count) IsEnoughtToBuy = true;
             }
 
         }

@@ -388,6 +388,7 @@ public class UI000_Common : MonoBehaviour
         SoundManager.Inst.PlayAudio("Sound/Audio/Click01");
 
         _LanguagePanel.gameObject.SetActive(true);
+        TempLanguageIndex = GameMain.saveData.Laguage;
 
         _LanguagePanel.GetComponent<TweenScale>().ResetToBeginning();
         _LanguagePanel.GetComponent<TweenScale>().PlayForward();
@@ -701,6 +702,11 @@ public class UI000_Common : MonoBehaviour
         GameObject Itempfb = Grid.GetChild(0).gameObject;
 
         int count = Grid.transform.childCount;
+
+        for (int i = PlayerInst.Count; i < count; i++)
+        {
+            PlayerInst.Add(Grid.GetChild(i));
+        }
 
         if (pack.Count > count)
         {

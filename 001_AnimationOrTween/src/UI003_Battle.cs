@@ -1813,7 +1813,6 @@ public class UI003_Battle : MonoBehaviour {
 						MonsterSkillTween.enabled = true;
 						MonsterSkillTween.ResetToBeginning();
 						MonsterSkillTween.PlayReverse();
-						MonsterSkillObj.SetActive(false);
 						// This is one-shot and deactivates the bar once the reverse tween ends.
 						EventDelegate.Add(MonsterSkillTween.onFinished , SkillTweenMonsterEnd,true);
 					}

@@ -156,6 +156,7 @@ public class UI004_BattleTeam : MonoBehaviour {
 		ChaClassText.text = DataTableManager.GetTableString (50024);//"職業";
 
 		CharacModels = new List<GameObject> ();
+		IsMoveing = false;
 		// Every party adds one entry per slot, empty or not, so the list order is party by party
 		// and slot by slot. Each entry is named by its party index, and RotateTeam uses that name
 		// to pick the current party's models.

@@ -1370,7 +1370,7 @@ public class UI012_EatMain : MonoBehaviour
         // The old level is taken before the exp is added, so a level-up can be detected after it.
         int OldLevel = GameMain.Inst.getSlimeLevel(GameMain.saveData.Exp);
 
-        FromSlimeExp += Mathf.RoundToInt(pab.MData.Exp * (tempT.GetTalentPercect(GameMain.saveData.TalentLevel[5]) / 100.0f));
+        FromSlimeExp += Mathf.RoundToInt(pab.MData.Exp * (DataTableManager.GetTalentData(5).GetTalentPercect(GameMain.saveData.TalentLevel[5]) / 100.0f));
         GameMain.Inst.AddSlimeExp((uint)FromSlimeExp);
 
         PlayerExp.fillAmount = GameMain.Inst.funcGetExpLineFloat();
@@ -1877,7 +1877,6 @@ public class UI012_EatMain : MonoBehaviour
     private void SlimeGetTire()
     {
         int ClassA = UnityEngine.Random.Range(1, 101);
-        ClassA = 80;//TEST
         // Rolls 1..50 pick an attribute type (1..8), 51..75 a body type (9..11), and above 75 a
         // move type (12 or 13). The else branches are fallbacks for results outside the expected
         // ranges.

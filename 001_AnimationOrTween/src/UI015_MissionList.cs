@@ -247,6 +247,7 @@ public class UI015_MissionList : MonoBehaviour {
             }
             MissionObjs.Clear();
             MissionInitialize();
+            ReviewUI();
 
         }
 		catch(System.IndexOutOfRangeException e)

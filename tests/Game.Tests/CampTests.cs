@@ -176,6 +176,9 @@ namespace Game.Tests
             Assert.Equal("+ 60", Play.Label("UI Root/UI015_MissionList/ExpPlusLabel"));
             Assert.True(Play.Active("UI Root/UI028_LevelUpPanel"));
             Assert.Null(Play.Find("UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)"));
+            // The board shows the paid balance at once, and the empty-list hint.
+            Assert.Equal("5300", Play.Label("UI Root/UI015_MissionList/UpPanel/CoinLabel"));
+            Assert.True(Play.Active("UI Root/UI015_MissionList/QuesEmpty"));
         }
 
         [Fact]

@@ -125,9 +125,10 @@ public class UI026_SecretStoreList : MonoBehaviour {
             // 如果正好是時間抓要結束的時間(2)
             if ((TimeNow.Hour == HourCheck) || (TimeNow.Hour > HourCheck && TimeNow.Hour < HourCheck + 2))
             {
-                // The end time is today at H+2:00. For example, H = 14 gives 16:00 today. If more
+                // The end time is H+2 hours after today's midnight, so H = 22 or 23 ends the next day.
+                // For example, H = 14 gives 16:00 today. If more
                 // than one configured hour matches, the last match in the list sets the end time.
-                DateTime TimeTag = new DateTime(TimeNow.Year, TimeNow.Month, TimeNow.Day, (HourCheck + 2), 0, 0);
+                DateTime TimeTag = new DateTime(TimeNow.Year, TimeNow.Month, TimeNow.Day).AddHours(HourCheck + 2);
                 GameMain.saveData.SecretStoreEndTime = TimeTag.Ticks;
             }
         }

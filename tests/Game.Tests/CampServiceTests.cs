@@ -312,15 +312,13 @@ namespace Game.Tests
         static void SecretStoreHours(bool open)
         {
             int hour = DateTime.Now.Hour;
-            GameMain.Inst.SecretStoreRefreshTimeHour = new System.Collections.Generic.List<int> { open ? Math.Min(hour, 21) : (hour + 12) % 24 };
+            GameMain.Inst.SecretStoreRefreshTimeHour = new System.Collections.Generic.List<int> { open ? hour : (hour + 12) % 24 };
         }
 
         [Fact]
         public void SecretStoreOpensInItsHoursWithSixOffersAndTradesOneAskingForTwoUnits()
         {
             const string Slot = "UI Root/UI026_SecretStoreList/Missions/Scroll View/Grid/Board(Clone)";
-            // A window's end is stamped at H+2 o'clock of the same day: none starts late enough to cover 23:00.
-            if (DateTime.Now.Hour == 23) return;
             FirstCamp();
             SecretStoreHours(true);
             Town();

@@ -1066,8 +1066,8 @@ public class UI036_Explore : MonoBehaviour
                     TimeSpan cellTime = new TimeSpan(Ticks);
                     //回到熟悉格式
                     ExploreTimeLabel.text = cellTime.Hours.ToString("00") + ":" + cellTime.Minutes.ToString("00") + ":" + cellTime.Seconds.ToString("00");
-                    //當秒數整除600的時候 = 10 20 30 分鐘
-                    if (cellTime.TotalSeconds % 600 == 0)
+                    //當經過的段數多於已產生的事件時 = 10 20 30 分鐘
+                    if ((SearchAreahData[CurrentStageIndex].SearchNeedTime - Ticks) / SEARCH_CLIP_NEED_TIME > GameMain.saveData.SearchAreaData[CurrentStageIndex].EventList.Count)
                     {
                         InitView();
                     }
@@ -1075,6 +1075,10 @@ public class UI036_Explore : MonoBehaviour
                 else
                 {
                     ExploreTimeLabel.text = "00:00:00";
+                    if (!GetRewardObj.gameObject.activeSelf)
+                    {
+                        InitView();
+                    }
                 }
                 TimeCounter = 0;
             }

@@ -138,6 +138,14 @@ namespace Game.Tests
             Assert.Equal(3, Area(1).EventList.Count);
             Assert.Matches("^00:2[45]:[0-9][0-9]$", Play.Label("UI Root/UI036_Explore/AreaLists/ExploreTimeLabel"));
 
+            // The open screen picks up the next ten minutes within a second, and the end with its collect button.
+            Area(1).SearchAreaEndTime = DateTime.Now.Ticks + TimeSpan.FromMinutes(25).Ticks;
+            Play.Type("frames 70");
+            Assert.Equal(4, Area(1).EventList.Count);
+            Area(1).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.FromMinutes(1).Ticks;
+            Play.Type("frames 70");
+            Assert.True(Play.Active("UI Root/UI036_Explore/UnderPanel/UnderObj/Btns/GetRewardObj"));
+
             // Long past the end, no more events than the area's hour holds.
             Area(1).SearchAreaEndTime = DateTime.Now.Ticks - TimeSpan.FromDays(1).Ticks;
             Play.Type("call " + Explore + " SelectArea 1");

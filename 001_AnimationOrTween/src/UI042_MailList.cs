@@ -35,6 +35,9 @@ public class UI042_MailList : MonoBehaviour
     GameObject MialList;
     UIGrid MailGrid;
     MailVo CurrentMail = null;
+    MailVo ReadingMail = null;
+    MailVo DeletingMail = null;
+    MailVo ReceivingMail = null;
     List<Transform> MailObjs;
 
     GameObject MailContentObj;
@@ -149,6 +152,7 @@ public class UI042_MailList : MonoBehaviour
             if (!InLoad)
             {
                 InLoad = true;
+                DeletingMail = CurrentMail;
                 DBControlManager.Inst.DeleteMail(GameMain.saveData.Inherit_Code, GameMain.saveData.Inherit_Pwd, CurrentMail.id, DeleteMailComplete, DeleteMailFault);
             }
         }
@@ -160,9 +164,9 @@ public class UI042_MailList : MonoBehaviour
         // are not removed one by one.
         CorutineInstance.Inst.TimeWaitEventStart(null, 0.1F, delegate
         {
-            // Removal finds CurrentMail by reference, which works because CurrentMail is the same
+            // Removal finds DeletingMail by reference, which works because DeletingMail is the same
             // object held in MailVos.mail.
-            MailVos.mail.Remove(CurrentMail);
+            MailVos.mail.Remove(DeletingMail);
             for (int i = 0; i < MailObjs.Count; i++)
             {
                 Destroy(MailObjs[i].gameObject);
@@ -380,6 +384,7 @@ public class UI042_MailList : MonoBehaviour
                 if (!InLoad)
                 {
                     InLoad = true;
+                    ReadingMail = CurrentMail;
                     DBControlManager.Inst.ReadMail(GameMain.saveData.Inherit_Code, GameMain.saveData.Inherit_Pwd, CurrentMail.id, ReadMailComplete, ReadMailFault);
                 }
             }
@@ -390,6 +395,7 @@ public class UI042_MailList : MonoBehaviour
     {
         CorutineInstance.Inst.TimeWaitEventStart(null, 0.1F, delegate
         {
+            MailVo CurrentMail = ReadingMail;
             InLoad = false;
             // Read moves "1" to "2" and "3" to "4", keeping the attachment state, so "3" and "4"
             // can both still be claimed.
@@ -483,6 +489,7 @@ public class UI042_MailList : MonoBehaviour
                 if (!InLoad)
                 {
                     InLoad = true;
+                    ReceivingMail = CurrentMail;
                     DBControlManager.Inst.ReceiveMail(GameMain.saveData.Inherit_Code, GameMain.saveData.Inherit_Pwd, CurrentMail.id,ReceiveMailComplete, ReceiveMailFault);
                 }
             }
@@ -496,6 +503,7 @@ public class UI042_MailList : MonoBehaviour
         // straight after, so a failed request leaves local progress untouched.
         CorutineInstance.Inst.TimeWaitEventStart(delegate
         {
+            MailVo CurrentMail = ReceivingMail;
             // State "5" marks the mail as claimed, which hides the reward grid and shows the
             // claimed label the next time it is opened.
             CurrentMail.state = "5";

@@ -376,13 +376,15 @@ namespace Game.Tests
             Assert.Equal("Nora", Play.Label(Row + "BoardThemeLabel"));
             Assert.Equal("icon_mail", Play.Sprite(Row + "icon"));
 
+            // Closed before readMail.php or deleteMail.php answers, the answer still applies to its mail.
             Play.Type(Mail + "MailClick" + Slot);
             Assert.Equal("Hello", Play.Label("UI Root/UI042_MailList/MailContentObj/ContentLabel"));
-            Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "2");   // readMail.php answered
             Play.Type(Mail + "CloseMailReadPage");
+            Until(() => UI042_MailList.Inst.MailVos.mail[0].state == "2");
+            Play.Type(Mail + "MailClick" + Slot, Mail + "CloseMailReadPage");
             Assert.Equal("mail_read", Play.Sprite(Row + "icon"));
 
-            Play.Type(Mail + "MailClick" + Slot, Mail + "MailDeleteClick");
+            Play.Type(Mail + "MailClick" + Slot, Mail + "MailDeleteClick", Mail + "CloseMailReadPage");
             Until(() => Play.Find(Row + "icon") == null);
             Assert.Empty(UI042_MailList.Inst.MailVos.mail);
             Play.Type(Mail + "Back");

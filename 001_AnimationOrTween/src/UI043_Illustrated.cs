@@ -263,8 +263,8 @@ public class UI043_Illustrated : MonoBehaviour
         }
 
 
-        // Rebuilt with the Normal slot type, unlike Init, which uses Illustrated.
-        MonItemManager.Inst.ShowItem(IllustraterData, GameMain.Inst.IllustratorSortItem, IsReverse, MonItemSlotType.Normal);
+        // Rebuilt with the Illustrated slot type, the same as Init.
+        MonItemManager.Inst.ShowItem(IllustraterData, GameMain.Inst.IllustratorSortItem, IsReverse, MonItemSlotType.Illustrated);
         MonItemManager.Inst.AddEventCallbacks(ItemClick, ItemPress, ItemRelease);
         List<MonItemSlot> pMonItemSlot = MonItemManager.Inst.GetMonItemSlots();
 

@@ -215,6 +215,8 @@ public class UI044_IllustratorDetials : MonoBehaviour
         {
             CorutineInstance.Inst.TimeWaitEventStart((() =>
             {
+                if (!gameObject.activeSelf || DetialPBData != pbData || CharacModel != null)
+                    return;
                 CharacModel = GameMain.Inst.GetModel("Models/Monster", pbData.MData.Model);
                 // Set at this position and on layer 16 so the 3D camera switched on next can
                 // render it.
@@ -319,11 +321,10 @@ public class UI044_IllustratorDetials : MonoBehaviour
     {
         MoveLabel.text = GameMain.saveData.Energy.ToString();
         EnergyRcTimeLabel.text = GameMain.Inst.funcGetRecoverEnergyTimerString();
-        // The subtraction stops once AttackTime falls below one frame's time, so it never goes
-        // negative.
-        if (AttackTime >= Time.deltaTime)
+        // The countdown stops at zero, so it never goes negative.
+        if (AttackTime > 0f)
         {
-            AttackTime -= Time.deltaTime;
+            AttackTime = Mathf.Max(0f, AttackTime - Time.deltaTime);
         }
     }
 }

@@ -142,13 +142,13 @@ public class UrgentMissionSlot : MonoBehaviour
 		this.DescriptObj.SetActive(false);
 	}
 	/// <summary>
-	/// LastTime is never updated here, so the remaining time stays fixed unless Init is called
-	/// again.
+	/// LastTime advances by the real time elapsed each frame, so the remaining time counts down.
 	/// </summary>
 	private void LateUpdate()
 	{
 		if (this._uData != null)
 		{
+			this.LastTime += (long)(Time.unscaledDeltaTime * TimeSpan.TicksPerSecond);
 			long ticks = this.TempLastMinute - this.LastTime;
 			TimeSpan timeSpan = new TimeSpan(ticks);
 			// Shows only the largest nonzero unit, so 1 day 5 hours is displayed as 1 day.

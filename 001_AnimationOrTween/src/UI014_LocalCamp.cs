@@ -603,8 +603,8 @@ public class UI014_LocalCamp : MonoBehaviour
         {
             MissionData tmpData = DataTableManager.GetMissionData(GameMain.saveData.MissionActionRecord[i]);
 
-            // Type 0 missions count as complete at once. Types 1 and 2 need their course to equal
-            // Param; types 3 and 4 need a course of 1.
+            // Type 0 missions count as complete at once. Types 1, 2 and 4 need their course to equal
+            // Param; type 3 needs a course of 1.
             if (tmpData.Type == 0)
                 return true;
             else if (tmpData.Type == 1)
@@ -622,7 +622,7 @@ public class UI014_LocalCamp : MonoBehaviour
                 if (GameMain.saveData.MissionCourseRecord[i] == 1)
                     return true;
             }
-            else if (tmpData.Type == 4 && GameMain.saveData.MissionCourseRecord[i] == 1)
+            else if (tmpData.Type == 4 && GameMain.saveData.MissionCourseRecord[i] == tmpData.Param)
             {
                 return true;
             }

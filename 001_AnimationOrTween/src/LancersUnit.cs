@@ -205,7 +205,7 @@ public class LancersUnit : CharacterUnit
         {
             middleTile = null;
             // Skips the cell holding this unit itself (same faction and same list index).
-            if ((bool)list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
+            if (list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
                 continue;
             if (list2[i].coordinates.X == base.Cell.coordinates.X)
             {
@@ -330,7 +330,7 @@ public class LancersUnit : CharacterUnit
         for (int i = 0; i < list2.Count; i++)
         {
             middleTile = null;
-            if ((bool)list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
+            if (list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
                 continue;
             if (list2[i].coordinates.X == base.Cell.coordinates.X)
             {

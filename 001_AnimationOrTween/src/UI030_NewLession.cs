@@ -496,7 +496,7 @@ public class UI030_NewLession : MonoBehaviour
 		}
 		if (FlagCloseAll)
 		{
-			if ((bool)_3DUnit)
+			if (_3DUnit)
 			{
 				Object.Destroy(_3DUnit);
 			}
@@ -512,7 +512,7 @@ public class UI030_NewLession : MonoBehaviour
 		if (CurrentLession == "1_2")
 		{
 			base.transform.Find("OtherEnd/1_2").gameObject.SetActive(false);
-			if ((bool)_3DUnit)
+			if (_3DUnit)
 			{
 				Object.Destroy(_3DUnit);
 			}
@@ -549,7 +549,7 @@ public class UI030_NewLession : MonoBehaviour
 		if (CurrentLession == "1_3_1")
 		{
 			base.transform.Find("OtherEnd/1_3_1").gameObject.SetActive(false);
-			if ((bool)_3DUnit)
+			if (_3DUnit)
 			{
 				Object.Destroy(_3DUnit);
 			}
@@ -577,7 +577,7 @@ public class UI030_NewLession : MonoBehaviour
 		if (CurrentLession == "1_5_1")
 		{
 			base.transform.Find("OtherEnd/1_5_1").gameObject.SetActive(false);
-			if ((bool)_3DUnit)
+			if (_3DUnit)
 			{
 				Object.Destroy(_3DUnit);
 			}
@@ -595,7 +595,7 @@ public class UI030_NewLession : MonoBehaviour
 		{
 			CurrentLession = "1_6_1";
 			base.transform.Find("OtherEnd/1_6_1").gameObject.SetActive(true);
-			if ((bool)_3DUnit)
+			if (_3DUnit)
 			{
 				Object.Destroy(_3DUnit);
 			}
@@ -608,7 +608,7 @@ public class UI030_NewLession : MonoBehaviour
 		if (CurrentLession == "1_6_1")
 		{
 			base.transform.Find("OtherEnd/1_6_1").gameObject.SetActive(false);
-			if ((bool)_3DUnit)
+			if (_3DUnit)
 			{
 				Object.Destroy(_3DUnit);
 			}
@@ -625,7 +625,7 @@ public class UI030_NewLession : MonoBehaviour
 	{
 		CurrentLession = "7_open";
 		// The guide may already be destroyed when this is reached, hence the check.
-		if ((bool)_3DUnit)
+		if (_3DUnit)
 		{
 			_3DUnit.transform.position = new Vector3(5f, 5f, 8f);
 			_3DUnit.SetActive(false);
@@ -647,7 +647,7 @@ public class UI030_NewLession : MonoBehaviour
 
 	public void NewLession7_2_Open()
 	{
-		if ((bool)_3DUnit)
+		if (_3DUnit)
 		{
 			_3DUnit.transform.position = new Vector3(5f, 5f, 8f);
 			_3DUnit.SetActive(false);

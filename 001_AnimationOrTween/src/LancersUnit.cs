@@ -29,17 +29,17 @@ public class LancersUnit : CharacterUnit
     /// </summary>
     public override List<CharacterUnit> SearchCanAttackInRange()
     {
-        List<CharacterUnit> list = new List<CharacterUnit>();
-        List<CharacterUnit> list2 = new List<CharacterUnit>();
-        List<HexCell> list3 = new List<HexCell>(StageInfo.Inst.Tiles);
+        List<CharacterUnit> units = new List<CharacterUnit>();
+        List<CharacterUnit> inRange = new List<CharacterUnit>();
+        List<HexCell> tiles = new List<HexCell>(StageInfo.Inst.Tiles);
         // Cleared first so OnSkillShot never sees in-between cells from an earlier board state.
         middleTiles.Clear();
-        list.AddRange(StageInfo.Inst.Players);
-        list.AddRange(StageInfo.Inst.Enemys);
-        for (int i = 0; i < list.Count; i++)
+        units.AddRange(StageInfo.Inst.Players);
+        units.AddRange(StageInfo.Inst.Enemys);
+        for (int i = 0; i < units.Count; i++)
         {
             middleTile = null;
-            CharacterUnit characterUnit = list[i];
+            CharacterUnit characterUnit = units[i];
             // Skips only this unit itself (same faction and same list index), so allies in line
             // are returned as well as foes.
             if (characterUnit.CharacterFaction == base.CharacterFaction && characterUnit.ListIndex == base.ListIndex)
@@ -57,14 +57,14 @@ public class LancersUnit : CharacterUnit
                     {
                         if (Mathf.Abs(characterUnit.Cell.coordinates.Z - Cell.coordinates.Z) == 1)
                         {
-                            list2.Add(characterUnit);
+                            inRange.Add(characterUnit);
                         }
                         else
                         {
                             // The middle cell is looked up by coordinates rather than computed, so
                             // a missing cell at the board edge leaves middleTile null and the
                             // strike is dropped.
-                            middleTile = list3.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X && x.coordinates.Y == base.Cell.coordinates.Y - 1 && x.coordinates.Z == base.Cell.coordinates.Z + 1) { return true; } else { return false; };
                             });
@@ -74,11 +74,11 @@ public class LancersUnit : CharacterUnit
                     {
                         if (Mathf.Abs(characterUnit.Cell.coordinates.Z - Cell.coordinates.Z) == 1)
                         {
-                            list2.Add(characterUnit);
+                            inRange.Add(characterUnit);
                         }
                         else
                         {
-                            middleTile = list3.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X && x.coordinates.Y == base.Cell.coordinates.Y + 1 && x.coordinates.Z == base.Cell.coordinates.Z - 1) { return true; } else { return false; };
                             });
@@ -96,11 +96,11 @@ public class LancersUnit : CharacterUnit
                     {
                         if (Mathf.Abs(characterUnit.Cell.coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list2.Add(characterUnit);
+                            inRange.Add(characterUnit);
                         }
                         else
                         {
-                            middleTile = list3.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X + 1 && x.coordinates.Y == base.Cell.coordinates.Y && x.coordinates.Z == base.Cell.coordinates.Z - 1) { return true; } else { return false; };
                             });
@@ -110,11 +110,11 @@ public class LancersUnit : CharacterUnit
                     {
                         if (Mathf.Abs(characterUnit.Cell.coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list2.Add(characterUnit);
+                            inRange.Add(characterUnit);
                         }
                         else
                         {
-                            middleTile = list3.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X - 1 && x.coordinates.Y == base.Cell.coordinates.Y && x.coordinates.Z == base.Cell.coordinates.Z + 1) { return true; } else { return false; };
                             });
@@ -132,11 +132,11 @@ public class LancersUnit : CharacterUnit
                     {
                         if (Mathf.Abs(characterUnit.Cell.coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list2.Add(characterUnit);
+                            inRange.Add(characterUnit);
                         }
                         else
                         {
-                            middleTile = list3.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X + 1 && x.coordinates.Y == base.Cell.coordinates.Y - 1 && x.coordinates.Z == base.Cell.coordinates.Z) { return true; } else { return false; };
                             });
@@ -146,11 +146,11 @@ public class LancersUnit : CharacterUnit
                     {
                         if (Mathf.Abs(characterUnit.Cell.coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list2.Add(characterUnit);
+                            inRange.Add(characterUnit);
                         }
                         else
                         {
-                            middleTile = list3.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X - 1 && x.coordinates.Y == base.Cell.coordinates.Y + 1 && x.coordinates.Z == base.Cell.coordinates.Z) { return true; } else { return false; };
                             });
@@ -167,7 +167,7 @@ public class LancersUnit : CharacterUnit
                     // Dictionary.Add throws on a duplicate key, but each unit is visited once per
                     // call after the Clear, so keys are unique.
                     middleTiles.Add(characterUnit, middleTile);
-                    list2.Add(characterUnit);
+                    inRange.Add(characterUnit);
                 }
                 else
                 {
@@ -190,7 +190,7 @@ public class LancersUnit : CharacterUnit
                 }
             }
         }
-        return list2;
+        return inRange;
     }
 
     /// <summary>
@@ -199,27 +199,27 @@ public class LancersUnit : CharacterUnit
     /// </summary>
     public override List<HexCell> GetAttackHoles(List<HexCell> Maps)
     {
-        List<HexCell> list = new List<HexCell>();
-        List<HexCell> list2 = new List<HexCell>(StageInfo.Inst.Tiles);
-        for (int i = 0; i < list2.Count; i++)
+        List<HexCell> holes = new List<HexCell>();
+        List<HexCell> tiles = new List<HexCell>(StageInfo.Inst.Tiles);
+        for (int i = 0; i < tiles.Count; i++)
         {
             middleTile = null;
             // Skips the cell holding this unit itself (same faction and same list index).
-            if (list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
+            if (tiles[i].GetCellCharacter() && tiles[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && tiles[i].GetCellCharacter().ListIndex == base.ListIndex)
                 continue;
-            if (list2[i].coordinates.X == base.Cell.coordinates.X)
+            if (tiles[i].coordinates.X == base.Cell.coordinates.X)
             {
-                if (Mathf.Abs(list2[i].coordinates.Z - Cell.coordinates.Z) <= 2)
+                if (Mathf.Abs(tiles[i].coordinates.Z - Cell.coordinates.Z) <= 2)
                 {
-                    if (list2[i].coordinates.Z - Cell.coordinates.Z > 0)
+                    if (tiles[i].coordinates.Z - Cell.coordinates.Z > 0)
                     {
-                        if (Mathf.Abs(list2[i].coordinates.Z - Cell.coordinates.Z) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.Z - Cell.coordinates.Z) == 1)
                         {
-                            list.Add(list2[i]);
+                            holes.Add(tiles[i]);
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X && x.coordinates.Y == base.Cell.coordinates.Y - 1 && x.coordinates.Z == base.Cell.coordinates.Z + 1) { return true; } else { return false; };
                             });
@@ -227,13 +227,13 @@ public class LancersUnit : CharacterUnit
                     }
                     else
                     {
-                        if (Mathf.Abs(list2[i].coordinates.Z - Cell.coordinates.Z) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.Z - Cell.coordinates.Z) == 1)
                         {
-                            list.Add(list2[i]);
+                            holes.Add(tiles[i]);
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X && x.coordinates.Y == base.Cell.coordinates.Y + 1 && x.coordinates.Z == base.Cell.coordinates.Z - 1) { return true; } else { return false; };
                             });
@@ -241,19 +241,19 @@ public class LancersUnit : CharacterUnit
                     }
                 }
             }
-            else if (list2[i].coordinates.Y == base.Cell.coordinates.Y)
+            else if (tiles[i].coordinates.Y == base.Cell.coordinates.Y)
             {
-                if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) <= 2)
+                if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) <= 2)
                 {
-                    if (list2[i].coordinates.X - Cell.coordinates.X > 0)
+                    if (tiles[i].coordinates.X - Cell.coordinates.X > 0)
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list.Add(list2[i]);
+                            holes.Add(tiles[i]);
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X + 1 && x.coordinates.Y == base.Cell.coordinates.Y && x.coordinates.Z == base.Cell.coordinates.Z - 1) { return true; } else { return false; };
                             });
@@ -261,13 +261,13 @@ public class LancersUnit : CharacterUnit
                     }
                     else
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list.Add(list2[i]);
+                            holes.Add(tiles[i]);
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X - 1 && x.coordinates.Y == base.Cell.coordinates.Y && x.coordinates.Z == base.Cell.coordinates.Z + 1) { return true; } else { return false; };
                             });
@@ -275,19 +275,19 @@ public class LancersUnit : CharacterUnit
                     }
                 }
             }
-            else if (list2[i].coordinates.Z == base.Cell.coordinates.Z)
+            else if (tiles[i].coordinates.Z == base.Cell.coordinates.Z)
             {
-                if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) <= 2)
+                if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) <= 2)
                 {
-                    if (list2[i].coordinates.X - Cell.coordinates.X > 0)
+                    if (tiles[i].coordinates.X - Cell.coordinates.X > 0)
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list.Add(list2[i]);
+                            holes.Add(tiles[i]);
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X + 1 && x.coordinates.Y == base.Cell.coordinates.Y - 1 && x.coordinates.Z == base.Cell.coordinates.Z) { return true; } else { return false; };
                             });
@@ -295,13 +295,13 @@ public class LancersUnit : CharacterUnit
                     }
                     else
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            list.Add(list2[i]);
+                            holes.Add(tiles[i]);
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X - 1 && x.coordinates.Y == base.Cell.coordinates.Y + 1 && x.coordinates.Z == base.Cell.coordinates.Z) { return true; } else { return false; };
                             });
@@ -313,10 +313,10 @@ public class LancersUnit : CharacterUnit
             // distance-1 cells were already added inside the branches.
             if (middleTile && IsCellTraversable(middleTile))
             {
-                list.Add(list2[i]);
+                holes.Add(tiles[i]);
             }
         }
-        return list;
+        return holes;
     }
 
     /// <summary>
@@ -325,29 +325,29 @@ public class LancersUnit : CharacterUnit
     /// </summary>
     public override List<HexCell> GetCannotAttackHoles(List<HexCell> Maps)
     {
-        List<HexCell> list = new List<HexCell>();
-        List<HexCell> list2 = new List<HexCell>(StageInfo.Inst.Tiles);
-        for (int i = 0; i < list2.Count; i++)
+        List<HexCell> holes = new List<HexCell>();
+        List<HexCell> tiles = new List<HexCell>(StageInfo.Inst.Tiles);
+        for (int i = 0; i < tiles.Count; i++)
         {
             middleTile = null;
-            if (list2[i].GetCellCharacter() && list2[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && list2[i].GetCellCharacter().ListIndex == base.ListIndex)
+            if (tiles[i].GetCellCharacter() && tiles[i].GetCellCharacter().CharacterFaction == base.CharacterFaction && tiles[i].GetCellCharacter().ListIndex == base.ListIndex)
                 continue;
-            if (list2[i].coordinates.X == base.Cell.coordinates.X)
+            if (tiles[i].coordinates.X == base.Cell.coordinates.X)
             {
-                if (Mathf.Abs(list2[i].coordinates.Z - Cell.coordinates.Z) <= 2)
+                if (Mathf.Abs(tiles[i].coordinates.Z - Cell.coordinates.Z) <= 2)
                 {
-                    if (list2[i].coordinates.Z - Cell.coordinates.Z > 0)
+                    if (tiles[i].coordinates.Z - Cell.coordinates.Z > 0)
                     {
-                        if (Mathf.Abs(list2[i].coordinates.Z - Cell.coordinates.Z) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.Z - Cell.coordinates.Z) == 1)
                         {
-                            if (IsCellCannotAtk(list2[i]))
+                            if (IsCellCannotAtk(tiles[i]))
                             {
-                                list.Add(list2[i]);
+                                holes.Add(tiles[i]);
                             }
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X && x.coordinates.Y == base.Cell.coordinates.Y - 1 && x.coordinates.Z == base.Cell.coordinates.Z + 1) { return true; } else { return false; };
                             });
@@ -355,16 +355,16 @@ public class LancersUnit : CharacterUnit
                     }
                     else
                     {
-                        if (Mathf.Abs(list2[i].coordinates.Z - Cell.coordinates.Z) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.Z - Cell.coordinates.Z) == 1)
                         {
-                            if (IsCellCannotAtk(list2[i]))
+                            if (IsCellCannotAtk(tiles[i]))
                             {
-                                list.Add(list2[i]);
+                                holes.Add(tiles[i]);
                             }
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X && x.coordinates.Y == base.Cell.coordinates.Y + 1 && x.coordinates.Z == base.Cell.coordinates.Z - 1) { return true; } else { return false; };
                             });
@@ -372,22 +372,22 @@ public class LancersUnit : CharacterUnit
                     }
                 }
             }
-            else if (list2[i].coordinates.Y == base.Cell.coordinates.Y)
+            else if (tiles[i].coordinates.Y == base.Cell.coordinates.Y)
             {
-                if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) <= 2)
+                if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) <= 2)
                 {
-                    if (list2[i].coordinates.X - Cell.coordinates.X > 0)
+                    if (tiles[i].coordinates.X - Cell.coordinates.X > 0)
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            if (IsCellCannotAtk(list2[i]))
+                            if (IsCellCannotAtk(tiles[i]))
                             {
-                                list.Add(list2[i]);
+                                holes.Add(tiles[i]);
                             }
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X + 1 && x.coordinates.Y == base.Cell.coordinates.Y && x.coordinates.Z == base.Cell.coordinates.Z - 1) { return true; } else { return false; };
                             });
@@ -395,16 +395,16 @@ public class LancersUnit : CharacterUnit
                     }
                     else
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            if (IsCellCannotAtk(list2[i]))
+                            if (IsCellCannotAtk(tiles[i]))
                             {
-                                list.Add(list2[i]);
+                                holes.Add(tiles[i]);
                             }
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X - 1 && x.coordinates.Y == base.Cell.coordinates.Y && x.coordinates.Z == base.Cell.coordinates.Z + 1) { return true; } else { return false; };
                             });
@@ -412,22 +412,22 @@ public class LancersUnit : CharacterUnit
                     }
                 }
             }
-            else if(list2[i].coordinates.Z == base.Cell.coordinates.Z)
+            else if(tiles[i].coordinates.Z == base.Cell.coordinates.Z)
             {
-                if(Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) <= 2)
+                if(Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) <= 2)
                 {
-                    if(list2[i].coordinates.X - Cell.coordinates.X > 0)
+                    if(tiles[i].coordinates.X - Cell.coordinates.X > 0)
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            if (IsCellCannotAtk(list2[i]))
+                            if (IsCellCannotAtk(tiles[i]))
                             {
-                                list.Add(list2[i]);
+                                holes.Add(tiles[i]);
                             }
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X + 1 && x.coordinates.Y == base.Cell.coordinates.Y - 1 && x.coordinates.Z == base.Cell.coordinates.Z) { return true; } else { return false; };
                             });
@@ -435,16 +435,16 @@ public class LancersUnit : CharacterUnit
                     }
                     else
                     {
-                        if (Mathf.Abs(list2[i].coordinates.X - Cell.coordinates.X) == 1)
+                        if (Mathf.Abs(tiles[i].coordinates.X - Cell.coordinates.X) == 1)
                         {
-                            if (IsCellCannotAtk(list2[i]))
+                            if (IsCellCannotAtk(tiles[i]))
                             {
-                                list.Add(list2[i]);
+                                holes.Add(tiles[i]);
                             }
                         }
                         else
                         {
-                            middleTile = list2.Find((HexCell x) =>
+                            middleTile = tiles.Find((HexCell x) =>
                             {
                                 if (x.coordinates.X == base.Cell.coordinates.X - 1 && x.coordinates.Y == base.Cell.coordinates.Y + 1 && x.coordinates.Z == base.Cell.coordinates.Z) { return true; } else { return false; };
                             });
@@ -454,12 +454,12 @@ public class LancersUnit : CharacterUnit
             }
             // For two-cell reach the middle must still be traversable; a blocked line is not
             // listed here at all.
-            if (middleTile && IsCellTraversable(middleTile) && IsCellCannotAtk(list2[i]))
+            if (middleTile && IsCellTraversable(middleTile) && IsCellCannotAtk(tiles[i]))
             {
-                list.Add(list2[i]);
+                holes.Add(tiles[i]);
             }
         }
-        return list;
+        return holes;
     }
 
     /// <summary>
@@ -494,36 +494,36 @@ public class LancersUnit : CharacterUnit
 
         // Rerunning the search refreshes middleTiles against the current board before it is read
         // below.
-        List<CharacterUnit> list = SearchCanAttackInRange();
-        if (list != null)
+        List<CharacterUnit> inRange = SearchCanAttackInRange();
+        if (inRange != null)
         {
-            if (list.Count > 0)
+            if (inRange.Count > 0)
             {
-                // If target[0] is not in the list, nothing is struck and the callback is invoked
+                // If target[0] is not in range, nothing is struck and the callback is invoked
                 // so the turn flow can continue.
-                if (!list.Contains(_target) && _del != null)
+                if (!inRange.Contains(_target) && _del != null)
                 {
                     _del();
                 }
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < inRange.Count; i++)
                 {
-                    if (list[i] == _target)
+                    if (inRange[i] == _target)
                     {
-                        if (middleTiles.ContainsKey(list[i]))
+                        if (middleTiles.ContainsKey(inRange[i]))
                         {
-                            List<HexCell> list3 = new List<HexCell>();
-                            list3.Add(middleTiles[list[i]]);
+                            List<HexCell> path = new List<HexCell>();
+                            path.Add(middleTiles[inRange[i]]);
                             // Moves exactly one cell, the stored in-between cell, then strikes
                             // from there through MoveEnd.
-                            StartCoroutine(PlayMove(this, list3, middleTiles[list[i]], MoveEnd));
+                            StartCoroutine(PlayMove(this, path, middleTiles[inRange[i]], MoveEnd));
                         }
                         else
                         {
-                            List<CharacterUnit> list4 = new List<CharacterUnit>();
-                            list4.Add(_target);
+                            List<CharacterUnit> targets = new List<CharacterUnit>();
+                            targets.Add(_target);
                             // Distance-1 targets have no middleTiles entry and are struck in
                             // place.
-                            base.OnSkillShot(list4, _skill, _del);
+                            base.OnSkillShot(targets, _skill, _del);
                         }
                         break;
                     }
@@ -549,9 +549,9 @@ public class LancersUnit : CharacterUnit
     /// </summary>
     public void MoveEnd()
     {
-        List<CharacterUnit> list = new List<CharacterUnit>();
-        list.Add(_target);
-        base.OnSkillShot(list, _skill, _del);
+        List<CharacterUnit> targets = new List<CharacterUnit>();
+        targets.Add(_target);
+        base.OnSkillShot(targets, _skill, _del);
     }
 
     /// <summary>

@@ -291,7 +291,7 @@ public class GameMain : MonoBehaviour
     [HideInInspector]
     public int SlimeClickBaseMoney = 1;
     [HideInInspector]
-    public long SlimeClickBaseSubtrackTime = 10000000;
+    public long SlimeClickBaseSubtrackTime = TimeSpan.TicksPerSecond;
     [HideInInspector]
     public int SlimeClickBaseGetGoldRate = 5;
 
@@ -821,7 +821,7 @@ public class GameMain : MonoBehaviour
         }
         if (saveData.WishPoolNSkillStartTimeTicks == 0)
         {
-            saveData.WishPoolNSkillStartTimeTicks = DateTime.Now.Ticks + 36000000000;
+            saveData.WishPoolNSkillStartTimeTicks = DateTime.Now.Ticks + TimeSpan.TicksPerHour;
             saveData.WishPoolNSkillScore = 0;
             saveData.WishPoolNSkillTargetSkillID = 80038;
             saveData.WishPoolNSkillWishCounter = 0;

@@ -404,13 +404,12 @@ public class UI010_WorldBag : MonoBehaviour {
 				CurrentSelectItemUnit.IData.UseClass == 9 ||
 				CurrentSelectItemUnit.IData.UseClass == 10) {
 				// A timed item cancels the ad buff and replaces the active item. Its end time does
-				// not add up across units. A tick is 100 ns, so 600000000 ticks is one minute;
-				// ParamB 30 lasts 30 minutes.
+				// not add up across units. ParamB is in minutes, so ParamB 30 lasts 30 minutes.
 				GameMain.saveData.UseAdBuff = false;
 				GameMain.saveData.UseAdBuffEndTime = 0;
 				GameMain.saveData.UseItemID = CurrentSelectItemUnit.ID;
 				DateTime DT = DateTime.Now;
-				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamB * 600000000L; //600000000 -> 1分鐘.
+				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamB * TimeSpan.TicksPerMinute;
 				str = DataTableManager.GetTableString(CurrentSelectItemUnit.IData.UseDescript);
 			} else if (CurrentSelectItemUnit.IData.UseClass == 7 ||
 				CurrentSelectItemUnit.IData.UseClass == 8) {
@@ -419,7 +418,7 @@ public class UI010_WorldBag : MonoBehaviour {
 				GameMain.saveData.UseItemID = CurrentSelectItemUnit.ID;
 				DateTime DT = DateTime.Now;
 				// Same as above, but the duration comes from ParamC.
-				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamC * 600000000L; //600000000 -> 1分鐘.
+				GameMain.saveData.UseItemEndTime = DT.Ticks  + CurrentSelectItemUnit.IData.ParamC * TimeSpan.TicksPerMinute;
 				str = DataTableManager.GetTableString(CurrentSelectItemUnit.IData.UseDescript);
 			} else if (CurrentSelectItemUnit.IData.UseClass == 11) {
 				int rP = 0;

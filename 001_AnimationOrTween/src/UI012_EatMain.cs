@@ -178,7 +178,7 @@ public class UI012_EatMain : MonoBehaviour
     /// <summary>
     /// 史萊姆平時的採收間隔時間 10000000f = 1sec
     /// </summary>
-    private long ClickSubtrackTime = 10000000L;
+    private long ClickSubtrackTime = TimeSpan.TicksPerSecond;
 
     /// <summary>
     /// 開啟

@@ -1325,9 +1325,8 @@ public class UI014_LocalCamp : MonoBehaviour
             // The ID and its cooldown are appended together so both lists keep the same index for
             // each entry.
             GameMain.saveData.GeneralLevelWinID.Add(_BattleData.ID);
-            // Ticks are 100 ns, so 600000000 ticks is one minute; a 30-minute ColdDownMinute adds
-            // 18,000,000,000 ticks to now.
-            GameMain.saveData.GeneralLevelColdDownTime.Add(System.DateTime.Now.Ticks + ((long)_CampData.ColdDownMinute * 600000000L));
+            // ColdDownMinute is in minutes, so 30 puts the cooldown's end 30 minutes from now.
+            GameMain.saveData.GeneralLevelColdDownTime.Add(System.DateTime.Now.Ticks + ((long)_CampData.ColdDownMinute * TimeSpan.TicksPerMinute));
             // Decorations are disabled only when a raid was actually fought during this visit.
             if (_BattleData != null)
                 LocalCampStage.Inst.SetBattleDecorateDisable(_BattleData);

@@ -158,18 +158,16 @@ public class UI032_WorldBossMainPage : MonoBehaviour
 		if (worldBossVo.bossTime > 0)
 		{
 			BossTimeLeftText.text = DataTableManager.GetTableString(50380);
-			// bossTime is in seconds and a TimeSpan tick is 100 ns, so multiplying by 10,000,000
-			// converts it. For example, 3725 s shows as 01:02:05. Only the Hours component is
-			// shown, so whole days are dropped.
-			TimeSpan dtime = new TimeSpan(worldBossVo.bossTime * 10000000L);
+			// bossTime is in seconds. For example, 3725 s shows as 01:02:05. Only the Hours component
+			// is shown, so whole days are dropped.
+			TimeSpan dtime = new TimeSpan(worldBossVo.bossTime * TimeSpan.TicksPerSecond);
 			BossTimeLeftLabel.text = dtime.Hours.ToString("00") + ":" + dtime.Minutes.ToString("00") + ":" + dtime.Seconds.ToString("00");
 		}
 		else {
 			BossTimeLeftText.text = DataTableManager.GetTableString(50449);
 			// Here bossTime is zero or negative, meaning seconds since the fight ended.
-			// 36,000,000,000 ticks is one hour, so the label counts down an hour from the end. For
-			// example, -600 shows 00:50:00.
-			TimeSpan dtime = new TimeSpan(36000000000 + worldBossVo.bossTime * 10000000L);
+			// The label counts down an hour from the end. For example, -600 shows 00:50:00.
+			TimeSpan dtime = new TimeSpan(TimeSpan.TicksPerHour + worldBossVo.bossTime * TimeSpan.TicksPerSecond);
 			BossTimeLeftLabel.text = dtime.Hours.ToString("00") + ":" + dtime.Minutes.ToString("00") + ":" + dtime.Seconds.ToString("00");
 		}
 
@@ -202,7 +200,7 @@ public class UI032_WorldBossMainPage : MonoBehaviour
 			BossNextTimeTitle.text = DataTableManager.GetTableString(50383);
 			// playerTime is also in seconds, but only hours and minutes are shown. For example,
 			// 5400 shows 01:30.
-			TimeSpan ttime = new TimeSpan(worldBossVo.playerTime * 10000000L);
+			TimeSpan ttime = new TimeSpan(worldBossVo.playerTime * TimeSpan.TicksPerSecond);
 			BossNextTimeLabel.text = ttime.Hours.ToString("00") + ":" + ttime.Minutes.ToString("00");
 			// Zero means the player can fight now, so the wait labels are hidden.
 			if (worldBossVo.playerTime == 0)
@@ -784,7 +782,7 @@ public class UI032_WorldBossMainPage : MonoBehaviour
 			{
 				BossTimeLeftText.text = DataTableManager.GetTableString(50380);
 				worldBossVo.bossTime--;
-				TimeSpan dtime = new TimeSpan(worldBossVo.bossTime * 10000000L);
+				TimeSpan dtime = new TimeSpan(worldBossVo.bossTime * TimeSpan.TicksPerSecond);
 				BossTimeLeftLabel.text = dtime.Hours.ToString("00") + ":" + dtime.Minutes.ToString("00") + ":" + dtime.Seconds.ToString("00");
 			}
 			else
@@ -793,7 +791,7 @@ public class UI032_WorldBossMainPage : MonoBehaviour
 				// bossTime keeps decreasing below zero so the post-fight one-hour countdown above
 				// keeps running. The sign is what switches between the two label texts.
 				worldBossVo.bossTime--;
-				TimeSpan dtime = new TimeSpan(36000000000 + worldBossVo.bossTime * 10000000L);
+				TimeSpan dtime = new TimeSpan(TimeSpan.TicksPerHour + worldBossVo.bossTime * TimeSpan.TicksPerSecond);
 				BossTimeLeftLabel.text = dtime.Hours.ToString("00") + ":" + dtime.Minutes.ToString("00") + ":" + dtime.Seconds.ToString("00");
 			}
 
@@ -802,7 +800,7 @@ public class UI032_WorldBossMainPage : MonoBehaviour
 			if (worldBossVo.playerTime > 0)
 			{
 				worldBossVo.playerTime--;
-				TimeSpan ttime = new TimeSpan(worldBossVo.playerTime * 10000000L);
+				TimeSpan ttime = new TimeSpan(worldBossVo.playerTime * TimeSpan.TicksPerSecond);
 				BossNextTimeLabel.text = ttime.Hours.ToString("00") + ":" + ttime.Minutes.ToString("00");
 			}
 		}

@@ -94,7 +94,7 @@ public class UrgentMissionSlot : MonoBehaviour
 		this._EnergyCost.width = 60 * data.APCost;
 		// 600,000,000 ticks is one minute (10,000,000 ticks per second times 60), so 30 minutes
 		// becomes 18,000,000,000 ticks.
-		this.TempLastMinute = data.LastMinute * 600000000L;
+		this.TempLastMinute = data.LastMinute * TimeSpan.TicksPerMinute;
 	}
 	/// <summary>
 	/// Reads the reward from the given slot rather than from this one; rewards other than skills

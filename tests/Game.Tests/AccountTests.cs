@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs A5, B6, C1, C2: transfer code, bind, upload, restore and rename against the server stand-in.</summary>
+    /// <summary>Transfer code, bind, upload, restore and rename against the server stand-in.</summary>
     public class AccountTests
     {
         const string Common = "call \"UI Root/UI000_Common\" ";

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs K1-K3: fight a stage from the camp raid panel, win and collect, lose or forfeit.
+    /// Fight a stage from the camp raid panel, win and collect, lose or forfeit.
     ///
     /// A won battle by typed commands: on a fresh data folder (`dotnet run --project Player`, or Play.Start() in a
     /// test) type ToFirstBattle, then WinFirstBattle, one command a line ("" below is one " when typed). The first

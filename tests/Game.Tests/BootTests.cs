@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs A1-A4: boot gate, intro, new guest profile, continue a saved profile.</summary>
+    /// <summary>Boot gate, intro, new guest profile, continue a saved profile.</summary>
     public class BootTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs E5, E7-E14: raids, map store, teleport marks and list, reward bird, secret store, urgent missions, level-up panel.</summary>
+    /// <summary>Raids, map store, teleport marks and list, reward bird, secret store, urgent missions, level-up panel.</summary>
     public class CampServiceTests
     {
         const string Common = "\"UI Root/UI000_Common\"";
@@ -47,7 +47,7 @@ namespace Game.Tests
         public void RaidSweepsAWonFightOnceAndFiveTimes()
         {
             const string Camp = "\"UI Root/UI014_LocalCamp\"";
-            // The first fight (tile 911, camp 88001) won in a real battle, back in the camp (job K2).
+            // The first fight (tile 911, camp 88001) won in a real battle, back in the camp.
             Play.Start();
             BattleTests.WinTheFirstBattle();
             Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200", "call " + Camp + " RaidBack", "frames 2");
@@ -106,7 +106,7 @@ namespace Game.Tests
             const string Yes1 = "call \"UI Root/UI000_Common/MissionDialog/OneCheck/Yes\" OnClick";
             const string Board = "\"UI Root/UI015_MissionList/Missions/Scroll View/Grid/MissionBoard(Clone)\"";
             FirstCamp();
-            // Claiming the welcome mission of tile 931 (60 exp) takes the slime to level 2 (job E4).
+            // Claiming the welcome mission of tile 931 (60 exp) takes the slime to level 2.
             Play.Type("tap MapOriginPos/931", "frames 2", "call \"UI Root/UI000_Common/MissionDialog/TwoCheck/Yes\" OnClick", "frames 10",
                 "call \"UI Root/UI014_LocalCamp\" OpenMission", "frames 2", "call \"UI Root/UI015_MissionList\" MissionClick " + Board, "frames 2",
                 Yes1, "frames 10", "call \"UI Root/UI015_MissionList\" MissionConfirmClick " + Board, "frames 2", Yes1, "frames 10");

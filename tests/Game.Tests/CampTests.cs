@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs D1-D3 (enter or switch a stage incl. the Black Sea, clear a stage or a world, the ending) and E1-E4 (walk the
-    /// camp map, treasure, NPC mission, mission reward).</summary>
+    /// <summary>Enter or switch a stage incl. the Black Sea, clear a stage or a world, the ending; walk the camp map, treasure,
+    /// NPC mission, mission reward.</summary>
     public class CampTests
     {
         const string Yes2 = "call \"UI Root/UI000_Common/MissionDialog/TwoCheck/Yes\" OnClick";

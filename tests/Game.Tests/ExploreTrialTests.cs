@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs N1-N2 (explore: dispatch, collect, speed up, unlock a slot) and O1 (attribute trial).</summary>
+    /// <summary>Explore (dispatch, collect, speed up, unlock a slot) and the attribute trial.</summary>
     public class ExploreTrialTests
     {
         const string Explore = "\"UI Root/UI036_Explore\"";

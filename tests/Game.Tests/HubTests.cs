@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs B1-B3 (hub, settings, language) and P1-P3 (tutorial, energy, pause/quit and notification).</summary>
+    /// <summary>Hub, settings, language, tutorial, energy, pause/quit and notification.</summary>
     public class HubTests
     {
         const string Hub = "\"UI Root/UI002_Main\"";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs J1 (shop), B4 (energy cap for gold), B5 (limited-time sale), E6 (raid counts) over the stand-in store.</summary>
+    /// <summary>Shop, energy cap for gold, limited-time sale and raid counts over the stand-in store.</summary>
     public class ShopTests
     {
         const string Hub = "\"UI Root/UI002_Main\"";

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs I1-I6: the slime farm (UI012_EatMain) with its material, catch and talent screens.</summary>
+    /// <summary>The slime farm (UI012_EatMain) with its material, catch and talent screens.</summary>
     public class SlimeFarmTests
     {
         const string Farm = "\"UI Root/UI012_EatMain\"";

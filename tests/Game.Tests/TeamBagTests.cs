@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs F1-F3, G1-G4, H1-H2: nature skills, encyclopedia, wish pools, teams, monsters, bag and capacity.</summary>
+    /// <summary>Nature skills, encyclopedia, wish pools, teams, monsters, bag and capacity.</summary>
     public class TeamBagTests
     {
         const string Common = "\"UI Root/UI000_Common/";

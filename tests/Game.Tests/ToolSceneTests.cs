@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs Q1-Q3: particle previews, map editors, debug overlay and overrides.</summary>
+    /// <summary>Particle previews, map editors, debug overlay and overrides.</summary>
     public class ToolSceneTests
     {
         const string Grid = "UI Root/PopupList/Scroll View/Grid/";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs L1-L6 (world boss) and M1-M3 (mail) in the town, against the server stand-in.</summary>
+    /// <summary>World boss and mail in the town, against the server stand-in.</summary>
     public class WorldBossMailTests : System.IDisposable
     {
         const string Common = "call \"UI Root/UI000_Common\" ";
@@ -29,7 +29,7 @@ namespace Game.Tests
             for (int i = 0; i < 200 && !shown(); i++) Play.Type("frames 6");
         }
 
-        /// <summary>A new profile past the first tutorial, bound as Mika with password 1234 (C1) unless not asked, in the town (slime on 5222).</summary>
+        /// <summary>A new profile past the first tutorial, bound as Mika with password 1234 unless not asked, in the town (slime on 5222).</summary>
         static void Town(bool bound = true)
         {
             Play.FirstCamp();
@@ -188,7 +188,7 @@ namespace Game.Tests
             Assert.Equal("BOSS_win", Play.Sprite(Page + "UpPanel/BossSuccess/Icon"));
             Assert.Equal("10", Play.Label(Page + "RankOurObj/DmgLabel"));
             Assert.Equal("2", Play.Label(Page + "RankOurObj/RankTitle"));
-            Assert.True(Play.Active(Page + "UnderPanel/RewardObj"));   // the fallen boss's reward waits (L5)
+            Assert.True(Play.Active(Page + "UnderPanel/RewardObj"));   // the fallen boss's reward waits
         }
 
         [Fact]

@@ -35,9 +35,8 @@ public class UI042_MailList : MonoBehaviour
     GameObject MialList;
     UIGrid MailGrid;
     MailVo CurrentMail = null;
-    MailVo ReadingMail = null;
-    MailVo DeletingMail = null;
-    MailVo ReceivingMail = null;
+    // The mail of the read, claim or delete request in flight; InLoad lets only one run at a time.
+    MailVo LoadingMail = null;
     List<Transform> MailObjs;
 
     GameObject MailContentObj;
@@ -152,7 +151,7 @@ public class UI042_MailList : MonoBehaviour
             if (!InLoad)
             {
                 InLoad = true;
-                DeletingMail = CurrentMail;
+                LoadingMail = CurrentMail;
                 DBControlManager.Inst.DeleteMail(GameMain.saveData.Inherit_Code, GameMain.saveData.Inherit_Pwd, CurrentMail.id, DeleteMailComplete, DeleteMailFault);
             }
         }
@@ -164,9 +163,9 @@ public class UI042_MailList : MonoBehaviour
         // are not removed one by one.
         CorutineInstance.Inst.TimeWaitEventStart(null, 0.1F, delegate
         {
-            // Removal finds DeletingMail by reference, which works because DeletingMail is the same
+            // Removal finds LoadingMail by reference, which works because LoadingMail is the same
             // object held in MailVos.mail.
-            MailVos.mail.Remove(DeletingMail);
+            MailVos.mail.Remove(LoadingMail);
             for (int i = 0; i < MailObjs.Count; i++)
             {
                 Destroy(MailObjs[i].gameObject);
@@ -384,7 +383,7 @@ public class UI042_MailList : MonoBehaviour
                 if (!InLoad)
                 {
                     InLoad = true;
-                    ReadingMail = CurrentMail;
+                    LoadingMail = CurrentMail;
                     DBControlManager.Inst.ReadMail(GameMain.saveData.Inherit_Code, GameMain.saveData.Inherit_Pwd, CurrentMail.id, ReadMailComplete, ReadMailFault);
                 }
             }
@@ -395,7 +394,7 @@ public class UI042_MailList : MonoBehaviour
     {
         CorutineInstance.Inst.TimeWaitEventStart(null, 0.1F, delegate
         {
-            MailVo CurrentMail = ReadingMail;
+            MailVo CurrentMail = LoadingMail;
             InLoad = false;
             // Read moves "1" to "2" and "3" to "4", keeping the attachment state, so "3" and "4"
             // can both still be claimed.
@@ -489,7 +488,7 @@ public class UI042_MailList : MonoBehaviour
                 if (!InLoad)
                 {
                     InLoad = true;
-                    ReceivingMail = CurrentMail;
+                    LoadingMail = CurrentMail;
                     DBControlManager.Inst.ReceiveMail(GameMain.saveData.Inherit_Code, GameMain.saveData.Inherit_Pwd, CurrentMail.id,ReceiveMailComplete, ReceiveMailFault);
                 }
             }
@@ -503,7 +502,7 @@ public class UI042_MailList : MonoBehaviour
         // straight after, so a failed request leaves local progress untouched.
         CorutineInstance.Inst.TimeWaitEventStart(delegate
         {
-            MailVo CurrentMail = ReceivingMail;
+            MailVo CurrentMail = LoadingMail;
             // State "5" marks the mail as claimed, which hides the reward grid and shows the
             // claimed label the next time it is opened.
             CurrentMail.state = "5";

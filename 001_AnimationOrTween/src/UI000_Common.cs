@@ -137,6 +137,9 @@ public class UI000_Common : MonoBehaviour
         _GetPanel = transform.Find("GetPanel");
         _GetPanel.gameObject.SetActive(false);
 
+        _CommonHint = transform.Find("CommonHint");
+        Smoke = transform.Find("Smoke").gameObject;
+
         // 繼承系統 UI
         _InheritPanel = transform.Find("InheritPanel");
         _InheritFirstPanel = transform.Find("InheritPanel/First");

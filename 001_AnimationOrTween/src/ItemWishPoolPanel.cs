@@ -55,6 +55,7 @@ public class ItemWishPoolPanel : MonoBehaviour
         transform.Find("Item/Scroll View").GetComponent<UIPanel>().onClipMove = DragPanelOnMove;
         _ChooseLight = transform.Find("ChooseLight");
         _DragAreaScrollView = transform.Find("Item/DragArea").GetComponent<UIDragScrollView>();
+        _ItemHint = transform.Find("Tip");
         gameObject.SetActive(false);
     }
 

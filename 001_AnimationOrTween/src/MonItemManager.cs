@@ -57,6 +57,7 @@ public class MonItemManager : MonoBehaviour
         _ItemGrid = transform.Find("Item/Scroll View/Grid").GetComponent<UIGrid>();
         //Drag panel 位置調整slot啟動與否
         transform.Find("Item/Scroll View").GetComponent<UIPanel>().onClipMove = DragPanelOnMove;
+        _ChooseLight = transform.Find("ChooseLight");
         _DragAreaScrollView = transform.Find("Item/DragArea").GetComponent<UIDragScrollView>();
         // The panel starts hidden; PackInitialize shows it again.
         gameObject.SetActive(false);

@@ -61,6 +61,7 @@ public class NSkillWishPoolPanel : MonoBehaviour {
 
         _ChooseLight = transform.Find("ChooseLight");
         _DragAreaScrollView = transform.Find("Item/DragArea").GetComponent<UIDragScrollView>();
+        _ItemHint = transform.Find("Tip");
         gameObject.SetActive(false);
     }
 

@@ -67,6 +67,7 @@ public class NatureAbilityManager : MonoBehaviour
         _Item = transform.Find("Item").gameObject;
         _ItemGrid = transform.Find("Item/Scroll View/Grid").GetComponent<UIGrid>();
         transform.Find("Item/Scroll View").GetComponent<UIPanel>().onClipMove = DragPanelOnMove;
+        _ChooseLight = transform.Find("ChooseLight");
         _DragAreaScrollView = transform.Find("Item/DragArea").GetComponent<UIDragScrollView>();
         gameObject.SetActive(false);
     }

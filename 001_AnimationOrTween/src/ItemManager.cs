@@ -573,7 +573,7 @@ public class ItemManager : MonoBehaviour
     /// </summary>
     /// <param name="uid"></param>
     /// <returns></returns>
-    public bool UseItem(uint uid, ItemUnit refItem)
+    public bool UseItem(uint uid, ref ItemUnit refItem)
     {
         // 確認Itempack裡有無ItemID的物件
         if (GameMain.Inst.ItemPack.ContainsKey(uid))

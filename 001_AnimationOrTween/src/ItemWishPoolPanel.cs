@@ -481,7 +481,7 @@ public class ItemWishPoolPanel : MonoBehaviour
     /// <summary>
     /// only for enemy
     /// </summary>
-    public bool UseItem(uint uid, ItemUnit refItem)
+    public bool UseItem(uint uid, ref ItemUnit refItem)
     {
         if (GameMain.Inst.ItemPack.ContainsKey(uid))
         {

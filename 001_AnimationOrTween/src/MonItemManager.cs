@@ -406,7 +406,7 @@ public class MonItemManager : MonoBehaviour
         return items.OrderBy(i => i.Amount).ToList();
     }
 
-    public bool UseItem(uint uid, ItemUnit refItem)
+    public bool UseItem(uint uid, ref ItemUnit refItem)
     {
         if (GameMain.Inst.ItemPack.ContainsKey(uid))
         {

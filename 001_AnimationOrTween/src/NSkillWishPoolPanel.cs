@@ -315,10 +315,9 @@ public class NSkillWishPoolPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// refItem is a value parameter, so the assignment below is not seen by the caller; it is only
-    /// a local reference.
+    /// The used stack comes back to the caller through refItem.
     /// </summary>
-    public bool UseItem(uint uid, ItemUnit refItem) {
+    public bool UseItem(uint uid, ref ItemUnit refItem) {
         if (GameMain.Inst.ItemPack.ContainsKey(uid)) {
             GameMain.Inst.ItemPack[uid].Amount -= 1;
             refItem = GameMain.Inst.ItemPack[uid];

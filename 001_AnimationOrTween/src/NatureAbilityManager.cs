@@ -416,10 +416,10 @@ public class NatureAbilityManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes one from the stack and removes the entry when it reaches zero or less. refItem is
-    /// passed by value, so the caller never sees the assignment.
+    /// Takes one from the stack and removes the entry when it reaches zero or less; the stack
+    /// comes back through refItem.
     /// </summary>
-    public bool UseItem(UInt32 uid, ItemUnit refItem)
+    public bool UseItem(UInt32 uid, ref ItemUnit refItem)
     {
         if (GameMain.Inst.ItemPack.ContainsKey(uid))
         {

@@ -241,8 +241,8 @@ public class AIPlayer : MonoBehaviour {
             //如果他用的是狂怒之槌
             else if (skill.TargetFor == 5)
             {
-                // TargetFor 5 fires with LastTargets still null, and the LastTargets null check
-                // below then skips the shot.
+                // Every player unit on the field.
+                LastTargets = players.FindAll(x => x != null && x.Cell != null);
                 IsCanAtk = true;
             }
 

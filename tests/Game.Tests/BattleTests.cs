@@ -11,11 +11,12 @@ namespace Game.Tests
     /// A won battle by typed commands: on a fresh data folder (`dotnet run --project Player`, or Play.Start() in a
     /// test) type ToFirstBattle, then WinFirstBattle, one command a line ("" below is one " when typed). The first
     /// camp's mission 1 is taken, the slime walks to tile 921 and opens the raid panel of fight tile 911 (camp 88001),
-    /// and the fight is played through the tutorial to a win in round 6 (BattleTests.WinTheFirstBattle() types both).
+    /// and the fight is played through the tutorial to a win in round 9 (BattleTests.WinTheFirstBattle() types both).
     /// The battle seeds its draw (enemies, AI, damage rolls) from game time at its start (StageData.GetMapID),
     /// so the script is exact to the frame: its "frames 28" picks the line-up 10042 + 10046 + 10046.
     /// After the win: `call "UI Root/UI003_Battle" LeaveToLocal`, `frames 200`,
-    /// `call "UI Root/UI014_LocalCamp" RaidBack` (cooldown set).
+    /// `call "UI Root/UI014_LocalCamp" RaidBack` (cooldown set), and the camp's lesson closes with
+    /// `call "UI Root/UI030_NewLession" EndLessionClick`.
     /// </summary>
     public class BattleTests
     {
@@ -79,38 +80,59 @@ frames 600
 tap ""Map_01(Clone)/17""
 tap ""Map_01(Clone)/13""
 frames 150
-tap ""Map_01(Clone)/5""
-tap ""Map_01(Clone)/6""
-frames 150
 tap ""Map_01(Clone)/10""
-call ""UI Root/UI003_Battle"" MonsterSkillClick 1
-tap ""Map_01(Clone)/12""
-frames 150
-call ""UI Root/UI003_Battle"" OnTurnedClick
-frames 600
+tap ""Map_01(Clone)/11""
+frames 90
 tap ""Map_01(Clone)/11""
 tap ""Map_01(Clone)/13""
 frames 150
 call ""UI Root/UI030_NewLession"" EndLessionClick
 call ""UI Root/UI030_NewLession"" EndLessionClick
-tap ""Map_01(Clone)/17""
-tap ""Map_01(Clone)/16""
-frames 150
+call ""UI Root/UI003_Battle"" OnTurnedClick
+frames 600
 tap ""Map_01(Clone)/5""
+call ""UI Root/UI003_Battle"" MonsterSkillClick 1
+tap ""Map_01(Clone)/6""
+frames 150
+tap ""Map_01(Clone)/12""
+tap ""Map_01(Clone)/6""
+frames 150
+tap ""Map_01(Clone)/17""
+tap ""Map_01(Clone)/11""
+frames 90
+tap ""Map_01(Clone)/11""
 tap ""Map_01(Clone)/6""
 frames 150
 call ""UI Root/UI003_Battle"" OnTurnedClick
 frames 600
-tap ""Map_01(Clone)/12""
-tap ""Map_01(Clone)/6""
-frames 150
-tap ""Map_01(Clone)/5""
+call ""UI Root/UI030_NewLession"" EndLessionClick
+call ""UI Root/UI003_Battle"" OnTurnedClick
+frames 600
 tap ""Map_01(Clone)/11""
-frames 90
-tap ""Map_01(Clone)/11""
+call ""UI Root/UI003_Battle"" MonsterSkillClick 1
 tap ""Map_01(Clone)/16""
 frames 150
-tap ""Map_01(Clone)/17""
+tap ""Map_01(Clone)/5""
+tap ""Map_01(Clone)/12""
+frames 90
+tap ""Map_01(Clone)/12""
+call ""UI Root/UI003_Battle"" MonsterSkillClick 1
+tap ""Map_01(Clone)/16""
+frames 150
+call ""UI Root/UI003_Battle"" OnTurnedClick
+frames 600
+tap ""Map_01(Clone)/11""
+call ""UI Root/UI003_Battle"" MonsterSkillClick 1
+tap ""Map_01(Clone)/16""
+frames 150
+tap ""Map_01(Clone)/12""
+call ""UI Root/UI003_Battle"" MonsterSkillClick 1
+tap ""Map_01(Clone)/16""
+frames 150
+call ""UI Root/UI003_Battle"" OnTurnedClick
+frames 600
+tap ""Map_01(Clone)/11""
+call ""UI Root/UI003_Battle"" MonsterSkillClick 1
 tap ""Map_01(Clone)/16""
 frames 150
 frames 300";
@@ -156,6 +178,10 @@ frames 300";
             Assert.Equal("57/66 52/65 52/65", EnemyHp());
             Assert.Equal("1", Ap());
 
+            // From round 3 the two casters answer with their skill on the whole team: one enemy turn hits every unit on the field.
+            Play.Type(EndTurn, "frames 600", EndTurn, "frames 600");
+            Assert.Equal(new[] { "36", "31", "0", "44" }, Enumerable.Range(0, 4).Select(i => Play.Label("UI Root/UI003_Battle/MainPanel/Players/Player/" + i + "/hp_label")));
+
             // A finger dragged sideways over the map turns the view (from the third move of over 8 pixels).
             Quaternion view = BattleMain.Inst.CamLookTrans.rotation;
             Play.Type("touch 40 0", "call " + UI + " MapRotatePress", "frames 5", "call " + UI + " MapRotateRelease", "touch");
@@ -177,9 +203,9 @@ frames 300";
             Assert.Equal("140", Play.Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/coinText"));
             Assert.Equal("7", Play.Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/SlimeExpLabel"));
             Assert.Equal("EXP + 20", Play.Label("UI Root/UI003_Battle/GameWin/Contant/NormalObj/players/0/exp_text"));
-            Assert.Equal("x1", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017/amount"));
-            Play.Type("call " + UI + " DropItemPress \"UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50017\"");
-            Assert.Equal("Energy Jelly", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/Tip/text"));
+            Assert.Equal("x1", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50029/amount"));
+            Play.Type("call " + UI + " DropItemPress \"UI Root/UI003_Battle/GameWin/Contant/treasure/frame/obj/50029\"");
+            Assert.Equal("Swift Boots", Play.Label("UI Root/UI003_Battle/GameWin/Contant/treasure/frame/Tip/text"));
             Assert.Equal(5140, GameMain.saveData.Coin);
             Assert.Equal(28, GameMain.Inst.ItemPack.Count);
             Assert.Equal(new ushort[] { 1 }, GameMain.saveData.MissionCourseRecord);
@@ -194,8 +220,8 @@ frames 300";
             Assert.Equal(new uint[] { 911 }, GameMain.saveData.GeneralLevelWinID);
             Assert.InRange(new DateTime(GameMain.saveData.GeneralLevelColdDownTime[0]) - DateTime.Now, TimeSpan.FromMinutes(29), TimeSpan.FromMinutes(30));
 
-            // On cooldown the fight tile is walked onto instead of opening the raid panel.
-            Play.Type("tap MapOriginPos/911", "frames 120");
+            // On cooldown the fight tile is walked onto instead of opening the raid panel (past the lesson the camp shows after the first win).
+            Play.Type("call \"UI Root/UI030_NewLession\" EndLessionClick", "tap MapOriginPos/911", "frames 120");
             Assert.Equal("911", LocalCampStage.Inst.SlimeUint.Cell.name);
             Assert.False(Play.Active("UI Root/UI014_LocalCamp/RaidsPanel"));
         }
@@ -204,16 +230,20 @@ frames 300";
         public void LosingOnTheRoundLimitShowsTheLosePanelAndForfeitReturnsToTheCamp()
         {
             Play.Start();
+            // The won fight up to round 6, both casters down; the warrior is left standing and every turn after is ended.
             string[] win = Lines(WinFirstBattle);
-            Play.Type(Lines(ToFirstBattle).Concat(win.Take(Array.IndexOf(win, EndTurn))).ToArray());
-            for (int round = 1; round <= BattleMain.BATTLE_ROUND_LIMIT; round++)
+            int round6End = Enumerable.Range(0, win.Length).Where(i => win[i] == EndTurn).ElementAt(5);
+            Play.Type(Lines(ToFirstBattle).Concat(win.Take(round6End)).ToArray());
+            Assert.Equal(6, StageInfo.Inst.RoundCounter);
+            Assert.Single(StageInfo.Inst.Enemys);
+            while (StageInfo.Inst.RoundCounter <= BattleMain.BATTLE_ROUND_LIMIT)
             {
                 Assert.False(Play.Active("UI Root/UI003_Battle/GameLose"));
                 Play.Type(EndTurn, "frames 600");
             }
             Assert.True(Play.Active("UI Root/UI003_Battle/GameLose"));
             Assert.Equal(BattleMain.BATTLE_ROUND_LIMIT + 1, StageInfo.Inst.RoundCounter);
-            Assert.Equal("Feed your slime to grow stronger.", Play.Label("UI Root/UI003_Battle/GameLose/Contant/LoseLabel"));
+            Assert.Equal("Raise your monsters' tier for more power.", Play.Label("UI Root/UI003_Battle/GameLose/Contant/LoseLabel"));
 
             Play.Type("call " + UI + " OnCheckLeaveGame \"UI Root/UI003_Battle/MainPanel/Gizmo/TurnInfo/SetObj\"");
             Assert.Equal("Leave the battle? It counts as a loss.", Play.Label("UI Root/UI000_Common/QuesConfirmDialog/Text"));

@@ -50,7 +50,7 @@ namespace Game.Tests
             // The first fight (tile 911, camp 88001) won in a real battle, back in the camp.
             Play.Start();
             BattleTests.WinTheFirstBattle();
-            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200", "call " + Camp + " RaidBack", "frames 2");
+            Play.Type("call \"UI Root/UI003_Battle\" LeaveToLocal", "frames 200", "call " + Camp + " RaidBack", "frames 2", "call \"UI Root/UI030_NewLession\" EndLessionClick");
 
             // The map boss (tile 910, camp 88002; 3 energy and 3 tickets a run) is refused until it is won itself; nothing is spent.
             Walk(920);
